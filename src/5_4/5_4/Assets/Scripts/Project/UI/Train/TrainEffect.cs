@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+using wage;
+
+public class TrainEffect : MonoBehaviour
+{
+
+
+    void Awake()
+    {
+        AnimationEvent r = this.gameObject.GetComponent<AnimationEvent>();
+        if (r != null)
+        {
+            r.action = new Action<int>(playEnd);
+        }
+    }
+
+    private void playEnd(int type)
+    {
+        switch (type)
+        {
+            case 0:
+                Destroy(this.gameObject);
+                break;
+            case 1:
+                FrameCore.instance.dispatchEvent("TrainEffectPlayComplete", null);
+                break;
+            case 2:
+                FrameCore.instance.dispatchEvent("TrainEffectPlayEnd", null);
+                Destroy(this.gameObject);
+                break;
+        }
+
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class TrainEffectProperty : TrainEffect
+{
+    public Text Text_t1 { get; set; }
+
+
+    public void format(string ss)
+    {
+        ViewMapping.mapping(this, this.gameObject);
+
+        Text_t1.text = ss;
+
+
+    }
+}

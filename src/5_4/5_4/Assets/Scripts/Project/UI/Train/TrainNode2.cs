@@ -1,0 +1,27 @@
+using UnityEngine;
+using wage;
+
+public class TrainNode2 : TrainNode
+{
+    public override void resetdate(bool force = false)
+    {
+        TrainHeroVO th = null;
+        if (dataIndex < model.trainherolist.Count)
+        {
+            th = model.trainherolist[dataIndex];
+        }
+        else
+        {
+            th = null;
+        }
+        if (th == null)
+        {
+            setData(null,0,0,0);
+            return;
+        }
+        if ((object)th.hero != (object)this.vo)
+        {
+            setData(th.hero, th.Id,th.Type, th.Price);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+using wage;
+
+public class TrainNode_zu1 : MonoBehaviour
+{
+
+    public Image Image_huakuai { get; set; }
+
+    void Awake()
+    {
+        ViewMapping.mapping(this, this.gameObject);
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+
+using LitJson;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using DragonBones;
+using DG.Tweening;
+using DG.Tweening.Core;
+using DG.Tweening.Plugins.Options;
+using wage;
+
+public class AdvenEventAPI : APIBase
+{
+    public int ID
+    {
+        get;
+        set;
+    }
+    public string Name
+    {
+        get;
+        set;
+    }
+    public string Desc
+    {
+        get;
+        set;
+    }
+    public string Button
+    {
+        get;
+        set;
+    }
+    public int Skin
+    {
+        get;
+        set;
+    }
+    public string Progress
+    {
+        get;
+        set;
+    }
+    public int ProgressTime
+    {
+        get;
+        set;
+    }
+}

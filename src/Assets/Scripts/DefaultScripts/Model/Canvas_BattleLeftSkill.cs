@@ -1,0 +1,126 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 战斗中角色由左往右使用绝招
+/// </summary>
+public class Canvas_BattleLeftSkill : MonoBehaviour
+{
+    public Canvas Canvas_skill { get; set; }
+    public Canvas Canvas_line { get; set; }
+    public Canvas Canvas_hero { get; set; }
+
+    public Text Text_skillname { get; set; }
+    public Image Image_line1 { get; set; }
+    public Image Image_line2 { get; set; }
+    public Image Image_line3 { get; set; }
+    public Image Image_line4 { get; set; }
+    public Image Image_line5 { get; set; }
+    public Image Image_line6 { get; set; }
+
+    private View_BattleRole hero;
+    private List<LeftSkillLine> linelist = new List<LeftSkillLine>();
+    int playtime = 1000;//播放时间
+
+    void Awake()
+    {
+        ViewMapping.mapping(this, gameObject);
+        this.hero = Canvas_hero.gameObject.AddComponent<View_BattleRole>();
+
+        this.linelist.Add(new LeftSkillLine(Image_line1.GetComponent<RectTransform>()));
+        this.linelist.Add(new LeftSkillLine(Image_line2.GetComponent<RectTransform>()));
+        this.linelist.Add(new LeftSkillLine(Image_line3.GetComponent<RectTransform>()));
+        this.linelist.Add(new LeftSkillLine(Image_line4.GetComponent<RectTransform>()));
+        this.linelist.Add(new LeftSkillLine(Image_line5.GetComponent<RectTransform>()));
+        this.linelist.Add(new LeftSkillLine(Image_line6.GetComponent<RectTransform>()));
+    }
+
+    public void useSuperSkill(BattleRole roledata, string skillname, Vector2 position)
+    {
+        hero.setSkin(roledata.icon, 1,1);
+        hero.GetComponent<RectTransform>().localScale = new Vector3(roledata.camp == 1 ? -1 : 1, 1, 1);
+        Canvas_hero.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x + 32, -71);
+        Canvas_skill.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, position.y - 126);
+        Text_skillname.GetComponent<RectTransform>().anchoredPosition = new Vector2(position.x + 70, -28);
+        Text_skillname.text = skillname;
+        this.playtime = 1000;
+        this.gameObject.SetActive(true);
+        for (int i = 0; i < linelist.Count; i++)
+        {
+            linelist[i].play();
+        }
+    }
+
+    public void advanceTime(int time)
+    {
+        if (this.playtime < 0)
+        {
+            this.gameObject.SetActive(false);
+            for (int i = 0; i < linelist.Count; i++)
+            {
+                linelist[i].stop();
+            }
+            return;
+        }
+        this.playtime -= time;
+        for (int i = 0; i < linelist.Count; i++)
+        {
+            linelist[i].advanceTime(time);
+        }
+        RectTransform rect = Text_skillname.GetComponent<RectTransform>();
+        rect.anchoredPosition = new Vector2(rect.anchoredPosition.x + time * 0.03f, rect.anchoredPosition.y);
+    }
+}
+
+public class LeftSkillLine
+{
+    public RectTransform line;
+    public float linew;
+    public bool moving = false;
+    public float movespeed = 0.15f;
+    static float w = 360;
+    static float minh = -78;
+    static float maxh = -10;
+
+    public LeftSkillLine(RectTransform line)
+    {
+        this.line = line;
+        this.linew = line.sizeDelta.x;
+        resetSpeed();
+    }
+
+    public void play()
+    {
+        this.moving = true;
+    }
+
+    public void stop()
+    {
+        this.moving = false;
+    }
+
+    public void advanceTime(int time)
+    {
+        if (!moving)
+        {
+            return;
+        }
+        this.line.anchoredPosition = new Vector2(line.anchoredPosition.x + time * movespeed, line.anchoredPosition.y);
+        if (this.line.anchoredPosition.x >= w)
+        {
+            resetPosition();
+            resetSpeed();
+        }
+    }
+
+    private void resetSpeed()
+    {
+        movespeed = UnityEngine.Random.Range(0.4f, 0.7f);
+    }
+
+    private void resetPosition()
+    {
+        line.anchoredPosition = new Vector2(-linew, UnityEngine.Random.Range(minh, maxh));
+    }
+}

@@ -1,0 +1,40 @@
+#region
+
+using System;
+using UnityEngine.UI;
+using wage;
+
+#endregion
+
+public class AlertBase : ViewBase
+{
+    public int ButType;
+    public Action cannBack;
+
+    public Button okBut { get; set; }
+
+    public Button close { get; set; }
+
+    protected override void onCreate()
+    {
+        if (okBut != null)
+        {
+            okBut.onClick.AddListener(okClick);
+        }
+
+        if (close != null)
+        {
+            close.onClick.AddListener(closeView);
+        }
+    }
+
+    protected virtual void okClick()
+    {
+        if (cannBack != null)
+        {
+            cannBack();
+        }
+
+        closeView();
+    }
+}
