@@ -22,7 +22,7 @@ public class EquipmentNode2 : MonoBehaviour, IAudoLayoutNode, IPointerClickHandl
 	public Text Text_zbname {get;set;}
 
 
-    private wage.VO vo;
+    private VO vo;
 
     private Action<VO> _callBack;
 
@@ -38,32 +38,32 @@ public class EquipmentNode2 : MonoBehaviour, IAudoLayoutNode, IPointerClickHandl
         Image_zbname.gameObject.SetActive(false);
     }
 
-    public void SetData(wage.VO vo, Action<VO> callBack = null)
+    public void SetData(VO vo, Action<VO> callBack = null)
     {
         this.vo = vo;
         _callBack = callBack;
-        if (vo is wage.EquipmentVO)
+        if (vo is EquipmentVO)
         {
             Tips.instance.removeTip(gameObject);
-            Image_CSTag.gameObject.SetActive((vo as wage.EquipmentVO).Status == 2 && (vo as wage.EquipmentVO).HeroId == 0);
-            Image_ZBTag.gameObject.SetActive((vo as wage.EquipmentVO).Status == 0 && (vo as wage.EquipmentVO).HeroId != 0);
-            Image_SHTag.gameObject.SetActive((vo as wage.EquipmentVO).Durable == 0);
+            Image_CSTag.gameObject.SetActive((vo as EquipmentVO).Status == 2 && (vo as EquipmentVO).HeroId == 0);
+            Image_ZBTag.gameObject.SetActive((vo as EquipmentVO).Status == 0 && (vo as EquipmentVO).HeroId != 0);
+            Image_SHTag.gameObject.SetActive((vo as EquipmentVO).Durable == 0);
             Image_Count.gameObject.SetActive(false);
             Image_EquipIcon.sprite = Assets.getEquipSprite(vo.getIntV("MouldId"));
             Image_EquipBack.sprite = Assets.getSprite("Assets/Resources/UIRes/warehouse/bg_ck" + (vo.getIntV("Color") + 6) + ".png");
 			Image_zbname.gameObject.SetActive(true);
-				Text_zbname.text="Lv"+(vo as wage.EquipmentVO).api.LV+"·"+(vo as wage.EquipmentVO).api.Name;
+				Text_zbname.text="Lv"+(vo as EquipmentVO).api.LV+"·"+(vo as EquipmentVO).api.Name;
 
         }
-        else if (vo is wage.MaterialVO)
+        else if (vo is MaterialVO)
         {
-            Tips.instance.addTip(gameObject, 100001, (vo as wage.MaterialVO).CId);
+            Tips.instance.addTip(gameObject, 100001, (vo as MaterialVO).CId);
 			Image_Select.gameObject.SetActive(false);
             Image_CSTag.gameObject.SetActive(false);
             Image_ZBTag.gameObject.SetActive(false);
             Image_SHTag.gameObject.SetActive(false);
             Image_Count.gameObject.SetActive(true);
-            Image_Count.text = (vo as wage.MaterialVO).Count.ToString();
+            Image_Count.text = (vo as MaterialVO).Count.ToString();
             Image_EquipIcon.sprite = Assets.getMateriaSprite(vo.getIntV("CId"));
             Image_EquipBack.sprite = Assets.getSprite("Assets/Resources/UIRes/warehouse/bg_ck4.png");
 
@@ -76,15 +76,15 @@ public class EquipmentNode2 : MonoBehaviour, IAudoLayoutNode, IPointerClickHandl
     {
         if (vo == null || _callBack == null)
             return;
-        if (vo is wage.MaterialVO)
+        if (vo is MaterialVO)
         {
         }
         else
-            _callBack((wage.EquipmentVO)(vo as wage.EquipmentVO));
+            _callBack((EquipmentVO)(vo as EquipmentVO));
     }
 	public void advanceTime(){
 
-		if (View_EquipList.indexSelect != null && vo is wage.EquipmentVO && (vo as wage.EquipmentVO).Id == View_EquipList.indexSelect.Id) {
+		if (View_EquipList.indexSelect != null && vo is EquipmentVO && (vo as EquipmentVO).Id == View_EquipList.indexSelect.Id) {
 			Image_Select.gameObject.SetActive (true);
 		} else {
 			Image_Select.gameObject.SetActive (false);

@@ -80,7 +80,7 @@ public class View_TrainHeroInfo : ViewBase
 
             for (int i = 0; i < modeltrain.indexhero.EquipmentList.Count; i++)
             {
-                wage.EquipmentVO vo = wage.EquipmentVO.createVO(modeltrain.indexhero.EquipmentList[i]);
+                EquipmentVO vo = EquipmentVO.createVO(modeltrain.indexhero.EquipmentList[i]);
                 EquipNode equip = (this.GetType().GetProperty("EquipNode" + (vo.WarehouseType - 1)).GetValue(this, null) as Canvas).GetComponent<EquipNode>();
                 Image imageBt = this.GetType().GetProperty("Images_bt" + (vo.WarehouseType - 1)).GetValue(this, null) as Image;
                 equip.gameObject.SetActive(true);
