@@ -70,7 +70,7 @@ namespace GameServer
             return o;
         }
 
-        // the three tutors of id1..id3: an own hero's Id, or "-" + a hired tutor's listing Id
+        // the three tutors of id1..id3: an own hero's Id (the leader, -1, is never a tutor), or "-" + a hired tutor's listing Id
         List<JObject> TutorsOf(Req q, out int gold, out int diam)
         {
             var ids = new[] { q["id1"], q["id2"], q["id3"] };
@@ -81,7 +81,7 @@ namespace GameServer
             foreach (var s in ids)
             {
                 int id;
-                if (!int.TryParse(s, out id) || id == -1) throw new Refuse("导师选择有误");
+                if (!int.TryParse(s, out id)) throw new Refuse("导师选择有误");
                 if (id < 0)
                 {
                     var t = Find(q.P["Tutors"], -id);
@@ -119,7 +119,7 @@ namespace GameServer
             var h = (JObject)tutors[0].DeepClone();
             foreach (var k in h.Properties().Where(p => p.Name.StartsWith("_")).ToList()) k.Remove();
             var skills = tutors.SelectMany(t => JArray.Parse((string)t["Skill"] ?? "[]").Select(s => (int)s)).Distinct().Take(4);
-            h["Id"] = NewId(q); h["Gene"] = tutors.Max(t => (int?)t["Gene"] ?? 1) + 1; h["Skill"] = new JArray(skills).ToString(Newtonsoft.Json.Formatting.None);
+            h["Id"] = NewId(q); h["Name"] = Row("HeroProfessionAPI", (int)h["CId"])?["Name"] ?? h["Name"]; h["Gene"] = tutors.Max(t => (int?)t["Gene"] ?? 1) + 1; h["Skill"] = new JArray(skills).ToString(Newtonsoft.Json.Formatting.None);
             h["Status"] = 0; h["IsMain"] = 0; h["MatingTime"] = 0; h["PriceType"] = 0; h["PriceValue"] = 0; h["MarketId"] = 0;
             h["_Mentors"] = new JArray(tutors.Select(t => Show(t)));
             foreach (var t in tutors.Where(t => t.Parent == q.P["Heroes"]))

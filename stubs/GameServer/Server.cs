@@ -104,8 +104,8 @@ namespace GameServer
         /// <summary>The requests received so far, oldest first.</summary>
         public List<Received> Requests { get { lock (received) return received.ToList(); } }
 
-        /// <summary>The player state of an account (null before its login).</summary>
-        public JObject PlayerOf(string uid) { lock (gate) { Account a; return accounts.TryGetValue(uid, out a) ? a.P : null; } }
+        /// <summary>A copy of an account's player state (null before its login).</summary>
+        public JObject PlayerOf(string uid) { lock (gate) { Account a; return accounts.TryGetValue(uid, out a) ? (JObject)a.P.DeepClone() : null; } }
 
         void Loop()
         {
@@ -236,9 +236,8 @@ namespace GameServer
                 if (bones.Any(b => (string)b["skeName"] == name)) return Encoding.UTF8.GetBytes(Skeleton(s[1], bones).ToString(Formatting.None));
                 return null;
             }
-            string file = Path.Combine(dataDir, "assetbundleconfig.txt");
-            var abconfig = JObject.Parse(System.IO.File.ReadAllText(file));
-            if (s[s.Length - 1] == "assetbundleconfig.txt") return System.IO.File.ReadAllBytes(file);
+            var abconfig = JObject.Parse(System.IO.File.ReadAllText(Path.Combine(dataDir, "assetbundleconfig.txt")));
+            if (s[s.Length - 1] == "assetbundleconfig.txt") return Encoding.UTF8.GetBytes(abconfig.ToString(Formatting.None));
             if (abconfig["ablist"].Any(ab => (string)ab["name"] + ".txt" == s[s.Length - 1])) return new byte[0];
             return null;
         }
