@@ -41,14 +41,18 @@ public class HttpManage
     //空闲时发送下一个请求
     private void next()
     {
-        if (sending || queue.Count == 0)
+        if (queue.Count == 0)
             return;
         if (runner == null)
         {
+            //载体被销毁时，其上发送中的请求也已停止
             GameObject go = new GameObject("HttpManage");
             UnityEngine.Object.DontDestroyOnLoad(go);
             runner = go.AddComponent<HttpManageRunner>();
+            sending = false;
         }
+        if (sending)
+            return;
         sending = true;
         runner.StartCoroutine(send(queue.Dequeue()));
     }
