@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using wage;
 using UnityEngine.EventSystems;
 
-public class TechSkillNode : VerticalScrollNode, IPointerClickHandler
+public class TechSkillNode : VerticalScrollNode, IPointerClickHandler, IAudoLayoutNode
 {
     public Image Image_Select { get; set; }
     public Image Image_skillBack1 { get; set; }
