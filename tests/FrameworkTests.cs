@@ -19,6 +19,7 @@ namespace Tests
     {
         static readonly List<string> received = new List<string>();
         static readonly List<string> cookies = new List<string>();
+        static readonly string serviceUrl;
         static readonly string dataDir = Path.Combine(Path.GetTempPath(), "framework-" + Guid.NewGuid().ToString("N"));
 
         const string ConfigData = @"{""Version"":1,""Tables"":[
@@ -59,12 +60,17 @@ namespace Tests
                     ctx.Response.Close();
                 }
             });
-            Common.serviceUrl = "http://127.0.0.1:" + port + "/Service/main.ashx";
-            Common.Cookie = "ASP.NET_SessionId=test";
+            serviceUrl = "http://127.0.0.1:" + port + "/Service/main.ashx";
             Directory.CreateDirectory(dataDir);
-            Application.persistentDataPath = dataDir;
             UIRoot.initRoot(new GameObject("Main"));
             FrameCore.instance.openView<View_Message>();
+        }
+
+        public FrameworkTests()
+        {
+            Common.serviceUrl = serviceUrl;
+            Common.Cookie = "ASP.NET_SessionId=test";
+            Application.persistentDataPath = dataDir;
         }
 
         static void RunUntil(Func<bool> done)
@@ -146,7 +152,7 @@ namespace Tests
             Assert.Equal(1.5, hero.PT);
             Assert.Equal(30, hero.Gold);
             Assert.Equal(new List<int> { 3, 4 }, hero.skillList);
-            Assert.Equal(1, hero.EquipmentList.Count);
+            Assert.Single(hero.EquipmentList);
             Assert.Equal(12, hero.getIntV("Id"));
             Assert.Equal("阿青", hero.getStrV("Name"));
             Assert.Equal(0, hero.getIntV("Point"));

@@ -17,7 +17,7 @@ public class Account
         values = new Dictionary<string, string>();
         if (File.Exists(path))
         {
-            values = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path));
+            values = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(path)) ?? values;
         }
     }
     public static string GetString(string key)
