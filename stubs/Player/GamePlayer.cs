@@ -42,7 +42,7 @@ namespace Player
 
             // what the editor attached to the prefabs' parts
             Engine.AnimationRelay = typeof(AnimationEvent);
-            Engine.AnimationRelayMethod = AnimationEvent.EventMethod;
+            Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));

@@ -18,7 +18,7 @@ public class ShowLogoScene : MonoBehaviour
 		//读取本地储存uid
 		Account.Init(Application.persistentDataPath, "win64.json");
 
-		Common.InitURL("http://192.168.2.200:61001/Service/main.ashx");
+		Common.InitURL(Common.serviceUrl);
 
 		if (Common.servertype == 1 && Common.InputUID)
 		{

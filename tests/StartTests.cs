@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    // The start: Logo → Loading → Login → Create → Main, run with the player's commands.
+    public class StartTests
+    {
+        static string Uid() { return "u" + Guid.NewGuid().ToString("N").Substring(0, 10); }
+
+        [Fact]
+        public void LogoWithInputUidGoesThroughLoadingToLogin()
+        {
+            using (var game = new GameSession())
+            {
+                game.Run("wait 0.3");
+                var loading = game.Screen();
+                Assert.Matches(@"Loading/jindu ""([1-9]\d?)%""", loading);
+                game.Run("wait 2");
+                Assert.Contains("Login/LoginBut [button]", game.Screen());
+            }
+        }
+
+        [Fact]
+        public void LogoWithoutInputUidLogsInTheStoredUidAndASecondStartGoesToMain()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            using (var game = new GameSession(inputUid: false, dataDir: dir))
+            {
+                game.Run("wait 3");
+                Assert.Contains("Create/CreatePlayer [button]", game.Screen());
+                game.Run("type userName 第二次", "click CreatePlayer", "wait 8");
+                Assert.Contains("\"第二次\"", game.Screen());
+            }
+            using (var game = new GameSession(inputUid: false, dataDir: dir))
+            {
+                game.Run("wait 8");
+                var screen = game.Screen();
+                Assert.Contains("\"第二次\"", screen);
+                Assert.DoesNotContain("CreatePlayer", screen);
+            }
+        }
+
+        [Fact]
+        public void LoginChecksTheUidAndShowsTheServersRefusal()
+        {
+            using (var game = new GameSession())
+            {
+                game.Run("wait 3", "type serverURL " + game.Server.Url + "Service/main.ashx", "click toggle", "click LoginBut");
+                Assert.Contains("Login/error \"*请输入用户名\"", game.Screen());
+                game.Run("type username \"two words\"", "click LoginBut", "wait 0.2");
+                var refused = game.Screen();
+                Assert.Matches("Login/error \"[^*][^\"]+\"", refused);
+                Assert.Contains("LoginBut", refused);
+            }
+        }
+
+        [Fact]
+        public void CreateChangesTheLookAndSendsTheNameAndSkin()
+        {
+            using (var game = new GameSession())
+            {
+                string uid = Uid();
+                game.Run("wait 3", "type serverURL " + game.Server.Url + "Service/main.ashx", "click toggle",
+                    "type username " + uid, "click LoginBut", "wait 4");
+                var screen = game.Screen();
+                Assert.Contains("Text_SlotName \"头\"", screen);
+                game.Run("click Button_RightSlot");
+                Assert.Contains("Text_SlotName \"脸\"", game.Screen());
+                string name = game.Screen().Split('\n').First(l => l.Contains("/userName ["));
+                game.Run("click RandomName");
+                Assert.NotEqual(name, game.Screen().Split('\n').First(l => l.Contains("/userName [")));
+
+                game.Run("type userName \"\"", "click CreatePlayer", "wait 0.2");
+                Assert.Contains("errorText \"*请输入角色名\"", game.Screen());
+
+                game.Run("type userName 小明" + uid.Substring(1, 3), "click CreatePlayer", "wait 8");
+                var create = game.Server.Requests.Last(r => r.T == "5");
+                Assert.Equal("小明" + uid.Substring(1, 3), create["username"]);
+                Assert.Contains("\"小明" + uid.Substring(1, 3) + "\"", game.Screen());
+            }
+        }
+
+        [Fact]
+        public void MainLoadsTheSkeletonsAndShowsTheMenusAndTheHome()
+        {
+            using (var game = new GameSession())
+            {
+                int before = game.Server.Requests.Count;
+                game.LoginNew(roleName: "主城测试");
+                var codes = game.Server.Requests.Skip(before).Select(r => r.T).ToList();
+                Assert.True(codes.IndexOf("100000002") < codes.IndexOf("9999"));
+                Assert.Contains("1001", codes);
+                var screen = game.Screen();
+                Assert.Contains("\"主城测试\"", screen);
+                Assert.Contains("View_MenuTop(Clone)/Text_gold", screen);
+                Assert.Contains("View_MenuBottom(Clone)", screen);
+                Assert.Contains("View_Home", screen);
+            }
+        }
+    }
+}
