@@ -62,7 +62,7 @@ public class HttpManage
         yield return www;
         sending = false;
         next();
-        HttpNpde.answer(request.t, www, request.callback, request.callback2);
+        HttpNpde.answer(request.t, www, request.callback, request.callback2, request.data);
     }
 }
 

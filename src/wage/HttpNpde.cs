@@ -16,7 +16,7 @@ public class HttpNpde
     {
         WWW www = post(t, data);
         yield return www;
-        answer(t, www, callback, callback2);
+        answer(t, www, callback, callback2, data);
     }
 
     //发送请求：字段t加参数，带会话Cookie
@@ -36,8 +36,8 @@ public class HttpNpde
         return new WWW(Common.serviceUrl, form.data, headers);
     }
 
-    //处理返回：{ret,msg,data}，ret为0时解析数据、派发"ServerData_"+t、调用回调，否则提示msg
-    public static void answer(string t, WWW www, Action callback, Action callback2)
+    //处理返回：{ret,msg,data}，ret为0时按请求参数param解析数据、派发"ServerData_"+t、调用回调，否则提示msg
+    public static void answer(string t, WWW www, Action callback, Action callback2, Dictionary<string, string> param = null)
     {
         if (www.error != null)
         {
@@ -51,7 +51,7 @@ public class HttpNpde
             return;
         }
         JsonData data = Unit.hasKey(obj, "data") ? obj["data"] : null;
-        ServerData.instance.decode(t, data);
+        ServerData.instance.decode(t, data, param);
         FrameCore.instance.dispatchEvent("ServerData_" + t, data);
         if (callback != null)
             callback();

@@ -17,6 +17,8 @@ public class ServerData
         }
     }
     private Dictionary<string, IDataDecoding> decodingList = new Dictionary<string, IDataDecoding>();
+    //正在解析的返回数据所属请求的参数
+    public Dictionary<string, string> param;
 
     //注册协议的解析器
     public void addDataDecoding(string t, IDataDecoding decoding)
@@ -24,8 +26,9 @@ public class ServerData
         decodingList[t] = decoding;
     }
     //用注册的解析器解析返回数据，没有解析器时不处理
-    public void decode(string t, JsonData data)
+    public void decode(string t, JsonData data, Dictionary<string, string> param = null)
     {
+        this.param = param;
         IDataDecoding decoding;
         if (decodingList.TryGetValue(t, out decoding))
         {

@@ -61,7 +61,7 @@ namespace GameServer
             return UserPart(q, "Wallet");
         }
 
-        // 1003 (no params): collect the purse; data: {"getGold":collected,"Gold":n,"Wallet":0}
+        // 1003 (no params): collect the purse; data: {"getGold":collected,"Wallet":0} (the client adds getGold to its Gold as the coins fly in)
         [Code("1003")]
         JToken Collect(Req q)
         {
@@ -69,7 +69,7 @@ namespace GameServer
             q.U["getGold"] = got;
             q.U["Gold"] = (int)q.U["Gold"] + got;
             q.U["Wallet"] = 0;
-            return UserPart(q, "getGold", "Gold", "Wallet");
+            return UserPart(q, "getGold", "Wallet");
         }
 
         // 1004 {id}: claim a message's reward (its _Reward "type|id|count"); data: the MsgCenterVO with IsGet 1, "User": changed counters

@@ -74,7 +74,7 @@ public class View_NewPlayer : ViewBase
         _event.action = PlayArrow2;
         if (model.user.NewValue != 1001)
         {
-            Destroy(xinshou.gameObject);
+            GameObject.Destroy(xinshou.gameObject);
         }
 
     }
@@ -353,7 +353,7 @@ public class View_NewPlayer : ViewBase
                 FrameCore.instance.openView<View_Main>();
                 if (xinshou != null)
                 {
-                    Destroy(xinshou.gameObject);
+                    GameObject.Destroy(xinshou.gameObject);
                 }
             }
             model.user.NewValue = indexStep.Save;
@@ -409,7 +409,7 @@ public class View_NewPlayer : ViewBase
 
         if (xinshou != null)
         {
-            Destroy(xinshou.gameObject);
+            GameObject.Destroy(xinshou.gameObject);
             IndexStep(new FrameEvent(string.Empty, indexStep.Save));
         }
     }

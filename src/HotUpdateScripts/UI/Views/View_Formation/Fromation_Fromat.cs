@@ -30,7 +30,7 @@ public class Fromation_Fromat : MonoBehaviour
 		}
 	}
 
-	public void setData(int state, int maxGrid, List<VO> voList, Dictionary<int,int> points,bool isChangePoint)
+	public void setData(int state, int maxGrid, List<VO> voList, Dictionary<int,int> points,bool isChangePoint = false)
 	{
 		Dictionary<int,int> linkDic = new Dictionary<int,int>();
 		if(_voList != null && _points != null){

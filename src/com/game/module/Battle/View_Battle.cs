@@ -314,15 +314,15 @@ public class View_Battle : ViewBase
 	{
 		if (playtype == 1)
 		{
-			Unit.ButtonEnabled(Button_qiehuan1, isEnabled: false);
-			Unit.ButtonEnabled(Button_qiehuan2, isEnabled: true);
+			Unit.ButtonEnabled(Button_qiehuan1, false);
+			Unit.ButtonEnabled(Button_qiehuan2, true);
 			Button_qiehuan1.GetComponent<CanvasGroup>().alpha = 0.3f;
 			Button_qiehuan2.GetComponent<CanvasGroup>().alpha = 1f;
 		}
 		else
 		{
-			Unit.ButtonEnabled(Button_qiehuan1, isEnabled: true);
-			Unit.ButtonEnabled(Button_qiehuan2, isEnabled: false);
+			Unit.ButtonEnabled(Button_qiehuan1, true);
+			Unit.ButtonEnabled(Button_qiehuan2, false);
 			Button_qiehuan1.GetComponent<CanvasGroup>().alpha = 1f;
 			Button_qiehuan2.GetComponent<CanvasGroup>().alpha = 0.3f;
 		}
