@@ -1,6 +1,7 @@
 using UnityEngine;
 using wage;
 using UnityEngine.UI;
+using Mountain;
 
 public class View_PubHeroInfo : ViewBase
 {
