@@ -5,9 +5,6 @@ using UnityEngine;
 using wage;
 using Xunit;
 
-// the engine stand-in and the game's singletons are one per process: test classes run one after another
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
     // Battle playback as View_Battle drives it (the order of the steps and their grouping in the

@@ -7,9 +7,6 @@ using Mountain;
 using UnityEngine;
 using Xunit;
 
-// the game's singletons and the engine are shared by every test
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
     // The hero display (skin string -> slot displays, worn weapon, colour arrows, chained actions),
