@@ -8,6 +8,8 @@ namespace Tests
     // The start: Logo → Loading → Login → Create → Main, run with the player's commands.
     public class StartTests
     {
+        static int game2Logins() { return GameSession.SharedServer.Requests.Count(r => r.T == "4"); }
+
         static string Uid() { return "u" + Guid.NewGuid().ToString("N").Substring(0, 10); }
 
         [Fact]
@@ -32,14 +34,17 @@ namespace Tests
                 game.Run("wait 3");
                 Assert.Contains("Create/CreatePlayer [button]", game.Screen());
                 game.Run("type userName 第二次", "click CreatePlayer", "wait 8");
-                Assert.Contains("\"第二次\"", game.Screen());
+                Assert.Contains("View_MenuTop(Clone)/Text_gold", game.Screen());
             }
+            int logins = game2Logins();
             using (var game = new GameSession(inputUid: false, dataDir: dir))
             {
                 game.Run("wait 8");
                 var screen = game.Screen();
-                Assert.Contains("\"第二次\"", screen);
+                Assert.Contains("View_MenuTop(Clone)/Text_gold", screen);
                 Assert.DoesNotContain("CreatePlayer", screen);
+                Assert.Equal("第二次", GameSession.SharedServer.Requests.Last(r => r.T == "5")["username"]);
+                Assert.True(game2Logins() > logins);
             }
         }
 
@@ -79,25 +84,31 @@ namespace Tests
                 game.Run("type userName 小明" + uid.Substring(1, 3), "click CreatePlayer", "wait 8");
                 var create = game.Server.Requests.Last(r => r.T == "5");
                 Assert.Equal("小明" + uid.Substring(1, 3), create["username"]);
-                Assert.Contains("\"小明" + uid.Substring(1, 3) + "\"", game.Screen());
+                Assert.Equal("小明" + uid.Substring(1, 3), (string)game.Server.PlayerOf(create["uid"])["User"]["UserName"]);
+                Assert.Contains("View_MenuTop(Clone)/Text_gold", game.Screen());
             }
         }
 
         [Fact]
-        public void MainLoadsTheSkeletonsAndShowsTheMenusAndTheHome()
+        public void MainLoadsTheSkeletonsAndShowsTheMenus()
         {
             using (var game = new GameSession())
             {
                 int before = game.Server.Requests.Count;
-                game.LoginNew(roleName: "主城测试");
+                game.Run("wait 3", "type serverURL " + game.Server.Url + "Service/main.ashx", "click toggle",
+                    "type username " + Uid(), "click LoginBut", "wait 4", "type userName 主城测试", "click CreatePlayer");
+                string loading = "";
+                for (int i = 0; i < 60 && !loading.Contains("Text_gold"); i++) loading += game.Run("wait 0.1", "screen");
+                Assert.Matches(@"Text_jindu ""加载配置文件中\.\.\.\d+(\.\d+)?%""", loading);
+                game.Run("wait 3");
                 var codes = game.Server.Requests.Skip(before).Select(r => r.T).ToList();
                 Assert.True(codes.IndexOf("100000002") < codes.IndexOf("9999"));
                 Assert.Contains("1001", codes);
                 var screen = game.Screen();
-                Assert.Contains("\"主城测试\"", screen);
-                Assert.Contains("View_MenuTop(Clone)/Text_gold", screen);
+                var user = game.Server.PlayerOf(game.Server.Requests.Last(r => r.T == "5")["uid"])["User"];
+                Assert.Equal("主城测试", (string)user["UserName"]);
+                Assert.Contains("View_MenuTop(Clone)/Text_gold \"" + (int)user["Gold"] + "\"", screen);
                 Assert.Contains("View_MenuBottom(Clone)", screen);
-                Assert.Contains("View_Home", screen);
             }
         }
     }

@@ -51,6 +51,7 @@ namespace Player
             Engine.RegisterScene("Create", root => Engine.AddEditorComponent<Create>(root));
             Engine.RegisterScene("Main", root =>
             {
+                root.transform.Find("Canvas_LoadBone/Text_jindu");
                 Engine.AddEditorComponent<ModelFormat>(root);
                 Engine.AddEditorComponent<Main>(root);
             });
@@ -158,6 +159,10 @@ namespace Player
                 parts.Add(b.enabled && b.interactable ? "[button]" : "[button disabled]");
             foreach (var i in go.GetComponents<Image>())
                 if (i.enabled && i.sprite != null && i.sprite.name.Length > 0) parts.Add("[sprite " + i.sprite.name + "]");
+            foreach (var a in go.GetComponents<DragonBones.UnityArmatureComponent>())
+                if (a.armature != null)
+                    parts.Add("[armature " + a.armature.name + " " + a.animation.lastAnimationName + ": " + string.Join(" ",
+                        a.armature.GetSlots().Where(sl => sl.displayName != null).Select(sl => sl.name + "=" + sl.displayName)) + "]");
             return parts.Count == 0 ? string.Empty : " " + string.Join(" ", parts);
         }
 

@@ -289,6 +289,9 @@ namespace UnityEngine
         internal static void Added(Component c)
         {
             if (c is ITickable) tickables.Add(c);
+            // an image of a placeholder prefab has the blank sprite the editor would have set
+            if (c is UI.Image img && img.sprite == null && c.gameObject.placeholder)
+                img.sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             if (AnimationRelay != null && AnimationRelay.IsInstanceOfType(c) && c.gameObject.placeholder)
                 c.gameObject.GetComponent<Animator>();
             if (c is MonoBehaviour mb)

@@ -90,8 +90,11 @@ namespace UnityEngine.UI
 
     public abstract class Graphic : UIBehaviour
     {
+        static readonly Material defaultMaterial = new Material { name = "Default UI Material" };
+        Material _material;
         public Color color = Color.white;
-        public Material material;
+        /// <summary>The default UI material unless one is set, as in Unity.</summary>
+        public Material material { get { return _material ?? defaultMaterial; } set { _material = value; } }
         public bool raycastTarget = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
         public virtual void SetNativeSize() { }
