@@ -68,6 +68,15 @@ namespace Tests
                 "click LoginBut", "wait 4", "type userName " + (roleName ?? "勇者" + uid.Substring(1, 4)), "click CreatePlayer", "wait 6");
         }
 
+        /// <summary>Logs in through the Login screen as a returning player (role made, tutorial done); ends on the home page.</summary>
+        public string LoginReturning(string uid = null, string userName = "老玩家")
+        {
+            uid = uid ?? "r" + Guid.NewGuid().ToString("N").Substring(0, 10);
+            Server.AddReturningPlayer(uid, userName);
+            return Run("wait 3", "type serverURL " + Server.Url + "Service/main.ashx", "click toggle", "type username " + uid,
+                "click LoginBut", "wait 8");
+        }
+
         public void Dispose()
         {
             context.Unload();

@@ -71,6 +71,7 @@ namespace GameServer
                 foreach (var d in (JObject)template["HeroDefaults"]) if (h[d.Key] == null) h[d.Key] = d.Value.DeepClone();
             foreach (JObject table in config["Tables"])
                 rows[(string)table["Api"]] = table["Rows"].Cast<JObject>().ToDictionary(r => (int)r["ID"]);
+            AddReturningPlayer("demo", "演示勇者");
             foreach (var m in typeof(Server).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic))
                 foreach (CodeAttribute c in m.GetCustomAttributes(typeof(CodeAttribute), false))
                     handlers[c.T] = (Func<Req, JToken>)m.CreateDelegate(typeof(Func<Req, JToken>), this);
@@ -103,6 +104,21 @@ namespace GameServer
 
         /// <summary>The requests received so far, oldest first.</summary>
         public List<Received> Requests { get { lock (received) return received.ToList(); } }
+
+        /// <summary>
+        /// Adds an account whose role is made and whose tutorial is done, as a returning player's
+        /// (the sample's "demo" account is one): name and gender from the arguments, the rest from the sample.
+        /// </summary>
+        public void AddReturningPlayer(string uid, string userName)
+        {
+            lock (gate)
+            {
+                var p = (JObject)template.DeepClone();
+                p["User"]["UserName"] = userName;
+                p["User"]["NewValue"] = 0;
+                accounts[uid] = new Account { Uid = uid, Sid = Guid.NewGuid().ToString("N").Substring(0, 24), P = p };
+            }
+        }
 
         /// <summary>A copy of an account's player state (null before its login).</summary>
         public JObject PlayerOf(string uid) { lock (gate) { Account a; return accounts.TryGetValue(uid, out a) ? (JObject)a.P.DeepClone() : null; } }
