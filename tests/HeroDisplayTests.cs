@@ -7,14 +7,11 @@ using Mountain;
 using UnityEngine;
 using Xunit;
 
-// the game's singletons and the engine are shared by every test
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
     // The hero display (skin string -> slot displays, worn weapon, colour arrows, chained actions),
     // the pub price rule and the tips opened by TipAPI's class.
-    public class HeroDisplayTests
+    public class HeroDisplayTests : IDisposable
     {
         const string ConfigData = @"{""Version"":1,""Tables"":[
  {""Key"":""d790f0e7721581ed25c97eef3f5e9021"",""Id"":3,""Api"":""BoneAPI"",""Rows"":[
@@ -36,6 +33,12 @@ namespace Tests
             Config.instance.decode(JsonMapper.ToObject(ConfigData));
             if (UIRoot.instance == null)
                 UIRoot.initRoot(new GameObject("Main"));
+        }
+
+        // the next tests find no config tables, as at a start
+        public void Dispose()
+        {
+            Config.instance.decode(JsonMapper.ToObject(@"{""Tables"":[]}"));
         }
 
         static HeroVO Hero(string json) { return HeroVO.createVO(JsonMapper.ToObject(json)); }
