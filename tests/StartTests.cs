@@ -111,5 +111,27 @@ namespace Tests
                 Assert.Contains("View_MenuBottom(Clone)", screen);
             }
         }
+
+        [Fact]
+        public void MainShowsTheRefusalOfASessionTheServerDidNotIssue()
+        {
+            var first = new GameServer.Server();
+            first.Start(0);
+            using (var game = new GameSession(server: first))
+            {
+                game.Run("wait 3", "type serverURL " + first.Url + "Service/main.ashx", "click toggle",
+                    "type username " + Uid(), "click LoginBut", "wait 4", "type userName 过期", "click CreatePlayer", "wait 0.1");
+                // the server restarts: the session it issued is gone
+                first.Stop();
+                var second = new GameServer.Server();
+                second.Start(first.Port);
+                string shown = "";
+                for (int i = 0; i < 30; i++) shown += game.Run("wait 0.1", "screen");
+                Assert.Contains("\"登录已失效，请重新登录\"", shown);
+                Assert.Equal(new[] { "100000002", "9999" }, second.Requests.Select(r => r.T).Take(2));
+                Assert.DoesNotContain(second.Requests, r => r.T == "1001");
+                second.Stop();
+            }
+        }
     }
 }

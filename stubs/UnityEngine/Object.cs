@@ -121,7 +121,9 @@ namespace UnityEngine
             foreach (var go in Engine.Walk(this, includeInactive))
                 foreach (var c in go.components)
                     if (!c.destroyed && c is T t) return t;
-            if (placeholder) return GetComponent<T>();
+            // a placeholder's part has the child the editor gave it (a button's "Text")
+            if (placeholder && Engine.IsEditorPart(typeof(T)))
+                return (T)(object)Engine.CreatePart(this, typeof(T).Name).GetComponent(typeof(T));
             return default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
