@@ -157,7 +157,7 @@ public class View_Warehouse : ViewBase
 				for (int i = 0; i < Mark.Count; i++)
 				{
 					var vo = GetType().GetProperty("Image_th"+Mark[i].ToString()).GetValue(this, null) as Image;
-					vo.gameObject.SetActive(false);
+					vo.gameObject.SetActive(true);
 				}
 			}
 		}

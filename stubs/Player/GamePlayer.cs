@@ -44,6 +44,8 @@ namespace Player
             Engine.AnimationRelay = typeof(AnimationEvent);
             Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
+            var clipEvents = Engine.ClipEventValue;
+            Engine.ClipEventValue = (a, state) => a.gameObject.name == "View_SMithForging(Clone)" ? ForgingClip(a, state) : clipEvents(a, state);
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));
@@ -57,6 +59,17 @@ namespace Player
             });
             Engine.LoadFirstScene("Logo");
             Engine.Step(Engine.FrameTime);
+        }
+
+        // the forging clip of View_SMithForging: the glow (event 4), then while "ptype" each enchantment shows (3) and the next
+        // is taken (1), then the end (2); the clip starts anew when the view is shown again
+        static int ForgingClip(Animator a, string state)
+        {
+            if (state == "next") { a.Play("enchant"); return 1; }
+            if (state != "enchant") { a.Play("enchant"); return 4; }
+            if (a.GetBool("ptype")) { a.Play("next"); return 3; }
+            a.Play(string.Empty);
+            return 2;
         }
 
         /// <summary>Runs one command; returns what it prints, or null for quit.</summary>

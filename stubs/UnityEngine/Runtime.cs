@@ -322,7 +322,8 @@ namespace UnityEngine
         }
         void Restart(string s) { state = s ?? string.Empty; t = 0; playing = true; }
         public void Play(string stateName) { begun = true; Restart(stateName); }
-        public void StopPlayback() { playing = false; }
+        // leaves the recorder's playback mode only: the states play on
+        public void StopPlayback() { }
         public void Play(string stateName, int layer) { Play(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
         public void SetTrigger(string name) { parameters[name] = true; begun = true; Restart(name); }
