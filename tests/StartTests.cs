@@ -72,8 +72,16 @@ namespace Tests
                     "type username " + uid, "click LoginBut", "wait 4");
                 var screen = game.Screen();
                 Assert.Contains("Text_SlotName \"头\"", screen);
+                Func<string> look = () => game.Screen().Split('\n').First(l => l.Contains("[armature"));
+                string before = look();
+                game.Run("click Button_RightSkin");
+                Assert.NotEqual(before, look());
                 game.Run("click Button_RightSlot");
                 Assert.Contains("Text_SlotName \"脸\"", game.Screen());
+                game.Run("click Toggle_nv");
+                string female = look();
+                game.Run("click RandomSkin");
+                Assert.NotEqual(female, look());
                 string name = game.Screen().Split('\n').First(l => l.Contains("/userName ["));
                 game.Run("click RandomName");
                 Assert.NotEqual(name, game.Screen().Split('\n').First(l => l.Contains("/userName [")));
@@ -81,9 +89,12 @@ namespace Tests
                 game.Run("type userName \"\"", "click CreatePlayer", "wait 0.2");
                 Assert.Contains("errorText \"*请输入角色名\"", game.Screen());
 
+                string chosen = look();
                 game.Run("type userName 小明" + uid.Substring(1, 3), "click CreatePlayer", "wait 8");
                 var create = game.Server.Requests.Last(r => r.T == "5");
                 Assert.Equal("小明" + uid.Substring(1, 3), create["username"]);
+                Assert.Equal("2", create["gender"]);
+                Assert.Contains("Slot1=" + create["head"] + " ", chosen);
                 Assert.Equal("小明" + uid.Substring(1, 3), (string)game.Server.PlayerOf(create["uid"])["User"]["UserName"]);
                 Assert.Contains("View_MenuTop(Clone)/Text_gold", game.Screen());
             }

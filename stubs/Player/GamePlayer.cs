@@ -48,7 +48,16 @@ namespace Player
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));
             Engine.RegisterScene("Login", root => Engine.AddEditorComponent<Login>(root));
-            Engine.RegisterScene("Create", root => Engine.AddEditorComponent<Create>(root));
+            Engine.RegisterScene("Create", root =>
+            {
+                // the gender toggles are one group, male on
+                var group = root.transform.Find("Toggle_group").gameObject.GetComponent<ToggleGroup>();
+                var male = root.transform.Find("Toggle_nan").gameObject.GetComponent<Toggle>();
+                male.isOn = true;
+                male.group = group;
+                root.transform.Find("Toggle_nv").gameObject.GetComponent<Toggle>().group = group;
+                Engine.AddEditorComponent<Create>(root);
+            });
             Engine.RegisterScene("Main", root =>
             {
                 root.transform.Find("Canvas_LoadBone/Text_jindu");
