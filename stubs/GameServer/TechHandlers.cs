@@ -15,13 +15,14 @@ namespace GameServer
         int NodeLv(JObject sci, int type) { return sci["TechList"].Where(n => (int)n[0] == type).Select(n => (int)n[1]).FirstOrDefault(); }
 
         // the nodes' states from their levels and the tables: research nodes (first 9) 1 can level, 2 max, 3 locked
-        // (NeedID's node below its LV), 4 no points; tree nodes 2 learned, 1 points invested >= NeedPoint, 3 locked;
+        // (NeedID's node below its LV), 4 no points; tree nodes 2 learned, 1 points invested (all nodes' levels, as the
+        // page's bar counts them) >= NeedPoint, 3 locked;
         // leader skills [id, type] 1 not learned → 2 when the research reaches PowerLV/WillLV/KeenLV (NewSkill 1), 3 set
         void TechStates(Req q)
         {
             var sci = Science(q);
             var nodes = (JArray)sci["TechList"];
-            int used = nodes.Take(9).Sum(n => (int)n[1]);
+            int used = nodes.Sum(n => (int)n[1]);
             for (int i = 0; i < nodes.Count; i++)
             {
                 int type = (int)nodes[i][0], lv = (int)nodes[i][1];
