@@ -44,6 +44,17 @@ namespace Player
             Engine.AnimationRelay = typeof(AnimationEvent);
             Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
+            // the formation prefabs: the tags their drop targets carry, and the cooldown text inside its image
+            foreach (var path in new[] { "UIRes/formation/View_Formation", "UIRes/formation/View_Formation1" })
+            {
+                var prefab = ((GameObject)Resources.Load(path)).transform;
+                prefab.Find("Image_delete").tag = "FormatNodeDelete";
+                for (int i = 1; i <= 12; i++) prefab.Find("Canvas_Nodeback/NodeBack" + i + "/Image_yinzi").tag = "FromatNodeGroup";
+            }
+            ((GameObject)Resources.Load("UIRes/formation/View_Formation")).transform.Find("Image_Time/Text_Time");
+            // the bottom menu's buttons carry their labels in a child
+            var menu = ((GameObject)Resources.Load("UIRes/Menu/View_MenuBottom")).transform;
+            for (int i = 1; i <= 5; i++) menu.Find("Button_" + i + "/Text").gameObject.AddComponent<Text>();
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));
