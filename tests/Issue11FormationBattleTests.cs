@@ -154,6 +154,9 @@ namespace Tests
             }
         }
 
+        // the config tables the rule tests load are kept in a folder of their own
+        public Issue11FormationBattleTests() { Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "formation-tests"); }
+
         public void Dispose()
         {
             Config.instance.decode(JsonMapper.ToObject(@"{""Tables"":[]}"));
