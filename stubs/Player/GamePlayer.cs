@@ -46,6 +46,14 @@ namespace Player
             Engine.EditorParts.Add(typeof(MouseEvent));
             var clipEvents = Engine.ClipEventValue;
             Engine.ClipEventValue = (a, state) => a.gameObject.name == "View_SMithForging(Clone)" ? ForgingClip(a, state) : clipEvents(a, state);
+            // the formation prefabs: the tags their drop targets carry, and the cooldown text inside its image
+            foreach (var path in new[] { "UIRes/formation/View_Formation", "UIRes/formation/View_Formation1" })
+            {
+                var prefab = ((GameObject)Resources.Load(path)).transform;
+                prefab.Find("Image_delete").tag = "FormatNodeDelete";
+                for (int i = 1; i <= 12; i++) prefab.Find("Canvas_Nodeback/NodeBack" + i + "/Image_yinzi").tag = "FromatNodeGroup";
+            }
+            ((GameObject)Resources.Load("UIRes/formation/View_Formation")).transform.Find("Image_Time/Text_Time");
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));
