@@ -89,7 +89,7 @@ namespace Tests
             {
                 int n = game.Server.Requests.Count;
                 game.Run("click Button_YanFa", "wait 0.5");
-                Assert.Contains("Alert_TechResearch(Clone)/Button_gold \"<color=#ffff00>1000</color>/5000\"", game.Screen());
+                Assert.Contains("Alert_TechResearch(Clone)/Button_gold/Text \"<color=#ffff00>1000</color>/5000\"", game.Screen());
                 game.Run("click Button_gold", "wait 1", "click Button_YanFa", "wait 0.5", "click Button_xz", "wait 1");
                 Assert.Equal(new[] { "1", "2" }, Sent(game, n, "1101").Select(r => r["type"]));
                 var screen = game.Screen();
@@ -115,14 +115,14 @@ namespace Tests
             {
                 int n = game.Server.Requests.Count;
                 game.Run("click Tech_SkillTreeNode1", "wait 0.5");
-                Assert.Contains("Alert_TechLevel2(Clone)/okBut \"学习\" [button]", game.Screen());
+                Assert.Contains("Alert_TechLevel2(Clone)/okBut/Text \"学习\"", game.Screen());
                 game.Run("click okBut", "wait 1", "click Tech_SkillTreeNode2", "wait 0.5");   // 3 points invested: the next one opens
-                Assert.Contains("Alert_TechLevel2(Clone)/okBut \"学习\" [button]", game.Screen());
+                Assert.Contains("Alert_TechLevel2(Clone)/okBut/Text \"学习\"", game.Screen());
                 game.Run("click close", "wait 0.5", "click technode(Clone)[1]", "wait 0.5");
                 var alert = game.Screen();
                 Assert.Contains("Alert_TechLevel(Clone)/titles \"力量研究 Lv1\"", alert);
                 Assert.Contains("Alert_TechLevel(Clone)/Text_value2 \"力量+4\"", alert);
-                Assert.Contains("Alert_TechLevel(Clone)/okBut \"升级\" [button]", alert);
+                Assert.Contains("Alert_TechLevel(Clone)/okBut/Text \"升级\"", alert);
                 game.Run("click okBut", "wait 1");
                 Assert.Equal(new[] { "10", "1" }, Sent(game, n, "1102").Select(r => r["type"]));
                 var screen = game.Screen();
@@ -130,7 +130,8 @@ namespace Tests
                 Assert.Contains(Tech + "Text_PointNum \"0\"", screen);
                 Assert.Contains("<color=#077CFF>4</color>", screen);
                 game.Run("click Tech_SkillTreeNode1", "wait 0.5");
-                Assert.Contains("Alert_TechLevel2(Clone)/okBut \"Max\" [button disabled]", game.Screen());
+                Assert.Contains("Alert_TechLevel2(Clone)/okBut/Text \"Max\"", game.Screen());
+                Assert.Contains("Alert_TechLevel2(Clone)/okBut [button disabled]", game.Screen());
             }
         }
 
@@ -167,7 +168,7 @@ namespace Tests
                 game.Run("click skillnode(Clone)[3]");
                 Assert.Contains("Text_txt2 \"(需要科技研发<color=#009DFF> 力量Lv2 意志Lv1 </color>可习得)\"", game.Screen());
                 game.Run("click skillnode(Clone)[2]");
-                Assert.Contains("Canvas_Page2/okBut \"设置主角技\"", game.Screen());
+                Assert.Contains("Canvas_Page2/okBut/Text \"设置主角技\"", game.Screen());
                 game.Run("click okBut", "wait 1", "click Skill_201", "click okBut", "wait 1");
                 Assert.Equal(new[] { "201|202", "202" }, Sent(game, n, "1104").Select(r => r["data"]));
                 var screen = game.Screen();

@@ -121,9 +121,12 @@ namespace UnityEngine
             foreach (var go in Engine.Walk(this, includeInactive))
                 foreach (var c in go.components)
                     if (!c.destroyed && c is T t) return t;
-            // a placeholder's part has the child the editor gave it (a button's "Text")
+            // a placeholder's part has the child the editor gave it (a button's "Text"), made once
             if (placeholder && Engine.IsEditorPart(typeof(T)))
-                return (T)(object)Engine.CreatePart(this, typeof(T).Name).GetComponent(typeof(T));
+            {
+                var made = includeInactive ? default(T) : GetComponentInChildren<T>(true);
+                return made != null ? made : (T)(object)Engine.CreatePart(this, typeof(T).Name).GetComponent(typeof(T));
+            }
             return default(T);
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
