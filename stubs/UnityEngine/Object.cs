@@ -132,6 +132,7 @@ namespace UnityEngine
             var list = new List<T>();
             foreach (var go in Engine.Walk(this, includeInactive))
                 list.AddRange(go.components.Where(c => !c.destroyed).OfType<T>());
+            if (list.Count == 0 && placeholder && Engine.IsEditorPart(typeof(T))) list.Add(GetComponentInChildren<T>(includeInactive));
             return list.ToArray();
         }
         public T GetComponentInParent<T>()
