@@ -25,7 +25,7 @@ namespace GameServer
                 if (f == null) throw new Refuse("对方已经不是你的好友了");
                 return new JArray(Page(f["_Heroes"], q).Select(h => Hero(q, h)));
             }
-            return new JArray(Page(q.P["Heroes"], q).Select(h => Hero(q, h)));
+            return new JArray(Page(q.P["Heroes"], q).Select(h => Hero(q, h, true, Worn(q, (int)h["Id"]))));
         }
 
         // 4003 {id}: retire a hero: it leaves the heroes and the formation, its items are taken off; data: {"Id":id}

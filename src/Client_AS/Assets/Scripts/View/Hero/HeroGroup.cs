@@ -133,6 +133,8 @@ public class HeroGroup : MonoBehaviour
 	void setArrows(bool show)
 	{
 		show = show && vo != null;
+		//加在未激活的物体上时Awake还没调用
+		if (Image_arrows1 == null) ViewMapping.mapping(this, gameObject);
 		Image_arrows1.gameObject.SetActive(show);
 		Image_arrows2.gameObject.SetActive(show);
 		Image_arrows3.gameObject.SetActive(show);

@@ -56,7 +56,7 @@ public class View_MonsterInfo:ViewBase
 		oldSkin = int.Parse(listSkin [0]);
 		
 		role = RoleSP.GetComponent<BoneRole>();
-		role.setSkin(listSkin, string.Empty);
+		role.setSkin(listSkin.Skip(1).ToList(), string.Empty);
 		RoleSP.SetParent(Canvas_herogroup.transform);
 		RoleSP.localPosition = new Vector3(40,-65,0);
 		RoleSP.localScale = new Vector3(200,200,1);
