@@ -168,7 +168,7 @@ namespace Tests
         {
             File.Delete(Path.Combine(dataDir, "config.json"));
             Config.instance.Reset();
-            RunUntil(() => Config.instance.getApiList("d790f0e7721581ed25c97eef3f5e9021").Count > 0);
+            RunUntil(() => File.Exists(Path.Combine(dataDir, "config.json")));
             Assert.True(File.Exists(Path.Combine(dataDir, "config.json")));
             Config.instance.Reset();   // from the local copy
 
