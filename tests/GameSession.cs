@@ -60,6 +60,45 @@ namespace Tests
 
         public string Screen() { return Run("screen"); }
 
+        /// <summary>Calls the game's code in the game's own context as a caller in the game would, then runs one frame.
+        /// path: a type of the game or of the Unity stand-in, then members ("FrameCore.instance.openView&lt;View_MazeInfo&gt;");
+        /// the last gets args (a field or property given one is set); a string given for a JsonData is parsed.</summary>
+        public object Call(string path, params object[] args) { return CallOn(null, path, args); }
+
+        public object CallOn(object target, string path, params object[] args)
+        {
+            var names = path.Split('.');
+            int i = 0;
+            Type type = target?.GetType();
+            for (; type == null; i++) type = GameType(string.Join(".", names, 0, i + 1)) ?? (i == 0 ? GameType(names[0]) : null);
+            object value = target;
+            for (; i < names.Length; i++, type = value?.GetType())
+            {
+                var a = i == names.Length - 1 ? args : new object[0];
+                string name = names[i].Split('<')[0];
+                var flags = BindingFlags.Public | (value == null ? BindingFlags.Static : BindingFlags.Instance) | BindingFlags.FlattenHierarchy;
+                var member = type.GetMember(name, flags).FirstOrDefault();
+                if (member is FieldInfo f) { if (a.Length == 1) f.SetValue(value, a[0]); else value = f.GetValue(value); continue; }
+                if (member is PropertyInfo p) { if (a.Length == 1) p.SetValue(value, a[0]); else value = p.GetValue(value); continue; }
+                var m = type.GetMethods(flags).Where(x => x.Name == name && x.GetParameters().Length == a.Length && x.IsGenericMethod == names[i].Contains('<'))
+                    .Select(x => names[i].Contains('<') ? x.MakeGenericMethod(GameType(names[i].Split('<', '>')[1])) : x)
+                    .First(x => x.GetParameters().Select((q, k) => a[k] == null || q.ParameterType.IsInstanceOfType(a[k])
+                        || a[k] is string && q.ParameterType.Name == "JsonData").All(ok => ok));
+                var ps = m.GetParameters();
+                a = a.Select((x, k) => x is string s && ps[k].ParameterType.Name == "JsonData"
+                    ? GameType("LitJson.JsonMapper").GetMethods().First(x => x.Name == "ToObject" && !x.IsGenericMethod).Invoke(null, new object[] { s }) : x).ToArray();
+                try { value = m.Invoke(value, a); }
+                catch (TargetInvocationException e) { throw e.InnerException; }
+            }
+            Run("wait 0");
+            return value;
+        }
+
+        Type GameType(string name)
+        {
+            return context.Assemblies.SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.FullName == name || t.Name == name);
+        }
+
         /// <summary>Logs in with a new uid through the Login screen and creates a role; ends on the Main screen.</summary>
         public string LoginNew(string uid = null, string roleName = null)
         {

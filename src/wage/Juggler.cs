@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-//帧驱动：推进显示中的界面和模型，每秒定时刷新一次
+//帧驱动：推进显示中的界面、模型和声音，每秒定时刷新一次
 public class Juggler
 {
     private static Juggler _instance;
@@ -42,6 +42,11 @@ public class Juggler
         secondTime += time;
 
         ModelManager.instance.advanceTime(time);
+        //声音管理：背景音乐淡入淡出
+        if (SoundManager.instance != null)
+        {
+            SoundManager.instance.advanceTime(time);
+        }
         //复制列表，避免刷新时打开关闭界面
         List<ViewBase> list = new List<ViewBase>(viewList);
         foreach (ViewBase v in list)

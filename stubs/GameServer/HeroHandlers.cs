@@ -28,7 +28,8 @@ namespace GameServer
             return new JArray(Page(q.P["Heroes"], q).Select(h => Hero(q, h)));
         }
 
-        // 4003 {id}: retire a hero: it leaves the heroes and the formation, its items are taken off; data: {"Id":id}
+        // 4003 {id}: retire a hero: it leaves the heroes and the formation, its items are taken off, one research point is
+        // gained; data: {"Id":id, "Srp":1, "User":{"Srp"}}
         [Code("4003")]
         JToken Retire(Req q)
         {
@@ -38,7 +39,8 @@ namespace GameServer
             foreach (var e in Worn(q, (int)h["Id"]).ToList()) { e["HeroId"] = 0; e["HeroName"] = ""; }
             foreach (var p in ((JObject)q.P["Formation"]["List"]).Properties().Where(p => (int)p.Value == (int)h["Id"]).ToList()) p.Remove();
             h.Remove();
-            return new JObject { ["Id"] = q.Int("id") };
+            Science(q)["Srp"] = (int)Science(q)["Srp"] + 1;
+            return new JObject { ["Id"] = q.Int("id"), ["Srp"] = 1, ["User"] = new JObject { ["Srp"] = q.U["Srp"] = Science(q)["Srp"] } };
         }
 
         // 4005 {id}: a hero's mentors and disciples; data: {"Mentors":[HeroVO],"Disciples":[HeroVO]}

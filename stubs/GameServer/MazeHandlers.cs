@@ -87,7 +87,7 @@ namespace GameServer
         // 9004 {id (event Id), operation (stranger: 1 greet, 2 give, 3 decline, 4 ask to be friends)}: take up the event: the
         // result of its _Result[operation or ""] {Msg?, Gold?, Amity?, Cost?, Reward?, Hire?, Keep?}: Cost and the adventurer's price
         // are paid (refused when short), Reward "type|id|count" is given, Hire: its hero joins, the event ends unless Keep;
-        // data: {Msg?, Gold?, Amity?, "Hero": the hired HeroVO?, "User": changed counters}
+        // data: {Msg?, Gold?, Amity?, Reward? (the items given, shown by the reward popup), "Hero": the hired HeroVO?, "User": changed counters}
         [Code("9004")]
         JToken TakeEvent(Req q)
         {
@@ -100,7 +100,7 @@ namespace GameServer
             var user = Pay(q, cost, -1);
             foreach (var p in Pay(q, (string)r["Reward"], 1)) user[p.Key] = p.Value;
             var o = new JObject();
-            foreach (var k in new[] { "Msg", "Gold", "Amity" }) if (r[k] != null) o[k] = r[k];
+            foreach (var k in new[] { "Msg", "Gold", "Amity", "Reward" }) if (r[k] != null) o[k] = r[k];
             if ((int?)r["Hire"] == 1)
             {
                 var h = (JObject)d["Hero"].DeepClone();

@@ -44,11 +44,15 @@ namespace GameServer
             q.U["Srp"] = sci["Srp"];
         }
 
+        // "UnLockSkill": the leader skills this answer's levels unlocked (type 1 → 2), when there are any
         JObject ScienceVO(Req q, JObject user = null)
         {
+            var locked = Science(q)["LeadSkill"].Where(s => (int)s[1] == 1).Select(s => (int)s[0]).ToList();
             TechStates(q);
             var o = Show(Science(q));
             if (user != null) o["User"] = user;
+            var unlocked = Science(q)["LeadSkill"].Where(s => (int)s[1] == 2 && locked.Contains((int)s[0])).Select(s => s[0]).ToList();
+            if (unlocked.Count > 0) o["UnLockSkill"] = new JArray(unlocked);
             return o;
         }
 

@@ -39,6 +39,9 @@ namespace Player
             Common.InputUID = s.InputUID;
             Common.serviceUrl = url + "Service/main.ashx";
             Common.resUrl = url;
+            // the project's Resources: text files shipped with the game's code; the sounds under Sound/ are audio clips
+            Resources.Folder = Path.Combine(Path.GetDirectoryName(typeof(Main).Assembly.Location), "Resources");
+            Engine.AssetType = p => p.StartsWith("Sound/") ? typeof(AudioClip) : null;
 
             // what the editor attached to the prefabs' parts
             Engine.AnimationRelay = typeof(AnimationEvent);

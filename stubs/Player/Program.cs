@@ -42,6 +42,7 @@ namespace Player
                 var output = GamePlayer.Execute(line);
                 if (output == null) break;
                 Console.Write(output);
+                if (UnityEngine.Application.quitRequested) break;
             }
             server?.Stop();
             return 0;

@@ -51,6 +51,8 @@ namespace UnityEngine
         public static float ClipLength = 0.5f;
         /// <summary>Seconds an asynchronous scene load takes.</summary>
         public static float SceneLoadTime = 0.5f;
+        /// <summary>The type of the asset at a Resources path loaded without a type (null: a prefab), as the project's files are.</summary>
+        public static Func<string, Type> AssetType = p => null;
 
         static Engine() { ResetParts(); }
 
@@ -71,7 +73,7 @@ namespace UnityEngine
             roots.Clear(); behaviours.Clear(); tickables.Clear(); coroutines.Clear(); destroyQueue.Clear(); timedDestroy.Clear();
             scenes.Clear(); assets.Clear(); Errors.Clear(); pendingScene = null; loading = null; ActiveScene = null;
             Resetting?.Invoke();
-            AnimationRelay = null; AnimationRelayMethod = null; ClipEventValue = (a, s) => 0;
+            AnimationRelay = null; AnimationRelayMethod = null; ClipEventValue = (a, s) => 0; AssetType = p => null;
             ResetParts();
             Time.Reset();
             WWW.Reset();
@@ -218,6 +220,7 @@ namespace UnityEngine
         /// <summary>A blank asset of the asked type, named after the last part of its path (the same one each time).</summary>
         internal static Object LoadAsset(string path, Type type)
         {
+            if (type == typeof(Object)) type = AssetType(path) ?? type;
             string key = type.FullName + ":" + path;
             if (assets.TryGetValue(key, out var o) && !o.destroyed) return o;
             string name = path.Replace('\\', '/');

@@ -12,6 +12,10 @@ public class SocketManager : MonoBehaviour
 
 	Socket client;
 
+    //服务器地址和端口
+    public static string ip = "127.0.0.0";
+    public static int port = 6000;
+
     BinaryFormatter bf;
 
     public SocketManager()
@@ -26,7 +30,7 @@ public class SocketManager : MonoBehaviour
 		//创建socket客户端
 		client = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 		//调用Connect方法进行连接
-		client.Connect (new IPEndPoint(IPAddress.Parse("127.0.0.0"),6000));
+		client.Connect (new IPEndPoint(IPAddress.Parse(ip),port));
 		//创建一个新的线程监听服务器发来的信息
 		Thread threadReceive = new Thread (ReceiveMsg);
 		threadReceive.Start ();

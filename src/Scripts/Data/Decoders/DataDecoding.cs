@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using LitJson;
 using wage;
 
-//解析器基类：返回数据带"User"时更新玩家数据
+//解析器基类：返回数据带"User"时更新玩家数据，带"Reward"时显示获得的物品
 public class DataDecoding : IDataDecoding
 {
     protected ModelData model
@@ -15,6 +15,12 @@ public class DataDecoding : IDataDecoding
         if (Unit.hasKey(data, "User"))
         {
             VO.update(model.user, data["User"], typeof(UserVO));
+        }
+        if (Unit.hasKey(data, "Reward"))
+        {
+            model.rewardList.AddRange(RewardVO.createVoList(data["Reward"].ToString()));
+            model.rewardMsg = Unit.hasKey(data, "Msg") ? data["Msg"].ToString() : string.Empty;
+            FrameCore.instance.openView<Alert_Reward>();
         }
     }
 

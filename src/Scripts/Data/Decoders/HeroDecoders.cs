@@ -28,13 +28,19 @@ public class _4002 : DataDecoding
     }
 }
 
-//退役：移出英雄列表
+//退役：移出英雄列表，显示退役所得
 public class _4003 : DataDecoding
 {
     public override void decode(JsonData data)
     {
+        base.decode(data);
         int id = getInt(data, "Id");
+        HeroVO hero = model.heroList.Find(i => i.Id == id);
         model.heroList.RemoveAll(i => i.Id == id);
+        if (hero != null)
+        {
+            Alert.TuiYiResult(hero, data);
+        }
     }
 }
 

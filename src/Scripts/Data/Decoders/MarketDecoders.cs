@@ -41,7 +41,7 @@ public class _5003 : DataDecoding
     }
 }
 
-//购买：移出市场列表和好友出售的英雄
+//购买：移出市场列表和好友出售的英雄，从好友那买的显示付给好友的价钱
 public class _5004 : DataDecoding
 {
     public override void decode(JsonData data)
@@ -50,6 +50,11 @@ public class _5004 : DataDecoding
         int id = getInt(data, "Id");
         model.marketHeroList.RemoveAll(i => i.Id == id);
         model.marketEquipList.RemoveAll(i => i.Id == id);
+        HeroVO friendHero = model.FriendHerolist.Find(i => i.MarketId == id);
         model.FriendHerolist.RemoveAll(i => i.MarketId == id);
+        if (friendHero != null && model.FriendVO != null)
+        {
+            Alert.BuyFriendHero(friendHero, model.FriendVO.UserName, friendHero.PriceValue, friendHero.PriceType);
+        }
     }
 }

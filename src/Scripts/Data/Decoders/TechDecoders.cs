@@ -7,6 +7,11 @@ public class _1101 : DataDecoding
     {
         base.decode(data);
         model.science = ScienceVO.createVO(data);
+        //升级后新解锁的主角技能
+        if (Unit.hasKey(data, "UnLockSkill"))
+        {
+            Alert.unLockSkill(data["UnLockSkill"]);
+        }
     }
 }
 
