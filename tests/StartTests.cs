@@ -80,7 +80,8 @@ namespace Tests
                 Assert.Contains("Text_SlotName \"脸\"", game.Screen());
                 game.Run("click Toggle_nv");
                 string female = look();
-                game.Run("click RandomSkin");
+                // a random look may come out the same: a few tries
+                for (int i = 0; i < 5 && look() == female; i++) game.Run("click RandomSkin");
                 Assert.NotEqual(female, look());
                 string name = game.Screen().Split('\n').First(l => l.Contains("/userName ["));
                 game.Run("click RandomName");
