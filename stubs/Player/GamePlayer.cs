@@ -44,6 +44,8 @@ namespace Player
             Engine.AnimationRelay = typeof(AnimationEvent);
             Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
+            // the int the editor's clips send at their end: the training's end flash shows the new hero (TrainEffect 1)
+            Engine.ClipEventValue = (animator, state) => animator.gameObject.name.StartsWith("traineffect3", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));

@@ -132,6 +132,11 @@ public class HeroGroup : MonoBehaviour
 
 	void setArrows(bool show)
 	{
+		//加到未激活物体上时Awake还没执行，先绑定
+		if (Image_arrows1 == null)
+		{
+			ViewMapping.mapping(this, gameObject);
+		}
 		show = show && vo != null;
 		Image_arrows1.gameObject.SetActive(show);
 		Image_arrows2.gameObject.SetActive(show);

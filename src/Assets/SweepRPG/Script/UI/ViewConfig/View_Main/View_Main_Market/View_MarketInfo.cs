@@ -72,19 +72,20 @@ public class View_MarketInfo : ViewBase
         Button_look.GetComponent<MouseEvent>().UpAction = LookUp;
         Button_buy.onClick.AddListener(BuyHero);
         Button_close.onClick.AddListener(closeView);
-        Core.addEvent("ServerData_4005", ServerData_4005);
     }
 
     protected override void onOpen()
     {
         LookUp();
         Core.addEvent("ServerData_4008", ServerData_4008);
+        Core.addEvent("ServerData_4005", ServerData_4005);
     }
 
     public override void closeView()
     {
         this.addVO = null;
         Core.removeEvent("ServerData_4008", ServerData_4008);
+        Core.removeEvent("ServerData_4005", ServerData_4005);
         base.closeView();
     }
 
