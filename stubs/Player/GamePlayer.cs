@@ -44,13 +44,24 @@ namespace Player
             Engine.AnimationRelay = typeof(AnimationEvent);
             Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
-            // the int the editor's clips send at their end: the training's end flash shows the new hero (TrainEffect 1)
-            Engine.ClipEventValue = (animator, state) => animator.gameObject.name.StartsWith("traineffect3", StringComparison.OrdinalIgnoreCase) ? 1 : 0;
+            // the training's end flash sends 1 at its end (TrainEffect: show the new hero)
+            Engine.ClipEventValue = (a, state) => a.gameObject.name == "traineffect3(Clone)" ? 1 : 0;
+            var clipEvents = Engine.ClipEventValue;
+            Engine.ClipEventValue = (a, state) => a.gameObject.name == "View_SMithForging(Clone)" ? ForgingClip(a, state) : clipEvents(a, state);
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));
             Engine.RegisterScene("Login", root => Engine.AddEditorComponent<Login>(root));
-            Engine.RegisterScene("Create", root => Engine.AddEditorComponent<Create>(root));
+            Engine.RegisterScene("Create", root =>
+            {
+                // the gender toggles are one group, male on
+                var group = root.transform.Find("Toggle_group").gameObject.GetComponent<ToggleGroup>();
+                var male = root.transform.Find("Toggle_nan").gameObject.GetComponent<Toggle>();
+                male.isOn = true;
+                male.group = group;
+                root.transform.Find("Toggle_nv").gameObject.GetComponent<Toggle>().group = group;
+                Engine.AddEditorComponent<Create>(root);
+            });
             Engine.RegisterScene("Main", root =>
             {
                 root.transform.Find("Canvas_LoadBone/Text_jindu");
@@ -59,6 +70,17 @@ namespace Player
             });
             Engine.LoadFirstScene("Logo");
             Engine.Step(Engine.FrameTime);
+        }
+
+        // the forging clip of View_SMithForging: the glow (event 4), then while "ptype" each enchantment shows (3) and the next
+        // is taken (1), then the end (2); the clip starts anew when the view is shown again
+        static int ForgingClip(Animator a, string state)
+        {
+            if (state == "next") { a.Play("enchant"); return 1; }
+            if (state != "enchant") { a.Play("enchant"); return 4; }
+            if (a.GetBool("ptype")) { a.Play("next"); return 3; }
+            a.Play(string.Empty);
+            return 2;
         }
 
         /// <summary>Runs one command; returns what it prints, or null for quit.</summary>
