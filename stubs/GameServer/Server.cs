@@ -340,10 +340,9 @@ namespace GameServer
             return list == null ? null : list.Children<JObject>().FirstOrDefault(o => (int?)o[key] == id);
         }
 
-        // the items themselves (a new JArray would hold copies, whose Parent is no longer the player's list)
-        static IEnumerable<JToken> Page(IEnumerable<JToken> items, Req q)
+        static JArray Page(IEnumerable<JToken> items, Req q)
         {
-            return items.Skip(Math.Max(0, q.Int("skip"))).Take(q.Int("take", 30));
+            return new JArray(items.Skip(Math.Max(0, q.Int("skip"))).Take(q.Int("take", 30)));
         }
 
         static int NewId(Req q)

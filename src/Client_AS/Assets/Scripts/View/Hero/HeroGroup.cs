@@ -132,11 +132,6 @@ public class HeroGroup : MonoBehaviour
 
 	void setArrows(bool show)
 	{
-		//加到未激活物体上时Awake还没执行，先绑定
-		if (Image_arrows1 == null)
-		{
-			ViewMapping.mapping(this, gameObject);
-		}
 		show = show && vo != null;
 		//加在未激活的物体上时Awake还没调用
 		if (Image_arrows1 == null) ViewMapping.mapping(this, gameObject);
