@@ -47,6 +47,8 @@ namespace Player
             Engine.AnimationRelay = typeof(AnimationEvent);
             Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
+            // the training's end flash sends 1 at its end (TrainEffect: show the new hero)
+            Engine.ClipEventValue = (a, state) => a.gameObject.name == "traineffect3(Clone)" ? 1 : 0;
             var clipEvents = Engine.ClipEventValue;
             Engine.ClipEventValue = (a, state) => a.gameObject.name == "View_SMithForging(Clone)" ? ForgingClip(a, state) : clipEvents(a, state);
             // the formation prefabs: the tags their drop targets carry, and the cooldown text inside its image
