@@ -54,6 +54,19 @@ namespace Player
                 for (int i = 1; i <= 12; i++) prefab.Find("Canvas_Nodeback/NodeBack" + i + "/Image_yinzi").tag = "FromatNodeGroup";
             }
             ((GameObject)Resources.Load("UIRes/formation/View_Formation")).transform.Find("Image_Time/Text_Time");
+            var intro = Engine.ClipEventValue;
+            Engine.ClipEventValue = (a, state) => a.gameObject.name == "xinshou" ? IntroClip(a, state) : intro(a, state);
+            // the tutorial's button holds its label, the home's adventure banner its text, and each of a message's six panels its own
+            // texts, icons and buttons
+            ((GameObject)Resources.Load("UIRes/NewPlayer/View_NewPlayer")).transform.Find("Button_but/Text_butLab");
+            ((GameObject)Resources.Load("uires/home/view_home")).transform.Find("Image_Exchange/Text_BeginMaoXian");
+            var msg = ((GameObject)Resources.Load("uires/msgcenter/msgcenternode")).transform;
+            foreach (var panel in new[] { "Msg_FriendYQ Text_Name1 Button_JuJue1 Button_TongYi1", "Msg_TongZhi Text_Name2 Text_V2",
+                "Msg_TeamYQ Text_Name3 Text_v3_1 Text_v3_2 Button_JuJue3 Button_TongYi3",
+                "Msg_ShouYi Text_Name4 Text_v4_1 Button_Gold4 Image_JinBi4 Image_XueZuan4 Text_price4 Text_GoldTxt4",
+                "Msg_ChuShou Text_v5 Canvas_hero5 Button_Gold5 Text_GoldTxt5 Image_JinBi5 Image_XueZuan5 Text_price5",
+                "Msg_ShouLi Image_Icon6 Text_count6 Text_Name6 Button_Gold6 Text_GoldTxt6" }.Select(p => p.Split(' ')))
+                foreach (var part in panel.Skip(1)) msg.Find(panel[0] + "/" + part);
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));
@@ -87,6 +100,16 @@ namespace Player
             if (a.GetBool("ptype")) { a.Play("next"); return 3; }
             a.Play(string.Empty);
             return 2;
+        }
+
+        // the new player's intro (View_NewPlayer's xinshou): its event 1 soon opens the main page under it, the welcome is typed
+        // over it, and its end (0) ten seconds later ends it
+        static int IntroClip(Animator a, string state)
+        {
+            if (state == "end") return 0;
+            a.Play("end");
+            a.speed = 0.05f;
+            return 1;
         }
 
         /// <summary>Runs one command; returns what it prints, or null for quit.</summary>

@@ -57,6 +57,8 @@ public class ModelFormat : MonoBehaviour {
         ServerData.instance.addDataDecoding("6002", new _6002_6004 ());
         ServerData.instance.addDataDecoding("6003", new _6003 ()); /*_FriendAsk  -1 */
         ServerData.instance.addDataDecoding("6004", new _6002_6004 ()); /*_FriendAccept  -1 */
+        ServerData.instance.addDataDecoding("2005", new _6002_6004 ());
+        ServerData.instance.addDataDecoding("2006", new _6002_6004 ());
 
         // 成就--7001,7002,7003
         ServerData.instance.addDataDecoding("7001", new _7001 ());

@@ -38,6 +38,8 @@ public class View_MsgCenter : ViewBase
         Core.addEvent("ServerData_6002", UpHeroList);
         Core.addEvent("ServerData_6004", UpHeroList);
         Core.addEvent("ServerData_1004", UpHeroList);
+        Core.addEvent("ServerData_2005", UpHeroList);
+        Core.addEvent("ServerData_2006", UpHeroList);
     }
     void removeServerEvent()
     {
@@ -45,6 +47,8 @@ public class View_MsgCenter : ViewBase
         Core.removeEvent("ServerData_6002", UpHeroList);
         Core.removeEvent("ServerData_6004", UpHeroList);
         Core.removeEvent("ServerData_1004", UpHeroList);
+        Core.removeEvent("ServerData_2005", UpHeroList);
+        Core.removeEvent("ServerData_2006", UpHeroList);
     }
 
     protected override void onOpen()

@@ -118,6 +118,7 @@ public class Main : MonoBehaviour
 
 
         #region 出来新手界面，去掉新手界面还要调用这几个方法
+        FrameCore.instance.openView<View_NewPlayer>();
         DeBugProject.SetID_BugLy(model.user.UserName);
         DeBugProject.Login_Tap(model.user.UserName, model.user.Gender);
         #endregion

@@ -63,7 +63,7 @@ public class _2003 : DataDecoding
     }
 }
 
-//同意/拒绝好友申请：移除该消息
+//同意/拒绝好友申请、组队邀请：移除该消息
 public class _6002_6004 : DataDecoding
 {
     public override void decode(JsonData data)
