@@ -48,9 +48,11 @@ namespace Tests
             Shows(game, "Text_title1 '熔岩洞窟'", "Image_Tip/Text '你必须在<color=#ff0000>废弃矿坑</color>击败三组敌人，才能在此冒险'", "Button_go [button disabled]");
             game.Run("click mazenode(Clone)[5]", "wait 1");
             Shows(game, "Text_value1 '800'", "Image_k2 [sprite 700003]");
-            game.Run("click Button_go", "wait 2");
+            game.Run("click Button_go", "wait 0.2");
             Assert.Equal("1", Sent(game, "9007"));
-            var screen = Shows(game, "Text_BeginMaoXian '幽暗森林冒险开始'", "Text_AreaName '幽暗森林'");
+            Shows(game, "Text_BeginMaoXian '幽暗森林冒险开始'");
+            game.Run("wait 2");
+            var screen = Shows(game, "Text_AreaName '幽暗森林'");
             Assert.DoesNotContain("View_Maze", screen);
             Assert.DoesNotContain("Canvas_node0", screen);
         }
