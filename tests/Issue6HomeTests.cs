@@ -208,6 +208,12 @@ namespace Tests
             }
             return home;
         }
+        // the page's own handler of an answer (other pages made by other tests stay out of it)
+        static void Answer(string code)
+        {
+            typeof(View_Main_Home).GetMethod("callback" + code, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(Home(), new object[] { null });
+        }
         static string Purse() { Engine.Step(1 / 30f); return Home().Text_Gold.text + " " + Home().Image_GoldBar.rectTransform.sizeDelta.x; }
 
         [Fact]
@@ -216,14 +222,14 @@ namespace Tests
             Home();
             Model.user.Capacity = 10;
             Model.user.Wallet = 8000;
-            FrameCore.instance.dispatchEvent("ServerData_1002");
+            Answer("1002");
             Assert.Equal("8000 33.5", Purse());
-            FrameCore.instance.dispatchEvent("ServerData_1003");
+            Answer("1003");
             Assert.Equal(new[] { "6000 25.125", "4500 18.84375" }, new[] { Purse(), Purse() });
             for (int i = 0; i < 40; i++) Purse();
             Assert.Equal("0 0", Purse());
             Model.user.Wallet = 20000;
-            FrameCore.instance.dispatchEvent("ServerData_1002");
+            Answer("1002");
             Assert.Equal("20000 67", Purse());
         }
 
@@ -236,7 +242,7 @@ namespace Tests
             foreach (var t in new[] { "150 02:30 92.25", "599 09:59 0.205", "-1 事件已满 123" }.Select(v => v.Split(' ')))
             {
                 Model.eventTime = int.Parse(t[0]);
-                FrameCore.instance.dispatchEvent("ServerData_9002");
+                Answer("9002");
                 Assert.Equal(t[1], home.Text_time.text);
                 Assert.Equal(float.Parse(t[2]), home.Image_timebar.rectTransform.sizeDelta.x, 3);
             }
