@@ -24,20 +24,12 @@ namespace Tests
             return Part(game, "Player").GetType("Player.GamePlayer").GetMethod("Find").Invoke(null, new object[] { path }) != null;
         }
 
-        // home page, then the bottom menu's first button; while that button is hidden (the menus' issue) its own call
+        // home page, then the bottom menu's first button
         static GameSession HeroPage(string uid = null)
         {
             var game = new GameSession();
             game.LoginReturning(uid);
-            if (game.Run("click Button_1").StartsWith("no object"))
-            {
-                var code = Part(game, "Game");
-                var core = code.GetType("wage.FrameCore").GetProperty("instance").GetValue(null);
-                var views = core.GetType().GetProperty("View").GetValue(core);
-                var main = views.GetType().GetMethod("getView").MakeGenericMethod(code.GetType("View_Main")).Invoke(views, null);
-                main.GetType().GetMethod("ChangeView").Invoke(main, new object[] { 0, true });
-            }
-            game.Run("wait 2");
+            game.Run("click Button_1", "wait 2");
             return game;
         }
 
