@@ -47,10 +47,17 @@ namespace Player
             Engine.AnimationRelay = typeof(AnimationEvent);
             Engine.AnimationRelayMethod = nameof(AnimationEvent.OnAnimationEnd);
             Engine.EditorParts.Add(typeof(MouseEvent));
-            // the training's end flash sends 1 at its end (TrainEffect: show the new hero)
-            Engine.ClipEventValue = (a, state) => a.gameObject.name == "traineffect3(Clone)" ? 1 : 0;
-            var clipEvents = Engine.ClipEventValue;
-            Engine.ClipEventValue = (a, state) => a.gameObject.name == "View_SMithForging(Clone)" ? ForgingClip(a, state) : clipEvents(a, state);
+            // the clips whose events carry a value the game reads
+            Engine.ClipEventValue = (a, state) =>
+            {
+                switch (a.gameObject.name)
+                {
+                    case "traineffect3(Clone)": return 1;   // the training's end flash: show the new hero
+                    case "View_SMithForging(Clone)": return ForgingClip(a, state);
+                    case "xinshou": return IntroClip(a, state);
+                    default: return 0;
+                }
+            };
             // the formation prefabs: the tags their drop targets carry, and the cooldown text inside its image
             foreach (var path in new[] { "UIRes/formation/View_Formation", "UIRes/formation/View_Formation1" })
             {
@@ -59,8 +66,6 @@ namespace Player
                 for (int i = 1; i <= 12; i++) prefab.Find("Canvas_Nodeback/NodeBack" + i + "/Image_yinzi").tag = "FromatNodeGroup";
             }
             ((GameObject)Resources.Load("UIRes/formation/View_Formation")).transform.Find("Image_Time/Text_Time");
-            var intro = Engine.ClipEventValue;
-            Engine.ClipEventValue = (a, state) => a.gameObject.name == "xinshou" ? IntroClip(a, state) : intro(a, state);
             // the tutorial's button holds its label, the home's adventure banner its text, and each of a message's six panels its own
             // texts, icons and buttons
             ((GameObject)Resources.Load("UIRes/NewPlayer/View_NewPlayer")).transform.Find("Button_but/Text_butLab");

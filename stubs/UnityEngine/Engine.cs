@@ -324,6 +324,14 @@ namespace UnityEngine
         }
         internal static void Enabled(Behaviour b) { }
 
+        // hidden: the animators under it stop, to start again when shown
+        internal static void Deactivated(GameObject go)
+        {
+            foreach (var o in Walk(go, true))
+                foreach (var c in o.components)
+                    if (c is Animator an) an.End();
+        }
+
         internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");

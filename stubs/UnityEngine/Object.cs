@@ -92,6 +92,7 @@ namespace UnityEngine
             if (_active == value) return;
             _active = value;
             if (value) Engine.Activated(this);
+            else Engine.Deactivated(this);
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -243,6 +244,7 @@ namespace UnityEngine
                 localScale = new Vector3(Div(worldScale.x, ps.x), Div(worldScale.y, ps.y), Div(worldScale.z, ps.z));
             }
             if (gameObject.activeInHierarchy) Engine.Activated(gameObject);
+            else Engine.Deactivated(gameObject);
         }
         static float Div(float a, float b) { return b == 0 ? a : a / b; }
 

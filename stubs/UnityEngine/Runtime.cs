@@ -310,23 +310,25 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         float t;
-        bool playing, begun;
+        bool playing, live;
         public string state { get; private set; } = string.Empty;
         public float speed = 1;
 
+        // shown: a placeholder's animator starts its default clip again, as an animator does when enabled
         internal void Begin()
         {
-            if (begun || !gameObject.placeholder) return;
-            begun = true;
-            Restart(state);
+            if (live) return;
+            live = true;
+            if (gameObject.placeholder) Restart(string.Empty);
         }
+        internal void End() { live = false; playing = false; }
         void Restart(string s) { state = s ?? string.Empty; t = 0; playing = true; }
-        public void Play(string stateName) { begun = true; Restart(stateName); }
+        public void Play(string stateName) { live = true; Restart(stateName); }
         // leaves the recorder's playback mode only: the states play on
         public void StopPlayback() { }
         public void Play(string stateName, int layer) { Play(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
-        public void SetTrigger(string name) { parameters[name] = true; begun = true; Restart(name); }
+        public void SetTrigger(string name) { parameters[name] = true; live = true; Restart(name); }
         public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
