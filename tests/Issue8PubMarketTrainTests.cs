@@ -157,7 +157,8 @@ namespace Tests
                 Assert.Equal("0 5 2 100001|100002|100003|100005|100006|100007|100008|100009",
                     Params(Sent(game, "5003").Last(), "ptype", "sortid", "pricetype", "job"));
                 game.Run("click Button_weapon", "wait 1");
-                Has(game.Screen(), "marketnode(Clone)[1]/Text_equipName \"战斧\"");
+                Has(game.Screen(), "marketnode(Clone)[1]/EquipNode/Text_equipName \"战斧\"");
+                Assert.Empty(Shown(game.Screen(), "marketnode", "Text_v7"));
                 game.Run("click Button_PaiXu", "click Toggle_18", "type InputField_1 3", "click Toggle_22", "click Button_sort3", "wait 0.2", "click Button_cha", "wait 1");
                 Assert.Equal("1 21 3 1 8|9|10|11", Params(Sent(game, "5003").Last(), "ptype", "sortid", "elv", "pricetype", "etype"));
             }

@@ -70,6 +70,12 @@ namespace Player
             // texts, icons and buttons
             ((GameObject)Resources.Load("UIRes/NewPlayer/View_NewPlayer")).transform.Find("Button_but/Text_butLab");
             ((GameObject)Resources.Load("uires/home/view_home")).transform.Find("Image_Exchange/Text_BeginMaoXian");
+            // a market row holds a hero's parts and an item's parts, one group shown at a time
+            var market = ((GameObject)Resources.Load("uires/market/marketnode")).transform;
+            foreach (var part in "Text_v1 Text_v2 Text_v3 Text_v4 Text_v5 Text_v6 Text_v7 Image_goldback Image_diam Text_price Canvas_hero".Split(' '))
+                market.Find("HeroNode/" + part);
+            foreach (var part in "Canvas_Equip Canvas_EquipMixture Image_goldback2 Image_diam2 Text_price2 Text_equipName".Split(' '))
+                market.Find("EquipNode/" + part);
             var msg = ((GameObject)Resources.Load("uires/msgcenter/msgcenternode")).transform;
             foreach (var panel in new[] { "Msg_FriendYQ Text_Name1 Button_JuJue1 Button_TongYi1", "Msg_TongZhi Text_Name2 Text_V2",
                 "Msg_TeamYQ Text_Name3 Text_v3_1 Text_v3_2 Button_JuJue3 Button_TongYi3",
