@@ -53,7 +53,7 @@ namespace Tests
                 game.Run("click Button_4", "wait 1");
                 Sees(game, "/view_train(Clone)/");
                 game.Run("click Button_5", "wait 1");
-                Sees(game, "/view_market(Clone)/Image_group/NodeList/marketnode(Clone)[1]/Text_price");
+                Sees(game, "/view_market(Clone)/Image_group/NodeList/marketnode(Clone)[1]/HeroNode/Text_price");
                 game.Run("click Button_3", "wait 1");
                 Assert.DoesNotContain("/view_market(Clone)/", Sees(game, "/view_home(Clone)/Button_gold"));
                 Assert.Equal(opens, codes.Select(t => Count(game, t)));

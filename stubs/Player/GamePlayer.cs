@@ -70,6 +70,8 @@ namespace Player
             // texts, icons and buttons
             ((GameObject)Resources.Load("UIRes/NewPlayer/View_NewPlayer")).transform.Find("Button_but/Text_butLab");
             ((GameObject)Resources.Load("uires/home/view_home")).transform.Find("Image_Exchange/Text_BeginMaoXian");
+            // the pub's free-recruit wait shows in its image
+            ((GameObject)Resources.Load("uires/pub/view_pub")).transform.Find("Image_Time/Text_Time");
             // a market row holds a hero's parts and an item's parts, one group shown at a time
             var market = ((GameObject)Resources.Load("uires/market/marketnode")).transform;
             foreach (var part in "Text_v1 Text_v2 Text_v3 Text_v4 Text_v5 Text_v6 Text_v7 Image_goldback Image_diam Text_price Canvas_hero".Split(' '))
