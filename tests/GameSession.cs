@@ -25,7 +25,7 @@ namespace Tests
         }
 
         readonly AssemblyLoadContext context;
-        readonly MethodInfo execute;
+        readonly MethodInfo execute, find;
         public readonly GameServer.Server Server;
         public readonly string DataDir;
         public readonly StringBuilder Log = new StringBuilder();
@@ -42,6 +42,7 @@ namespace Tests
             settings.GetType().GetField("DataDir").SetValue(settings, DataDir);
             settings.GetType().GetField("InputUID").SetValue(settings, inputUid);
             execute = gamePlayer.GetMethod("Execute");
+            find = gamePlayer.GetMethod("Find");
             gamePlayer.GetMethod("Start").Invoke(null, new[] { settings });
         }
 
@@ -59,6 +60,9 @@ namespace Tests
         }
 
         public string Screen() { return Run("screen"); }
+
+        /// <summary>Whether an active object ends with PATH, as click finds it (screen leaves out images with blank sprites).</summary>
+        public bool Shown(string path) { return find.Invoke(null, new object[] { path }) != null; }
 
         /// <summary>Calls the game's code in the game's own context as a caller in the game would, then runs one frame.
         /// path: a type of the game or of the Unity stand-in, then members ("FrameCore.instance.openView&lt;View_MazeInfo&gt;");

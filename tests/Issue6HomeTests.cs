@@ -164,14 +164,14 @@ namespace Tests
                 game.Run("wait 7");
                 Sees(game, "View_NewPlayer(Clone)/Button_but/Text_butLab \"继续\"", "Text_txt \"点");
                 Assert.Equal("1002", Last(game, "1005")["value"]);
-                Assert.Contains(new[] { "Arrow1", "Arrow2" }, a => game.Run("click " + a).StartsWith("nothing to click"));
+                Assert.Contains(new[] { "Arrow1", "Arrow2" }, game.Shown);
 
                 game.Run("click Button_MaoXian");
                 Assert.DoesNotContain("View_Maze(Clone)", Sees(game, "View_WaitSend(Clone)"));
                 game.Run("wait 2.5");
                 Assert.DoesNotContain("View_WaitSend(Clone)", Sees(game, "View_Maze(Clone)/Button_go", "Text_txt \"选择一个区域，然后点击出发。\""));
                 Assert.Equal("1003", Last(game, "1005")["value"]);
-                Assert.StartsWith("nothing to click", game.Run("click shouzhi"));
+                Assert.True(game.Shown("shouzhi"));
 
                 game.Run("click mazenode(Clone)[5]", "wait 0.5");
                 Assert.DoesNotContain("View_NewPlayer(Clone)", game.Screen());

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Loader;
 using UnityEngine;
 using Xunit;
 
@@ -11,18 +9,6 @@ namespace Tests
     public class Issue7HeroTests
     {
         const string Row = "heronode(Clone)";
-
-        static Assembly Part(GameSession game, string name)
-        {
-            var context = (AssemblyLoadContext)typeof(GameSession).GetField("context", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
-            return context.Assemblies.First(a => a.GetName().Name == name);
-        }
-
-        // an active object at PATH, as click finds it (screen leaves out the tag images' blank sprites)
-        static bool Shown(GameSession game, string path)
-        {
-            return Part(game, "Player").GetType("Player.GamePlayer").GetMethod("Find").Invoke(null, new object[] { path }) != null;
-        }
 
         // home page, then the bottom menu's first button
         static GameSession HeroPage(string uid = null)
@@ -55,7 +41,7 @@ namespace Tests
                 Assert.Equal(new[] { true, false, true, false, true, false, true, false, true, true, false, true, false },
                     new[] { "[2]/Image_zhuli", "[3]/Image_zhuli", "[5]/Image_RJTag", "[2]/Image_RJTag", "[3]/Image_chuzhan", "[4]/Image_chuzhan",
                         "[2]/Image_zhuangbei1", "[3]/Image_zhuangbei1", "[2]/Image_zhuangbei2", "[2]/Image_zhuangbei2", "[2]/Image_zhuangbei3",
-                        "[4]/Image_JDTBar", "[2]/Image_JDTBar" }.Select(p => Shown(game, Row + p)).ToArray());
+                        "[4]/Image_JDTBar", "[2]/Image_JDTBar" }.Select(p => game.Shown(Row + p)).ToArray());
 
                 game.Run("drag " + Row + "[5] " + Row + "[1]", "drag " + Row + "[5] " + Row + "[1]", "wait 1");
                 var next = Last(game, "4001");
@@ -105,7 +91,7 @@ namespace Tests
 
                 game.Run("click View_HeroInfo(Clone)/Toggle_zhuli", "wait 1");
                 Assert.Equal(new[] { "1", "0" }, new[] { Last(game, "4007")["id"], Last(game, "4007")["value"] });
-                Assert.False(Shown(game, Row + "[2]/Image_zhuli"));
+                Assert.False(game.Shown(Row + "[2]/Image_zhuli"));
             }
         }
 
@@ -127,7 +113,7 @@ namespace Tests
                 Assert.Contains("Button_QXCS [button]", screen);
                 Assert.Contains("Button_yizhuan [button disabled]", screen);
                 Assert.DoesNotContain("Button_CS [button]", screen);
-                Assert.True(Shown(game, Row + "[3]/Image_ZHTag"));
+                Assert.True(game.Shown(Row + "[3]/Image_ZHTag"));
 
                 game.Run("click Button_QXCS", "wait 1");
                 Assert.Equal(new[] { "2", "0" }, new[] { Last(game, "5002")["id"], Last(game, "5002")["ptype"] });
@@ -146,7 +132,7 @@ namespace Tests
                 var q = Last(game, "4101");
                 Assert.Equal(new[] { "2", "2", "300" }, new[] { q["id"], q["type"], q["price"] });
                 Assert.Contains("Button_QXDS [button]", game.Screen());
-                Assert.True(Shown(game, Row + "[3]/Image_RJTag"));
+                Assert.True(game.Shown(Row + "[3]/Image_RJTag"));
 
                 game.Run("click Button_QXDS", "wait 1");
                 Assert.Equal("2", Last(game, "4102")["id"]);

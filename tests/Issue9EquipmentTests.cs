@@ -26,9 +26,6 @@ namespace Tests
             return s;
         }
 
-        // "down" reaches a shown part (nothing handles it there) but not a hidden one
-        static bool Shown(GameSession g, string path) { return g.Run("down " + path).StartsWith("nothing"); }
-
         static GameServer.Received Last(GameSession g, string t) { return g.Server.Requests.Last(r => r.T == t); }
 
         static JObject Player(GameSession g) { return g.Server.PlayerOf(Last(g, "4")["uid"]); }
@@ -43,15 +40,15 @@ namespace Tests
                 var s = Screen(g, "click Button_Warehouse; wait 1", "equipmentnode(Clone)[1]/Image_EquipIcon [sprite 700001]",
                     "equipmentnode(Clone)[1]/Image_Count \"5\"", "Text_Count1 \"1\"", "Text_Count2 \"200\"", "Text_Count3 \"30\"");
                 Assert.Equal("4", Last(g, "8001")["type"]);
-                Assert.True(Shown(g, "Image_th1"));
-                Assert.False(Shown(g, "Image_th2"));
+                Assert.True(g.Shown("Image_th1"));
+                Assert.False(g.Shown("Image_th2"));
 
                 s = Screen(g, "click Button_WQ; wait 1", "equipmentnode(Clone)[2]/Image_EquipBack [sprite bg_ck9]");
                 Assert.Equal("1", Last(g, "8001")["type"]);
                 Assert.DoesNotContain("equipmentnode(Clone)[4]", s);
-                Assert.False(Shown(g, "Image_th1"));
-                Assert.True(Shown(g, "equipmentnode(Clone)[1]/Image_ZBTag") && Shown(g, "equipmentnode(Clone)[3]/Image_CSTag"));
-                Assert.False(Shown(g, "equipmentnode(Clone)[2]/Image_CSTag"));
+                Assert.False(g.Shown("Image_th1"));
+                Assert.True(g.Shown("equipmentnode(Clone)[1]/Image_ZBTag") && g.Shown("equipmentnode(Clone)[3]/Image_CSTag"));
+                Assert.False(g.Shown("equipmentnode(Clone)[2]/Image_CSTag"));
             }
         }
 
@@ -69,8 +66,8 @@ namespace Tests
 
                 Screen(g, "click View_EquipInfo(Clone)/close; click equipmentnode(Clone)[1]; wait 0.5",
                     "Text_EquipName \"铁剑\"", "Button_XiuLi [button disabled]", "Button_ChuShou [button]");
-                Assert.True(Shown(g, "View_EquipInfo(Clone)/EquipNode/Image_ZBTag"));
-                Assert.False(Shown(g, "View_EquipInfo(Clone)/Image_SHTag"));
+                Assert.True(g.Shown("View_EquipInfo(Clone)/EquipNode/Image_ZBTag"));
+                Assert.False(g.Shown("View_EquipInfo(Clone)/Image_SHTag"));
             }
         }
 
