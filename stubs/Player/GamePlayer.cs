@@ -58,33 +58,34 @@ namespace Player
                     default: return 0;
                 }
             };
-            // the formation prefabs: the tags their drop targets carry, and the cooldown text inside its image
+            // the formation prefabs: the tags their drop targets carry
             foreach (var path in new[] { "UIRes/formation/View_Formation", "UIRes/formation/View_Formation1" })
             {
                 var prefab = ((GameObject)Resources.Load(path)).transform;
                 prefab.Find("Image_delete").tag = "FormatNodeDelete";
                 for (int i = 1; i <= 12; i++) prefab.Find("Canvas_Nodeback/NodeBack" + i + "/Image_yinzi").tag = "FromatNodeGroup";
             }
-            ((GameObject)Resources.Load("UIRes/formation/View_Formation")).transform.Find("Image_Time/Text_Time");
-            // the tutorial's button holds its label, the home's adventure banner its text, and each of a message's six panels its own
-            // texts, icons and buttons
-            ((GameObject)Resources.Load("UIRes/NewPlayer/View_NewPlayer")).transform.Find("Button_but/Text_butLab");
-            ((GameObject)Resources.Load("uires/home/view_home")).transform.Find("Image_Exchange/Text_BeginMaoXian");
-            // the pub's free-recruit wait shows in its image
-            ((GameObject)Resources.Load("uires/pub/view_pub")).transform.Find("Image_Time/Text_Time");
-            // a market row holds a hero's parts and an item's parts, one group shown at a time
-            var market = ((GameObject)Resources.Load("uires/market/marketnode")).transform;
-            foreach (var part in "Text_v1 Text_v2 Text_v3 Text_v4 Text_v5 Text_v6 Text_v7 Image_goldback Image_diam Text_price Canvas_hero".Split(' '))
-                market.Find("HeroNode/" + part);
-            foreach (var part in "Canvas_Equip Canvas_EquipMixture Image_goldback2 Image_diam2 Text_price2 Text_equipName".Split(' '))
-                market.Find("EquipNode/" + part);
-            var msg = ((GameObject)Resources.Load("uires/msgcenter/msgcenternode")).transform;
-            foreach (var panel in new[] { "Msg_FriendYQ Text_Name1 Button_JuJue1 Button_TongYi1", "Msg_TongZhi Text_Name2 Text_V2",
-                "Msg_TeamYQ Text_Name3 Text_v3_1 Text_v3_2 Button_JuJue3 Button_TongYi3",
-                "Msg_ShouYi Text_Name4 Text_v4_1 Button_Gold4 Image_JinBi4 Image_XueZuan4 Text_price4 Text_GoldTxt4",
-                "Msg_ChuShou Text_v5 Canvas_hero5 Button_Gold5 Text_GoldTxt5 Image_JinBi5 Image_XueZuan5 Text_price5",
-                "Msg_ShouLi Image_Icon6 Text_count6 Text_Name6 Button_Gold6 Text_GoldTxt6" }.Select(p => p.Split(' ')))
-                foreach (var part in panel.Skip(1)) msg.Find(panel[0] + "/" + part);
+            // parts the editor nested in a group of the prefab, hidden and shown with it: "prefab group part part ..."
+            // (the paths as the game loads them: views by their uiPath, pages and nodes lower-cased by ResourceManager)
+            foreach (var nest in new[] {
+                "UIRes/formation/View_Formation Image_Time Text_Time",      // the fight's cooldown text
+                "UIRes/NewPlayer/View_NewPlayer Button_but Text_butLab",    // the tutorial's button label
+                "uires/home/view_home Image_Exchange Text_BeginMaoXian",    // the home's adventure banner
+                "uires/pub/view_pub Image_Time Text_Time",                  // the pub's free-recruit wait
+                // a market row: a hero's parts and an item's parts, one group shown at a time
+                "uires/market/marketnode HeroNode Text_v1 Text_v2 Text_v3 Text_v4 Text_v5 Text_v6 Text_v7 Image_goldback Image_diam Text_price Canvas_hero",
+                "uires/market/marketnode EquipNode Canvas_Equip Canvas_EquipMixture Image_goldback2 Image_diam2 Text_price2 Text_equipName",
+                // a message: each of its six panels with its own texts, icons and buttons
+                "uires/msgcenter/msgcenternode Msg_FriendYQ Text_Name1 Button_JuJue1 Button_TongYi1",
+                "uires/msgcenter/msgcenternode Msg_TongZhi Text_Name2 Text_V2",
+                "uires/msgcenter/msgcenternode Msg_TeamYQ Text_Name3 Text_v3_1 Text_v3_2 Button_JuJue3 Button_TongYi3",
+                "uires/msgcenter/msgcenternode Msg_ShouYi Text_Name4 Text_v4_1 Button_Gold4 Image_JinBi4 Image_XueZuan4 Text_price4 Text_GoldTxt4",
+                "uires/msgcenter/msgcenternode Msg_ChuShou Text_v5 Canvas_hero5 Button_Gold5 Text_GoldTxt5 Image_JinBi5 Image_XueZuan5 Text_price5",
+                "uires/msgcenter/msgcenternode Msg_ShouLi Image_Icon6 Text_count6 Text_Name6 Button_Gold6 Text_GoldTxt6" }.Select(n => n.Split(' ')))
+            {
+                var prefab = ((GameObject)Resources.Load(nest[0])).transform;
+                foreach (var part in nest.Skip(2)) prefab.Find(nest[1] + "/" + part);
+            }
 
             Engine.RegisterScene("Logo", root => Engine.AddEditorComponent<ShowLogoScene>(root));
             Engine.RegisterScene("Loading", root => Engine.AddEditorComponent<LoadScene>(root));

@@ -322,8 +322,6 @@ namespace UnityEngine
                     else if (c is Animator an) an.Begin();
                 }
         }
-        internal static void Enabled(Behaviour b) { }
-
         // hidden: the animators under it stop, to start again when shown
         internal static void Deactivated(GameObject go)
         {

@@ -183,13 +183,8 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool _enabled = true;
-        public bool enabled
-        {
-            get { return _enabled; }
-            set { if (_enabled != value) { _enabled = value; if (value) Engine.Enabled(this); } }
-        }
-        public bool isActiveAndEnabled { get { return _enabled && gameObject != null && gameObject.activeInHierarchy; } }
+        public bool enabled { get; set; } = true;
+        public bool isActiveAndEnabled { get { return enabled && gameObject != null && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
