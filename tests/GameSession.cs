@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -22,6 +23,21 @@ namespace Tests
                 if (shared == null) { shared = new GameServer.Server(); shared.Start(0); }
                 return shared;
             }
+        }
+
+        /// <summary>A server stand-in whose sample player is changed first.</summary>
+        public static GameServer.Server ServerWith(Action<JObject> change)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (var f in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(GameSession).Assembly.Location), "data")))
+                File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+            var p = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.json")));
+            change(p);
+            File.WriteAllText(Path.Combine(dir, "player.json"), p.ToString());
+            var s = new GameServer.Server(dir);
+            s.Start(0);
+            return s;
         }
 
         readonly AssemblyLoadContext context;

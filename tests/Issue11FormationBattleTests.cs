@@ -15,21 +15,6 @@ namespace Tests
     // bonus, open cells, damage texts. The playback order and the second mode's groups are in BattleTests.
     public class Issue11FormationBattleTests : IDisposable
     {
-        // a server stand-in whose sample player is changed first
-        static GameServer.Server ServerWith(Action<JObject> change)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "fight-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            foreach (var f in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(GameSession).Assembly.Location), "data")))
-                File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
-            var p = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.json")));
-            change(p);
-            File.WriteAllText(Path.Combine(dir, "player.json"), p.ToString());
-            var s = new GameServer.Server(dir);
-            s.Start(0);
-            return s;
-        }
-
         static Dictionary<string, int> Sent(GameSession game, string t)
         {
             return JObject.Parse(game.Server.Requests.Last(r => r.T == t)["data"]).Properties().ToDictionary(p => p.Name, p => (int)p.Value);
@@ -79,7 +64,7 @@ namespace Tests
         [Fact]
         public void MazeFightShowsTheEnemyGetsReadyFightsAndAfterALossCoolsDown()
         {
-            var server = ServerWith(p =>
+            var server = GameSession.ServerWith(p =>
             {
                 p["Events"][1]["_End"] = 102;
                 p["Areas"][1]["WinCount"] = 3;

@@ -104,6 +104,16 @@ namespace Tests
         }
 
         [Fact]
+        public void GivingUpAnEventOfAFullStripStartsItsTimerAgain()
+        {
+            using var game = Home(1);
+            Shows(game, "view_home(Clone)/Text_time '事件已满'");
+            game.Run("click FangQi", "wait 1", "click dungeoneventnode(Clone)[3]", "wait 2", "click FangQi", "wait 1");
+            Assert.Equal("64", Sent(game, "9005"));
+            Assert.Matches("view_home\\(Clone\\)/Text_time \"0[45]:[0-5][0-9]\"", game.Screen());
+        }
+
+        [Fact]
         public void AnAdventurerShowsTheHeroAndPriceAndIsRecruitedOrLeft()
         {
             using (var game = Home(6))

@@ -53,6 +53,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ARewardWithoutAMessageHidesThePreviousRewardsMessage()
+        {
+            using (var g = Home())
+            {
+                Screen(g, "click dungeoneventnode(Clone)[1]; wait 2; click TongYi; wait 1", "Alert_Reward(Clone)/titles \"获得物品\"", "Text_Msg \"你花100金币买下了3块铁矿石。\"");
+                var s = Screen(g, "click Alert_Reward(Clone)/close; click ShangRen(Clone)/close; wait 1; click dungeoneventnode(Clone)[2]; wait 2; click okBut; wait 1",
+                    "rewardnode(Clone)/Text_Count \"200\"");
+                Assert.DoesNotContain("买下了", s);
+            }
+        }
+
+        [Fact]
         public void ALeaderSkillUnlockedByATechLevelIsShown()
         {
             using (var g = Home())

@@ -1,6 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using LitJson;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -83,16 +83,7 @@ namespace Tests
         public void HomeEventStripCountsDownAsksAgainOpensEventsAndShowsTheAdventureBanner()
         {
             // the sample player with five events, the next one 3 s away
-            string dir = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            foreach (var f in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(typeof(GameServer.Server).Assembly.Location), "data")))
-                File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
-            var p = JObject.Parse(File.ReadAllText(Path.Combine(dir, "player.json")));
-            p["Events"] = new JArray(p["Events"].Take(5));
-            p["EventTime"] = 3;
-            File.WriteAllText(Path.Combine(dir, "player.json"), p.ToString());
-            var server = new GameServer.Server(dir);
-            server.Start(0);
+            var server = GameSession.ServerWith(p => { p["Events"] = new JArray(p["Events"].Take(5)); p["EventTime"] = 3; });
             using (var game = new GameSession(server: server))
             {
                 game.LoginReturning();
@@ -150,6 +141,31 @@ namespace Tests
                 Assert.Equal(new[] { "41", "42", "43" }, new[] { Last(game, "6002")["id"], Last(game, "2006")["id"], Last(game, "1004")["id"] });
                 Sees(game, "Msg_ShouYi/Button_Gold4 [button disabled]", "Msg_ShouYi/Text_GoldTxt4 \"已领取\"");
             }
+        }
+
+        [Fact]
+        public void ADragToTheBottomOfFortyMessagesLoadsFiveMoreOnly()
+        {
+            var server = GameSession.ServerWith(p =>
+            {
+                var list = (JArray)p["Messages"];
+                for (int i = 0; i < 32; i++) { var m = (JObject)list.Last.DeepClone(); m["Id"] = 1000 + i; m["Data1"] = "n" + i; list.Add(m); }
+            });
+            using (var game = new GameSession(server: server))
+            {
+                game.LoginReturning();
+                game.Run("click Button_MesCenter", "wait 1");
+                for (int i = 0; i < 20 && Count(game, "2003") == 1; i++)
+                {
+                    // from the lowest row shown to the highest (newest first: row j shows "n" + (31 - j))
+                    var rows = Regex.Matches(game.Screen(), "(msgcenternode\\(Clone\\)\\[\\d\\])/Msg_TongZhi/Text_Name2 \"n(\\d+)\"")
+                        .OrderBy(m => int.Parse(m.Groups[2].Value)).Select(m => m.Groups[1].Value).ToList();
+                    game.Run("drag " + rows.First() + " " + rows.Last(), "wait 0.1");
+                }
+                game.Run("wait 3");
+                Assert.Equal(new[] { "0 30", "30 5" }, server.Requests.Where(r => r.T == "2003").Select(r => r["skip"] + " " + r["take"]));
+            }
+            server.Stop();
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace Player
                 "UIRes/NewPlayer/View_NewPlayer Button_but Text_butLab",    // the tutorial's button label
                 "uires/home/view_home Image_Exchange Text_BeginMaoXian",    // the home's adventure banner
                 "uires/pub/view_pub Image_Time Text_Time",                  // the pub's free-recruit wait
+                "Public/Alerts/Alert_Reward Image_TxtBack Text_Msg",        // the reward popup's message
                 // a market row: a hero's parts and an item's parts, one group shown at a time
                 "uires/market/marketnode HeroNode Text_v1 Text_v2 Text_v3 Text_v4 Text_v5 Text_v6 Text_v7 Image_goldback Image_diam Text_price Canvas_hero",
                 "uires/market/marketnode EquipNode Canvas_Equip Canvas_EquipMixture Image_goldback2 Image_diam2 Text_price2 Text_equipName",

@@ -52,14 +52,14 @@ public class _9004 : DataDecoding
     }
 }
 
-//放弃事件：移出事件列表
+//放弃事件：移出事件列表，刷新事件列表
 public class _9005 : DataDecoding
 {
     public override void decode(JsonData data)
     {
         int id = getInt(data, "Id");
         model.advenEventList.RemoveAll(i => i.Id == id);
-        FrameCore.instance.dispatchEvent("ServerData_9002");
+        FrameCore.instance.call("9002");
     }
 }
 

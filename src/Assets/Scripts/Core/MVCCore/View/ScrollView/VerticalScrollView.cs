@@ -87,7 +87,7 @@ public class VerticalScrollView : MonoBehaviour
 
         if (dataCount > 0)
         {
-            poy = (dv - 1) / dataCount;
+            poy = (dv - 1) / (float)dataCount;
         }
 
         this.NodeList.GetComponent<RectTransform>().sizeDelta = new Vector2(groupw, grouph);
