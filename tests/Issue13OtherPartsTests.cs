@@ -202,6 +202,48 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedConfigOrBundleDownloadIsReportedAndSavesNothing()
+        {
+            // a file server that has the server's bundle list and none of its bundles
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var files = new HttpListener();
+            files.Prefixes.Add(url);
+            files.Start();
+            byte[] list = new System.Net.Http.HttpClient().GetByteArrayAsync(GameSession.SharedServer.Url + "assetbundleconfig.txt").Result;
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var c = files.GetContext();
+                        if (c.Request.Url.AbsolutePath == "/assetbundleconfig.txt") c.Response.OutputStream.Write(list, 0, list.Length);
+                        else c.Response.StatusCode = 404;
+                        c.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            using (var g = Home())
+            {
+                var finished = new List<bool>();
+                Action<bool, int> finish = (done, progress) => { if (progress == 100) finished.Add(done); };
+                g.Call("UIRoot.instance.StartCoroutine", g.Call("ResourceManager.loadServerConfig", url + "missing", finish));
+                g.Run("wait 1");
+                Assert.Equal(new[] { false }, finished);
+                g.Call("UIRoot.instance.StartCoroutine", g.Call("ResourceManager.loadServerConfig", url.TrimEnd('/'), finish));
+                g.Run("wait 1");
+                Assert.Equal(new[] { false, false }, finished);
+                Assert.False(File.Exists(Path.Combine(g.DataDir, "uires_hero")));
+                Assert.False(File.Exists(Path.Combine(g.DataDir, "assetbundleconfig")));
+            }
+            files.Stop();
+        }
+
+        [Fact]
         public void SocketSendsANodeToTheListenerAndReadsOneBack()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

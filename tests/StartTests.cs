@@ -102,6 +102,22 @@ namespace Tests
         }
 
         [Fact]
+        public void CreateWaitsWhenItsSkeletonFailsToDownload()
+        {
+            using (var game = new GameSession())
+            {
+                game.Run("wait 3");
+                game.Call("Common.resUrl", game.Server.Url + "missing/");
+                game.Run("type serverURL " + game.Server.Url + "Service/main.ashx", "click toggle",
+                    "type username " + Uid(), "click LoginBut", "wait 4");
+                var screen = game.Screen();
+                Assert.Contains("Create/CreatePlayer [button]", screen);
+                Assert.True(game.Shown("Text_wait"));
+                Assert.DoesNotContain("[armature", screen);
+            }
+        }
+
+        [Fact]
         public void MainLoadsTheSkeletonsAndShowsTheMenus()
         {
             using (var game = new GameSession())
@@ -121,6 +137,24 @@ namespace Tests
                 Assert.Equal("主城测试", (string)user["UserName"]);
                 Assert.Contains("View_MenuTop(Clone)/Text_gold \"" + (int)user["Gold"] + "\"", screen);
                 Assert.Contains("View_MenuBottom(Clone)", screen);
+            }
+        }
+
+        [Fact]
+        public void MainStopsLoadingWhenASkeletonFailsToDownload()
+        {
+            using (var game = new GameSession())
+            {
+                // the skeletons are asked for at an address that has none, once the session is checked
+                var core = game.Call("FrameCore.instance");
+                var resUrl = core.GetType().Assembly.GetType("Common").GetField("resUrl");
+                Action<object> missing = e => resUrl.SetValue(null, game.Server.Url + "missing/");
+                game.CallOn(core, "addEvent", "ServerData_9999",
+                    Delegate.CreateDelegate(typeof(Action<>).MakeGenericType(core.GetType().Assembly.GetType("FrameEvent")), missing.Target, missing.Method));
+                game.LoginNew();
+                var screen = game.Run("wait 3", "screen");
+                Assert.Contains("Canvas_LoadBone/Text_jindu \"加载配置文件中...", screen);
+                Assert.DoesNotContain("View_MenuBottom(Clone)", screen);
             }
         }
 

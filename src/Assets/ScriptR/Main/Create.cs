@@ -82,7 +82,7 @@ public class Create : MonoBehaviour
         }
         else
         {
-            yield return 0;
+            yield break;
         }
         www = new WWW(Common.resUrl + "BoneRes/" + boneapi.ProjectName + "/" + boneapi.texName + ".json");
         yield return www;
@@ -92,7 +92,7 @@ public class Create : MonoBehaviour
         }
         else
         {
-            yield return 0;
+            yield break;
         }
         www = new WWW(Common.resUrl + "BoneRes/" + boneapi.ProjectName + "/" + boneapi.texName + ".png");
         yield return www;
@@ -103,7 +103,7 @@ public class Create : MonoBehaviour
         }
         else
         {
-            yield return 0;
+            yield break;
         }
         UnityFactory.factory.setBoneAssets(skeNameAssets, texNameText, Image, boneapi.ProjectName);
         BoneComplete();

@@ -45,6 +45,7 @@ public class Login : MonoBehaviour
         else
         {
             Common.uid = username.text;
+            isSend = true;
             StartCoroutine(LoginService(username.text));
         }
     }
@@ -85,13 +86,14 @@ public class Login : MonoBehaviour
         if (ser.error != null)
         {
             error.text = "*" + ser.error;
+            isSend = false;
             yield break;
         }
         JsonData obj = JsonMapper.ToObject(ser.text);
         if (int.Parse(obj["ret"].ToString()) == 0)
         {
             System.Random rd = new System.Random();
-            int r = rd.Next(1000000);
+            int r = rd.Next(1, 1000000);
             while (r.ToString().Length != 7)
             {
                 r *= 10;

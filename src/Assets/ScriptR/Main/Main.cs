@@ -79,7 +79,7 @@ public class Main : MonoBehaviour
             else
             {
                 FrameCore.instance.Msg.addMsg("BoneRes / " + boneapi.ProjectName + " / " + boneapi.skeName + ".json出错");
-                yield return 0;
+                yield break;
             }
             www = new WWW(Common.resUrl + "BoneRes/" + boneapi.ProjectName + "/" + boneapi.texName + ".json");
             yield return www;
@@ -90,7 +90,7 @@ public class Main : MonoBehaviour
             else
             {
                 FrameCore.instance.Msg.addMsg("BoneRes/" + boneapi.ProjectName + "/ " + boneapi.texName + ".json出错");
-                yield return 0;
+                yield break;
             }
             www = new WWW(Common.resUrl + "BoneRes/" + boneapi.ProjectName + "/" + boneapi.texName + ".png");
             yield return www;
@@ -102,7 +102,7 @@ public class Main : MonoBehaviour
             else
             {
                 FrameCore.instance.Msg.addMsg("BoneRes/" + boneapi.ProjectName + "/" + boneapi.texName + ".png出错");
-                yield return 0;
+                yield break;
             }
             UnityFactory.factory.setBoneAssets(skeNameAssets, texNameText, Image, boneapi.ProjectName);
         }

@@ -164,6 +164,10 @@ public class Unit
         {
             size.x = maxW;
         }
+        else
+        {
+            size.x = wValue;
+        }
         txt.GetComponent<RectTransform>().sizeDelta = size;
         txt.text = value;
     }

@@ -38,13 +38,23 @@ public class SocketManager : MonoBehaviour
 
     private void ReceiveMsg()
     {
-        byte[] buffer = new byte[1024];
-		client.Receive (buffer);
-        MemoryStream ms = new MemoryStream();
-        ms.Write(buffer, 0, buffer.Length);
-        ms.Flush();
-        ms.Position = 0;
-        SocketNode data = bf.Deserialize(ms) as SocketNode ;
+        //从连接中逐条读取，直到连接断开
+        NetworkStream ns = new NetworkStream(client);
+        try
+        {
+            while (true)
+            {
+                SocketNode data = bf.Deserialize(ns) as SocketNode ;
+            }
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    void OnDestroy()
+    {
+        if (client != null) client.Close();
     }
 
     public void Send(string value)

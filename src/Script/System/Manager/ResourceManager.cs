@@ -29,14 +29,17 @@ public class ResourceManager
     {
         serverurl = url;
         WWW www = new WWW(serverurl + "/" + configfilename + extensionname);
-        if (www.error != null)
-        {
-            showlog("error:" + www.error);
-        }
         while (!www.isDone)
         {
             if (Finish != null) Finish(false, Convert.ToInt32(www.progress * 100));
             yield return 1;
+        }
+        if (www.error != null)
+        {
+            showlog("error:" + www.error);
+            www.Dispose();
+            if (Finish != null) Finish(false, 100);
+            yield break;
         }
         if (www.isDone)
         {
@@ -55,30 +58,37 @@ public class ResourceManager
             }
 
             //配置文件对比
-            contrast(serverinfo, resinfo, localinfo, www.text);
+            contrast(serverinfo, resinfo, localinfo);
 
             //加载缺少配置中的assetbundle文件
+            bool complete = true;
             foreach (var item in updatelist)
             {
                 WWW wwwAsset = new WWW(serverurl + "/" + item.name + extensionname);
-                if (wwwAsset.error != null)
-                {
-                    showlog("error:" + wwwAsset.error);
-                }
                 while (!wwwAsset.isDone)
                 {
                     if (Finish != null) Finish(false, Convert.ToInt32(wwwAsset.progress * 100));
                     yield return 1;
                 }
-                if (wwwAsset.isDone)
+                if (wwwAsset.error != null)
+                {
+                    showlog("error:" + wwwAsset.error);
+                    complete = false;
+                }
+                else
                 {
                     SaveAssets(savepath, item.name, wwwAsset.bytes);
                 }
                 wwwAsset.Dispose();
             }
 
+            //全部下载完成后才保存新的config
+            if (complete && updatelist.Count > 0)
+            {
+                savenewconfigfilename(serverinfo, www.text);
+            }
             www.Dispose();
-            if (Finish != null) Finish(true, 100);
+            if (Finish != null) Finish(complete, 100);
         }
     }
 
@@ -88,29 +98,18 @@ public class ResourceManager
     /// <param name="serverinfo">服务器的assetbundleconfig</param>
     /// <param name="resinfo">本地resources中的assetbundleconfig</param>
     /// <param name="localinfo">本地保存的config</param>
-    /// <param name="savetext">保存config的内容</param>
-    static void contrast(ResourcesInfo serverinfo, ResourcesInfo resinfo, ResourcesInfo localinfo, string savetext)
+    static void contrast(ResourcesInfo serverinfo, ResourcesInfo resinfo, ResourcesInfo localinfo)
     {
         //本地没有更新保存版本的情况
         if (localinfo == null)
         {
             patchlist = patchABInfo(serverinfo, resinfo);
             updatelist = patchlist;
-
-            if (updatelist.Count > 0)
-            {
-                savenewconfigfilename(serverinfo, savetext);
-            }
         }
         else
         {
             patchlist = patchABInfo(serverinfo, resinfo);
             updatelist = patchABInfo(serverinfo, localinfo);
-
-            if (updatelist.Count > 0)
-            {
-                savenewconfigfilename(serverinfo, savetext);
-            }
         }
     }
 
@@ -189,6 +188,7 @@ public class ResourceManager
         if (www.error != null)
         {
             showlog("error:" + www.error);
+            www.Dispose();
             if (Finish != null) Finish(false, 100);
         }
         else
@@ -205,8 +205,13 @@ public class ResourceManager
     {
         //流
         Stream myStream = null;
-        //缓存文件
+        //缓存文件，只写在缓存目录内
         FileInfo fi = new FileInfo(path + "/" + name);
+        if (!fi.FullName.StartsWith(Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar))
+        {
+            showlog("error:" + name);
+            return;
+        }
         //如果存在则删除文件
         if (fi.Exists)
         {
@@ -283,7 +288,7 @@ public class ResourceManager
             string abpath = getPatch(name);
             if (abpath != null)
             {
-                WWW www = new WWW(abpath);
+                WWW www = new WWW("file://" + abpath);
 
                 yield return www;
                     
@@ -357,7 +362,12 @@ public class ResourceManager
         name = name.ToLower();
         if (assetlist.ContainsKey(name))
         {
-            Resources.UnloadAsset(assetlist[name]);
+            //预制体不能用UnloadAsset卸载，只去掉引用
+            if (!(assetlist[name] is GameObject))
+            {
+                Resources.UnloadAsset(assetlist[name]);
+            }
+            assetlist.Remove(name);
         }
     }
 
