@@ -161,6 +161,10 @@ namespace Tests
                 Assert.Empty(Shown(game.Screen(), "marketnode", "Text_v7"));
                 game.Run("click Button_PaiXu", "click Toggle_18", "type InputField_1 3", "click Toggle_22", "click Button_sort3", "wait 0.2", "click Button_cha", "wait 1");
                 Assert.Equal("1 21 3 1 8|9|10|11", Params(Sent(game, "5003").Last(), "ptype", "sortid", "elv", "pricetype", "etype"));
+                // an empty level asks for any level and closes the dialog
+                game.Run("click Button_PaiXu", "type InputField_1 \"\"", "click Button_cha", "wait 1");
+                Assert.Equal("0", Sent(game, "5003").Last()["elv"]);
+                Assert.False(game.Shown("View_EquipSort(Clone)/Button_cha"));
             }
         }
 
@@ -180,6 +184,33 @@ namespace Tests
                 game.Run("click Button_buy", "wait 1");
                 Has(game.Screen(), "Text_gold \"3900\"");
                 Assert.Equal(new[] { "1", "3" }, Sent(game, "5004").Select(r => r["id"]));
+            }
+        }
+
+        [Fact]
+        public void MarketInfoOfAnItemAfterTheLastPurchaseOfTheDayDoesNotBuy()
+        {
+            using (var game = Open("Button_5", out _))
+            {
+                game.Run("click Button_weapon", "wait 1", "click marketnode(Clone)[1]", "wait 1", "click View_MarketInfo_Equip(Clone)/close");
+                // the day's purchases are used up, as an answer's User would say
+                game.Call("FrameCore.instance.Model.getModel<ModelData>.user.PayCount", 0);
+                game.Run("click marketnode(Clone)[1]", "wait 1");
+                Has(game.Screen(), "View_MarketInfo_Equip(Clone)/Text_btnprice \"300无法招募\"");
+                game.Run("click Button_buy", "wait 1");
+                Assert.Empty(Sent(game, "5004"));
+            }
+        }
+
+        [Fact]
+        public void TrainingReopenedOnTheHiredTutorsTabAsksForTutorsWhenItHasNone()
+        {
+            using (var game = new GameSession(server: GameSession.ServerWith(p => p["Tutors"] = new Newtonsoft.Json.Linq.JArray())))
+            {
+                game.LoginReturning();
+                game.Run("click Button_4", "wait 1", "click Canvas_TrainHero1", "wait 1", "click Toggle_btn2", "wait 1",
+                    "click View_TrainHero(Clone)/Button_close", "click Canvas_TrainHero1", "wait 1");
+                Assert.Equal(2, game.Server.Requests.Count(r => r.T == "4103"));
             }
         }
 

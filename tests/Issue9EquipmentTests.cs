@@ -234,7 +234,7 @@ namespace Tests
 
             Assert.Equal(new[] { new Color(0.8f, 0.8f, 0.8f), new Color(1f, 0.5f, 0f), Color.white },
                 new[] { 1, 6, 9 }.Select(EquipTools.getEquipColor));
-            Assert.Equal("#ffffff #CCCCCC #4DFF4D #3380FF #cc33ff #ff8000",
+            Assert.Equal("#CCCCCC #ffffff #4DFF4D #3380FF #cc33ff #ff8000",
                 string.Join(" ", Enumerable.Range(1, 6).Select(EquipTools.getEquipColor2)));
         }
 

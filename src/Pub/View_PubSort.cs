@@ -173,9 +173,9 @@ public class View_PubSort : ViewBase
     private void chaclick()
     {
         model.indexSort.skill = InputField_1.text;
-        model.indexSort.power = InputField_2.text == string.Empty ? 0 : System.Convert.ToInt32(InputField_2.text);
-        model.indexSort.will = InputField_3.text == string.Empty ? 0 : System.Convert.ToInt32(InputField_3.text);
-        model.indexSort.keen = InputField_4.text == string.Empty ? 0 : System.Convert.ToInt32(InputField_4.text);
+        model.indexSort.power = int.TryParse(InputField_2.text, out int power) ? power : 0;
+        model.indexSort.will = int.TryParse(InputField_3.text, out int will) ? will : 0;
+        model.indexSort.keen = int.TryParse(InputField_4.text, out int keen) ? keen : 0;
 
         string job = string.Empty;
         if (Toggle_1.isOn)

@@ -269,7 +269,7 @@ public class EquipTools
         string cai = "#ffffff";
         switch (value)
         {
-            case 2:
+            case 1:
                 cai = "#CCCCCC";
                 break;
             case 3:

@@ -86,6 +86,7 @@ public class PubNode : VerticalScrollNode, IPointerClickHandler
     {
         if (vo == null)
         {
+            this.vo = null;
             gameObject.SetActive(false);
             return;
         }

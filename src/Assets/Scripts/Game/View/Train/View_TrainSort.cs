@@ -97,9 +97,9 @@ public class View_TrainSort : ViewBase
     void chaclick()
     {
         model.skill = InputField_1.text;
-        model.power = InputField_2.text==string.Empty?0:Convert.ToInt32(InputField_2.text);
-        model.will = InputField_3.text == string.Empty ? 0 : Convert.ToInt32(InputField_3.text);
-        model.keen = InputField_4.text == string.Empty ? 0 : Convert.ToInt32(InputField_4.text);
+        model.power = int.TryParse(InputField_2.text, out int power) ? power : 0;
+        model.will = int.TryParse(InputField_3.text, out int will) ? will : 0;
+        model.keen = int.TryParse(InputField_4.text, out int keen) ? keen : 0;
         string 职业 = string.Empty;
         if (Toggle_1.isOn)
         {

@@ -218,7 +218,7 @@ public class View_TrainHero : ViewBase
         setToggleIndex(modeltrain.tutorType);
 
         
-        if (model.heroList.Count == 0)
+        if ((modeltrain.tutorType == 1 ? model.heroList.Count : model.trainherolist.Count) == 0)
         {
             getNewData(false);
         }

@@ -100,6 +100,7 @@ public class MarketNode : VerticalScrollNode, IPointerClickHandler
     {
         if (vo == null)
         {
+            this.vo = null;
             this.gameObject.SetActive(false);
         }
         else

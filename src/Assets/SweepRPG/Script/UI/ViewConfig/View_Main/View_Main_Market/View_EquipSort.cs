@@ -107,7 +107,7 @@ public class View_EquipSort : ViewBase
 
     private void chaclick()
     {
-        model.elv = int.Parse(InputField_1.text);
+        model.elv = int.TryParse(InputField_1.text, out int elv) ? elv : 0;
         if (Toggle_21.isOn && Toggle_22.isOn)
             model.pricetype = 0;
         else if (Toggle_21.isOn)

@@ -56,6 +56,7 @@ public class View_MarketInfo_Equip : ViewBase
     {
         if (this.model.MarketNodeVO != null)
         {
+            CanBuy = false;
             if (model.user.PayCount <= 0)
             {
                 Image_Tip.gameObject.SetActive(true);
