@@ -203,6 +203,18 @@ namespace Tests
         }
 
         [Fact]
+        public void TheMarketLeftForTrainingNoLongerAnswersTheTutorFilter()
+        {
+            using (var game = Open("Button_5", out _))
+            {
+                game.Run("click Button_4", "wait 1", "click Canvas_TrainHero1", "wait 1", "click Toggle_btn2", "wait 1",
+                    "click Button_PaiXu", "click Toggle_12", "wait 0.2", "click Button_cha", "wait 1");
+                Assert.Equal(2, Sent(game, "4103").Count);
+                Assert.Single(Sent(game, "5003"));
+            }
+        }
+
+        [Fact]
         public void TrainingReopenedOnTheHiredTutorsTabAsksForTutorsWhenItHasNone()
         {
             using (var game = new GameSession(server: GameSession.ServerWith(p => p["Tutors"] = new Newtonsoft.Json.Linq.JArray())))

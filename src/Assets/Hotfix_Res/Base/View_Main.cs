@@ -35,6 +35,7 @@ public class View_Main:ViewBase
     }
 
 	protected override void onOpen() {
+		index = 2;
 		showPage ();
 		this.ChangeViewState (2,true);
         this.content.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,0);
@@ -62,6 +63,7 @@ public class View_Main:ViewBase
 			home.gameObject.SetActive (min<=2 && 2<=max);
 			train.gameObject.SetActive (min<=3 && 3<=max);
 			market.gameObject.SetActive (min<=4 && 4<=max);
+			this.ChangeViewState (this.index,false);
 			this.index = index;
         this.ChangeViewState (this.index,true);
         var move = (index - 2) * -360;
@@ -70,6 +72,7 @@ public class View_Main:ViewBase
                 DOTween.To (() => this.content.GetComponent<RectTransform> ().anchoredPosition,v=>this.content.GetComponent<RectTransform> ().anchoredPosition = v,new Vector2 (move, 0), 0.5f).onComplete = showPage;
 			} else {
 				this.content.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (move, 0);
+				showPage ();
 			}
 			
 	}

@@ -96,6 +96,7 @@ public class MsgCenterNode : VerticalScrollNode
     {
         if (vo == null)
         {
+            this.vo = null;
             gameObject.SetActive(false);
         }
         else

@@ -92,6 +92,7 @@ public class printTxt
         index = 0;
         totleStr = string.Empty;
         label.text = string.Empty;
+        color = null;
         this.str = data[0];
         this.callFun = call;
         this.start = start;

@@ -178,9 +178,9 @@ public class View_NewPlayer : ViewBase
                 a = 90;
                 break;
         }
-        Arrow.GetComponent<RectTransform>().localRotation = new Quaternion(0, 0, a, 0);
-        Arrow1.GetComponent<RectTransform>().localRotation = new Quaternion(0, 0, a, 0);
-        Arrow2.GetComponent<RectTransform>().localRotation = new Quaternion(0, 0, a, 0);
+        Arrow.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, a);
+        Arrow1.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, a);
+        Arrow2.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, a);
         string[] rect = indexStep.Rect.Split('|');
 
         int arrowx = int.Parse(indexStep.Arrow.Split('|')[0]);
