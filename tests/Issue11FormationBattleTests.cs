@@ -191,14 +191,21 @@ namespace Tests
             var heroes = new List<VO> { Hero(1, 9, 1, 2, 3), Hero(2, 8, 3, 6, 1), Hero(3, 2, 6, 9, 3), Hero(4, 8, 3, 6, 7) };
             fromat.setData(2, 4, heroes, new Dictionary<int, int> { { 1, 1 }, { 2, 9 }, { 3, 11 }, { 4, 3 } });
             // the effect each hero shows when its count of links changes
-            Func<int, string> effects = b =>
+            Func<Dictionary<int, int>, string> moved = points =>
             {
-                fromat.setData(2, 4, heroes, new Dictionary<int, int> { { 1, 4 }, { 2, b }, { 3, 7 }, { 4, 3 } }, true);
+                fromat.setData(2, 4, heroes, points, true);
                 return string.Join(" ", fromat.GetComponentsInChildren<FromatNode>().Where(n => n.vo != null).OrderBy(n => n.vo.getIntV("Id")).Select(n => n.effectType ?? "-"));
             };
+            Func<int, string> effects = b => moved(new Dictionary<int, int> { { 1, 4 }, { 2, b }, { 3, 7 }, { 4, 3 } });
             Assert.Equal("Effect_powerUp Effect_powerUp Effect_powerUp -", effects(5));
+            // the first effect plays out and goes back to its pool, once
+            fromat.GetComponentsInChildren<FromatNode>().First(n => n.vo != null && n.go != null).go.action();
             // B at 6 and C at 7 match across but are in two rows
             Assert.Equal("Effect_powerDown Effect_powerDown - -", effects(6));
+            moved(new Dictionary<int, int> { { 1, 1 }, { 2, 5 }, { 3, 12 }, { 4, 3 } });
+            // A at 9 links right to C at 12, the last cell; each takes its own effect from the pool
+            Assert.Equal("Effect_powerUp - Effect_powerUp -", moved(new Dictionary<int, int> { { 1, 9 }, { 2, 1 }, { 3, 12 }, { 4, 2 } }));
+            Assert.Equal(2, fromat.GetComponentsInChildren<FromatNode>().Where(n => n.vo != null && n.go != null).Select(n => n.go).Distinct().Count());
 
             var bonus = view.transform.Find("Canvas_jiacheng").gameObject.AddComponent<Fromation_AddProperty>();
             var levels = new[] { 0, 1, 2, 3, 4, 17 }.Select(n => { bonus.setLineCount(n); return bonus.Text_lv.text + " " + string.Join(" ", bonus.getValues()); });

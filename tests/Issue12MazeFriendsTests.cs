@@ -7,6 +7,7 @@ using LitJson;
 using UnityEngine;
 using UnityEngine.UI;
 using wage;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -132,6 +133,13 @@ namespace Tests
                 game.Run("click FangQi", "wait 1");
                 Assert.Equal("66", Sent(game, "9005"));
                 Assert.DoesNotContain("MaoXianZhe", game.Screen());
+            }
+            // an adventurer who has left: his message, and no hero to look at
+            using (var game = new GameSession(server: GameSession.ServerWith(p => p["Events"][5]["_Detail"] = new JObject { ["Msg"] = "冒险者已经走了。" })))
+            {
+                game.LoginReturning();
+                game.Run("click dungeoneventnode(Clone)[6]", "wait 2", "click Hero", "wait 1");
+                Assert.DoesNotContain("MaoXianZhe_Info", game.Screen());
             }
         }
 

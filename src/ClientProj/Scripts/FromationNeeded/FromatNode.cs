@@ -46,6 +46,10 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
                 BoneRes.saveRole(int.Parse(oldskin[0]), RoleSP);
             }
             GetComponent<FromatNodeDrag>().enabled = false;
+            if (role != null) {
+                role.armature.RemoveEventListener(EventObject.FRAME_EVENT, playActionComplete);
+                role = null;
+            }
         }
         else {
             //修改武器
@@ -177,7 +181,7 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
     {
         UIRoot.instance.addToCache(go);
         EffectPool[type].Add(go);
-        go = null;
+        this.go = null;
     }
 
 }

@@ -60,7 +60,7 @@ public class Fromation_HeroLine : MonoBehaviour {
 
     public void OpenPoint(int p, int type) {
         if (p < 1) { return;}
-        if (p >= 17) { return; }
+        if (p > 17) { return; }
         Fromation_HeroLineNode temp = nodelist[p - 1];
         temp.addEffect(type);
     }

@@ -282,7 +282,7 @@ public class BattleNode : MonoBehaviour
             {
                 return;
             }
-            position.y -= i * 30;
+            position.y -= i == 0 ? 0 : 30;
             FrameCore.instance.Msg.addBattleText(api.Name, position, camp, BattleNode.skillcolor);
 
         }

@@ -163,7 +163,7 @@ public class Fromation_Fromat : MonoBehaviour
 
 	private bool isLink(int id1,int color1,int p,int p_color)	//英雄id1获取颜色color1，p:位置1，p_color，位置1的英雄颜色
 	{
-		if(p< 0 || p>11){
+		if(p< 0 || p>12){
 			return false;
 		}
 		if(!_points.ContainsValue(p)){

@@ -88,6 +88,7 @@ public class FromatHeroNodes :VerticalScrollNode, IPointerClickHandler
 	public void setData(HeroVO vo,bool force = false)
 	{
 		if(vo == null){
+			this.vo = null;
 			gameObject.SetActive(false);
 			return;
 		}else{

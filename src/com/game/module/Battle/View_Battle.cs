@@ -456,7 +456,7 @@ public class View_Battle : ViewBase
 		{
 			Color color = (plist[j].value > 0) ? BattleNode.addcolor : BattleNode.removecolor;
 			string text2 = (plist[j].value > 0) ? "+" : string.Empty;
-			v.y -= j * 30;
+			v.y -= j == 0 ? 0 : 30;
 			switch (plist[j].type)
 			{
 			case 1:
@@ -501,7 +501,7 @@ public class View_Battle : ViewBase
 		{
 			Color color = (plist[i].value > 0) ? BattleNode.addcolor : BattleNode.removecolor;
 			string text = (plist[i].value > 0) ? "+" : string.Empty;
-			v.y -= i * 30;
+			v.y -= i == 0 ? 0 : 30;
 			switch (plist[i].type)
 			{
 			case 1:

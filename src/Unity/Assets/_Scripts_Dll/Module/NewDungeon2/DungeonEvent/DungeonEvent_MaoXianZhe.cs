@@ -180,6 +180,9 @@ public class DungeonEvent_MaoXianZhe : ViewBase
 
     void heroClick(GameObject go)
     {
+        //冒险者已离开，没有英雄数据
+        if (!Unit.hasKey(_value, "Hero"))
+            return;
         Core.openView<DungeonEvent_MaoXianZhe_Info>();
         Core.View.getView<DungeonEvent_MaoXianZhe_Info>().setData(_value);
     }
