@@ -44,6 +44,15 @@ namespace Tests
         static HeroVO Hero(string json) { return HeroVO.createVO(JsonMapper.ToObject(json)); }
 
         [Fact]
+        public void TheMutationGlowPulsesTwiceAndStops()
+        {
+            var glow = new backImageShan();
+            glow.showFaguang(new GameObject("effectback").AddComponent<UnityEngine.UI.Image>());
+            for (int i = 0; i < 100 && glow.openstate != 0; i++) glow.advanceTime(30);
+            Assert.Equal(0, glow.openstate);
+        }
+
+        [Fact]
         public void PubPriceIsInDiamondsForTheFirst48HoursThenInGoldAsThePages()
         {
             Assert.Equal(new Dictionary<int, int> { { 1, 30 } }, Formula.GetPrice(Hero(@"{""Id"":5,""Time"":3600,""Diam"":30,""Gold"":3000}")));

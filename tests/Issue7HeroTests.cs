@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Tests
@@ -62,6 +63,10 @@ namespace Tests
                 var screen = game.Screen();
                 Assert.DoesNotContain("View_HeroSort", screen);
                 Assert.Contains(Row + "[5]/Text_name", screen);
+                // a lone sign asks for no requirement
+                game.Run("click Button_PaiXu", "type InputField_4 -", "click Button_cha", "wait 2");
+                Assert.Equal("0", Last(game, "4001")["keen"]);
+                Assert.DoesNotContain("View_HeroSort", game.Screen());
             }
         }
 
@@ -156,6 +161,22 @@ namespace Tests
                 Assert.DoesNotContain("View_HeroInfo", screen);
                 Assert.Contains(Row + "[3]/Text_name \"<color=#400017>弓手", screen);
                 Assert.DoesNotContain(Row + "[5]/Text_name", screen);
+            }
+        }
+
+        [Fact]
+        public void DetailsOfAHeroWithOneMentorShowOnlyThatMentor()
+        {
+            var server = GameSession.ServerWith(p => p["Heroes"][2]["_Mentors"] = new JArray(p["Heroes"][1]["_Mentors"][0].DeepClone()));
+            using (var game = new GameSession(server: server))
+            {
+                game.LoginReturning();
+                game.Run("click Button_1", "wait 2", "click " + Row + "[2]", "wait 2");
+                Assert.True(game.Shown("MentorModel/Canvas_hero2/RoleSP"));
+                game.Run("click View_HeroInfo(Clone)/Button_close", "wait 0.5", "click " + Row + "[3]", "wait 2");
+                Assert.Equal("2", Last(game, "4005")["id"]);
+                Assert.True(game.Shown("MentorModel/Canvas_hero1/RoleSP"));
+                Assert.False(game.Shown("MentorModel/Canvas_hero2/RoleSP"));
             }
         }
 

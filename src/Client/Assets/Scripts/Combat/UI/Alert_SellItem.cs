@@ -86,17 +86,17 @@ public class Alert_SellItem : AlertBase
 
     private void priceChange(string value)
     {
-        if (value == string.Empty)
+        if (!long.TryParse(value, out long price))
         {
             Text_jyf.text = "0";
         }
-        else if (int.Parse(value) >= 999999)
+        else if (price > 999999)
         {
             InputField_Price.text = "999999";
         }
         else
         {
-            int sxf = (int)Math.Floor(int.Parse(value) * 0.005);
+            int sxf = (int)Math.Floor(price * 0.005);
             Text_jyf.text = Math.Max(1, sxf).ToString();
         }
     }
@@ -118,14 +118,14 @@ public class Alert_SellItem : AlertBase
 
     protected override void okClick()
     {
-        if (string.IsNullOrEmpty(InputField_Price.text))
+        if (!int.TryParse(InputField_Price.text, out int price))
         {
             Core.Msg.addMsg("请输入价格");
         }
         else
         {
             base.okClick();
-            callBack(type, int.Parse(InputField_Price.text));
+            callBack(type, price);
         }
     }
 }

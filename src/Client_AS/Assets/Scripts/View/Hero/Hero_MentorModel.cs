@@ -16,10 +16,10 @@ public class Hero_MentorModel:MonoBehaviour
 			hero1 = Canvas_hero1.gameObject.AddComponent<HeroGroup>();
 			hero2 = Canvas_hero2.gameObject.AddComponent<HeroGroup>();
 			hero3 = Canvas_hero3.gameObject.AddComponent<HeroGroup>();
-			hero1.gameObject.SetActive(false);
-			hero2.gameObject.SetActive(false);
-			hero3.gameObject.SetActive(false);
 		}
+		hero1.gameObject.SetActive(false);
+		hero2.gameObject.SetActive(false);
+		hero3.gameObject.SetActive(false);
 		if(value.Count>0)
 		{
 			hero1.setData (value[0],false);

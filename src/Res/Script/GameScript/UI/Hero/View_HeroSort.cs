@@ -91,11 +91,11 @@ public class View_HeroSort : ViewBase
     void chaclick()
     {
         model.skill = InputField_1.text;
-        model.power = InputField_2.text == string.Empty ? 0 : Convert.ToInt32(InputField_2.text);
-        model.will = InputField_3.text == string.Empty ? 0 : Convert.ToInt32(InputField_3.text);
-        model.keen = InputField_4.text == string.Empty ? 0 : Convert.ToInt32(InputField_4.text);
-        model.gene1 = InputField_5.text == string.Empty ? 0 : Convert.ToInt32(InputField_5.text);
-        model.gene2 = InputField_6.text == string.Empty ? 0 : Convert.ToInt32(InputField_6.text);
+        model.power = int.TryParse(InputField_2.text, out int power) ? power : 0;
+        model.will = int.TryParse(InputField_3.text, out int will) ? will : 0;
+        model.keen = int.TryParse(InputField_4.text, out int keen) ? keen : 0;
+        model.gene1 = int.TryParse(InputField_5.text, out int gene1) ? gene1 : 0;
+        model.gene2 = int.TryParse(InputField_6.text, out int gene2) ? gene2 : 0;
         string job = string.Empty;
         if (Toggle_1.isOn) { if (job != string.Empty) { job += "|"; } job += "100001"; }
         if (Toggle_2.isOn) { if (job != string.Empty) { job += "|"; } job += "100002"; }

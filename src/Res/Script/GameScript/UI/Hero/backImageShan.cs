@@ -65,6 +65,7 @@ public class backImageShan
                     count++;
                     if (count > 1)
                     {
+                        openstate = 0;
                         hideFaguang();
                         
                     }
