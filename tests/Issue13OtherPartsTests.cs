@@ -212,7 +212,7 @@ namespace Tests
             var files = new HttpListener();
             files.Prefixes.Add(url);
             files.Start();
-            byte[] list = new System.Net.Http.HttpClient().GetByteArrayAsync(GameSession.SharedServer.Url + "assetbundleconfig.txt").Result;
+            byte[] list = Encoding.UTF8.GetBytes(Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameSession).Assembly.Location), "data", "assetbundleconfig.txt"))).ToString());
             new System.Threading.Thread(() =>
             {
                 try
