@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using LitJson;
@@ -30,14 +28,7 @@ namespace Tests
 
         static FrameworkTests()
         {
-            int port;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
+            var listener = GameSession.Listen(out string url);
             Task.Run(async () =>
             {
                 while (true)
@@ -60,7 +51,7 @@ namespace Tests
                     ctx.Response.Close();
                 }
             });
-            serviceUrl = "http://127.0.0.1:" + port + "/Service/main.ashx";
+            serviceUrl = url + "Service/main.ashx";
             Directory.CreateDirectory(dataDir);
             UIRoot.initRoot(new GameObject("Main"));
             FrameCore.instance.openView<View_Message>();

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
@@ -38,6 +40,19 @@ namespace Tests
             var s = new GameServer.Server(dir);
             s.Start(0);
             return s;
+        }
+
+        /// <summary>An HTTP listener started on a free loopback port; url is its address, ending with "/".</summary>
+        public static HttpListener Listen(out string url)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(url);
+            listener.Start();
+            return listener;
         }
 
         readonly AssemblyLoadContext context;

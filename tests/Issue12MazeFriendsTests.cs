@@ -135,12 +135,14 @@ namespace Tests
                 Assert.DoesNotContain("MaoXianZhe", game.Screen());
             }
             // an adventurer who has left: his message, and no hero to look at
-            using (var game = new GameSession(server: GameSession.ServerWith(p => p["Events"][5]["_Detail"] = new JObject { ["Msg"] = "冒险者已经走了。" })))
+            var server = GameSession.ServerWith(p => p["Events"][5]["_Detail"] = new JObject { ["Msg"] = "冒险者已经走了。" });
+            using (var game = new GameSession(server: server))
             {
                 game.LoginReturning();
                 game.Run("click dungeoneventnode(Clone)[6]", "wait 2", "click Hero", "wait 1");
                 Assert.DoesNotContain("MaoXianZhe_Info", game.Screen());
             }
+            server.Stop();
         }
 
         [Fact]

@@ -205,13 +205,7 @@ namespace Tests
         public void AFailedConfigOrBundleDownloadIsReportedAndSavesNothing()
         {
             // a file server that has the server's bundle list and none of its bundles
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            string url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
-            var files = new HttpListener();
-            files.Prefixes.Add(url);
-            files.Start();
+            var files = GameSession.Listen(out string url);
             byte[] list = Encoding.UTF8.GetBytes(Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameSession).Assembly.Location), "data", "assetbundleconfig.txt"))).ToString());
             new System.Threading.Thread(() =>
             {

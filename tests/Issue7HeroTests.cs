@@ -178,6 +178,7 @@ namespace Tests
                 Assert.True(game.Shown("MentorModel/Canvas_hero1/RoleSP"));
                 Assert.False(game.Shown("MentorModel/Canvas_hero2/RoleSP"));
             }
+            server.Stop();
         }
 
         [Fact]

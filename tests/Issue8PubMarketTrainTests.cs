@@ -217,13 +217,15 @@ namespace Tests
         [Fact]
         public void TrainingReopenedOnTheHiredTutorsTabAsksForTutorsWhenItHasNone()
         {
-            using (var game = new GameSession(server: GameSession.ServerWith(p => p["Tutors"] = new Newtonsoft.Json.Linq.JArray())))
+            var server = GameSession.ServerWith(p => p["Tutors"] = new Newtonsoft.Json.Linq.JArray());
+            using (var game = new GameSession(server: server))
             {
                 game.LoginReturning();
                 game.Run("click Button_4", "wait 1", "click Canvas_TrainHero1", "wait 1", "click Toggle_btn2", "wait 1",
                     "click View_TrainHero(Clone)/Button_close", "click Canvas_TrainHero1", "wait 1");
                 Assert.Equal(2, game.Server.Requests.Count(r => r.T == "4103"));
             }
+            server.Stop();
         }
 
         [Fact]
