@@ -39,7 +39,7 @@ namespace wage
         {
             get
             {
-                return MsgManager.insrance;
+                return MsgManager.instance;
             }
         }
 

@@ -9,7 +9,7 @@ public class MsgManager : ICycle
 
     public MsgManager() { }
 
-    public static MsgManager insrance
+    public static MsgManager instance
     {
         get
         {
