@@ -27,9 +27,9 @@ public class test2 : MonoBehaviour
     void Awake()
     {
         ViewMapping.mapping(this, gameObject);
-        BloodBar1 = (Canvas_BloodBar1 as Component).gameObject.AddComponent<View_BloodBar>();
+        BloodBar1 = Canvas_BloodBar1.gameObject.AddComponent<View_BloodBar>();
 
-        BloodBar2 = (Canvas_BloodBar2 as Component).gameObject.AddComponent<View_BloodBar>();
+        BloodBar2 = Canvas_BloodBar2.gameObject.AddComponent<View_BloodBar>();
 
         left_format.onClick.AddListener(formatLeft);
         right_format.onClick.AddListener(formatRight);
