@@ -154,7 +154,7 @@ public class Unit
     /// <param name="minW">最小宽度</param>
     public static void setText(Text txt, string value, int maxW = 200, int minW = 100)
     {
-        int wValue = getTextWidth(value, (int)txt.fontSize);
+        int wValue = getTextWidth(value, txt.fontSize);
         Vector2 size = txt.GetComponent<RectTransform>().sizeDelta;
         if (wValue < minW)
         {
@@ -179,7 +179,7 @@ public class Unit
     /// <returns></returns>
     public static int getTextWidth(string value, int size = 14)
     {
-        Font ArialFont = (Font)Resources.Load<Font>("Font/minijianchuyuan");
+        Font ArialFont = Resources.Load<Font>("Font/minijianchuyuan");
         ArialFont.RequestCharactersInTexture(value, size, FontStyle.Normal);
         CharacterInfo characterInfo;
         float width = 0;
