@@ -20,7 +20,7 @@ public class ShowLogoScene : MonoBehaviour
 
 		Common.InitURL(Common.serviceUrl);
 
-		if (Common.servertype == 1 && Common.InputUID)
+		if (Common.servertype == ServerType.LocalServer && Common.InputUID)
 		{
 			LoadScene.Load("Login", false);
 		}else{
@@ -41,7 +41,7 @@ public class ShowLogoScene : MonoBehaviour
 	{
 		WWWForm form = new WWWForm();
 		//协议号
-		form.AddField("t", 4);
+		form.AddField("t", HttpRequestType.Login);
 		//uid
 		form.AddField("uid", value);
 
