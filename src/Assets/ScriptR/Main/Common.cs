@@ -46,16 +46,16 @@ public class Common : UnityEngine.MonoBehaviour
     public static float GoldMax = 1.6f;
     public static void InitURL(string url = "")
     {
-        if (servertype == (int)ServerType.LocalServer)//必须服务器端在调试模式下
+        if (servertype == ServerType.LocalServer)//必须服务器端在调试模式下
         {//本地服务头路径传过来了
             serviceUrl = url;
         }
-        else if (servertype == (int)ServerType.TestServer)//测试服
+        else if (servertype == ServerType.TestServer)//测试服
         {
             serviceUrl = "http://203.0.113.10:61001/Service/main.ashx";
             resUrl = "http://203.0.113.10:61002/";
         }
-        else if (servertype == (int)ServerType.ReleaseServer)//正式服 
+        else if (servertype == ServerType.ReleaseServer)//正式服 
         {
             serviceUrl = "http://203.0.113.20:61001/Service/main.ashx";
             resUrl = "http://203.0.113.20:61002/";
