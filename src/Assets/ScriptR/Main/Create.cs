@@ -172,8 +172,8 @@ public class Create : MonoBehaviour
     {
         string s = "200001";
 
-        List<int> tou = indexSex == (int)SexType.male ? tou_nan : tou_nv;
-        List<int> lian = indexSex == (int)SexType.male ? lian_nan : lian_nv;
+        List<int> tou = indexSex == SexType.male ? tou_nan : tou_nv;
+        List<int> lian = indexSex == SexType.male ? lian_nan : lian_nv;
 
         var api = randomSkin.Find(i => int.Parse(i.Key["ID"].ToString()) == tou[select[0]]) as RandomSkinAPI;
         s += "|" + api.Data.Split(',')[0];
@@ -292,7 +292,7 @@ public class Create : MonoBehaviour
     IEnumerator CreateSend()
     {
         WWWForm form = new WWWForm();
-        form.AddField("t", (int)HttpRequestType.Create);
+        form.AddField("t", HttpRequestType.Create);
         form.AddField("uid", Common.uid.ToString());
         form.AddField("username", userName.text);
         form.AddField("head", SkinData["head"]);
