@@ -75,7 +75,7 @@ public class Login : MonoBehaviour
     IEnumerator LoginService(string value)
     {
         WWWForm form = new WWWForm();
-        form.AddField("t", (int)HttpRequestType.Login);
+        form.AddField("t", HttpRequestType.Login);
         form.AddField("uid", value);
         WWW ser = new WWW(Common.serviceUrl, form);
 
