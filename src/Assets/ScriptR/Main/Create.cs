@@ -25,7 +25,7 @@ public class Create : MonoBehaviour
 
     public Button Button_LeftSkin { get; set; }
     public Button Button_RightSkin { get; set; }
-    private int indexSex = 1;
+    private int indexSex = SexType.male;
     public Toggle Toggle_nan { get; set; }
     public Toggle Toggle_nv { get; set; }
     public Text errorText { get; set; }
@@ -253,9 +253,9 @@ public class Create : MonoBehaviour
     {
         if (slotMax == null)
             return;
-        if (indexSex == (value ? 1 : 2))
+        if (indexSex == (value ? SexType.male : SexType.female))
             return;
-        indexSex = value ? 1 : 2;
+        indexSex = value ? SexType.male : SexType.female;
         formatSkin();
     }
     void RandonSkin()
