@@ -1,7 +1,7 @@
 public class Common : UnityEngine.MonoBehaviour
 {
     public static bool InputUID = false;
-    public static int servertype = 2;//2 测试服  3 外网
+    public static int servertype = ServerType.TestServer;//2 测试服  3 外网
     public static UnityEngine.Camera cam;
     public static string QuDao = "jiuyou";
     public static string LocalVersion = "8.31.1";
