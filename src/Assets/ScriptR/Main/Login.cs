@@ -25,7 +25,7 @@ public class Login : MonoBehaviour
     }
     void Start()
     {
-        LoginBut.onClick.AddListener(LoinClick);
+        LoginBut.onClick.AddListener(LoginClick);
         CreateBut.onClick.AddListener(CreateClick);
         //tap推展初始化
         DeBugProject.Init_Tap();
@@ -33,7 +33,7 @@ public class Login : MonoBehaviour
     }
 
     private bool isSend = false;
-    void LoinClick()
+    void LoginClick()
     {
         SelectServer();
         if (isSend)
