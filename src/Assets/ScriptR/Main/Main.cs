@@ -43,9 +43,9 @@ public class Main : MonoBehaviour
     {
         index = 0;
         apiList = Config.instance.getApiList("d790f0e7721581ed25c97eef3f5e9021");
-        LoadBoneAssetc();
+        LoadBoneAssets();
     }
-    void LoadBoneAssetc()
+    void LoadBoneAssets()
     {
         Text_jindu.text = "加载配置文件中..." + System.Math.Round(index * 1d / apiList.Count * 100d, 2) + "%";
         if (index == apiList.Count)
@@ -107,7 +107,7 @@ public class Main : MonoBehaviour
             UnityFactory.factory.setBoneAssets(skeNameAssets, texNameText, Image, boneapi.ProjectName);
         }
         index++;
-        LoadBoneAssetc();
+        LoadBoneAssets();
     }
     void openMain()
     {
