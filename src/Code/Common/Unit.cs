@@ -134,7 +134,7 @@ public class Unit
     /// <typeparam name="T">VO</typeparam>
     /// <param name="list">VO列表</param>
     /// <returns></returns>
-    public static List<VO> ForamtList<T>(List<T> list)
+    public static List<VO> FormatList<T>(List<T> list)
     {
         List<VO> result = new List<VO>();
         for (int i = 0; i < list.Count; i++)

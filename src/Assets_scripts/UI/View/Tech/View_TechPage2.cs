@@ -64,7 +64,7 @@ public class View_TechPage2 : MonoBehaviour
         setIndexSkill();
 
         model.science.skilllist = model.science.skilllist.OrderByDescending((ScienceSkillVO i) => { return i.type; }).ToList();
-        Unit.setGridListData(Unit.ForamtList(model.science.skilllist), nodeList, nodePool, "UIRes/Tech/SkillNode", NodeGroup.transform, 4, 76, SkillClick, true);
+        Unit.setGridListData(Unit.FormatList(model.science.skilllist), nodeList, nodePool, "UIRes/Tech/SkillNode", NodeGroup.transform, 4, 76, SkillClick, true);
 
         if (indexVO == null)
         {
