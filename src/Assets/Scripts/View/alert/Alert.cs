@@ -31,10 +31,10 @@ public class Alert
         core.View.getView<Alert_Exchange>().setData(title, msg, iconType, count, callBack);
     }
     // 出售
-    public static void SellItem(Action<int, int> callBack, string titile, int type)
+    public static void SellItem(Action<int, int> callBack, string title, int type)
     {
         core.openView<Alert_SellItem>();
-        core.View.getView<Alert_SellItem>().setData(callBack, titile, type);
+        core.View.getView<Alert_SellItem>().setData(callBack, title, type);
     }
 
     // 从好友那购买
