@@ -53,9 +53,9 @@ public class EffectManager
         {
             return;
         }
-        int num = Math.Max(1, Math.Min(count, Math.Abs(value) / Math.Max(1, minValue)));
-        List<int> values = Unit.getSplitValue(value, num);
-        for (int i = 0; i < num; i++)
+        int coinCount = Math.Max(1, Math.Min(count, Math.Abs(value) / Math.Max(1, minValue)));
+        List<int> values = Unit.getSplitValue(value, coinCount);
+        for (int i = 0; i < coinCount; i++)
         {
             int v = values[i];
             T node = createNode<T>(prefab, parent);
@@ -65,7 +65,7 @@ public class EffectManager
             {
                 if (onArrive != null) onArrive(v);
             };
-            node.move(i * gaptime / num / 1000f, movetime / 1000f);
+            node.move(i * gaptime / coinCount / 1000f, movetime / 1000f);
         }
     }
 
