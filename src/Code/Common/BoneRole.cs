@@ -141,7 +141,7 @@ public class BoneRole : MonoBehaviour
             EquipmentVO equipp = EquipmentVO.createVO(equipMent[i]);
             EquipSkinAPI eSkin = Config.instance.getApiNode("aabef4974c875cdd487ca52e37dbaeaf", equipp.MouldId) as EquipSkinAPI;
             //武器类型是1
-            if (equipp.WarehouseType == 1)
+            if (equipp.WarehouseType == WarehouseType.SWORD)
             {
                 return eSkin.SkinName;
             }
