@@ -15,7 +15,7 @@ namespace Player
     public class Settings
     {
         /// <summary>Common.servertype: 1 LocalServer, 2 TestServer, 3 ReleaseServer.</summary>
-        public int ServerType = 1;
+        public int ServerType = global::ServerType.LocalServer;
         /// <summary>Common.InputUID: the Logo scene goes to the Login screen.</summary>
         public bool InputUID = true;
         /// <summary>The server's address, "http://127.0.0.1:port/".</summary>
