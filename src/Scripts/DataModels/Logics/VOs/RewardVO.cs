@@ -15,12 +15,11 @@ public class RewardVO :VO
 	public static RewardVO createVO(string value)
 	{
 		var arr = value.Split ('|');
-		RewardVO vo = new RewardVO () {
+		return new RewardVO () {
 			type = int.Parse (arr [0]),
 			ID = int.Parse (arr [1]),
 			Count = int.Parse (arr [2])
 		};
-		return vo;
 	}
 	public static List<RewardVO> createVoList(string value)
 	{
