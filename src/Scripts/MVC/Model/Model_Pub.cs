@@ -38,9 +38,9 @@ public class PubSortData
 	public int power = 0;
 	public int will = 0;
 	public int keen = 0;
-	public PubSortData (int t,int sd=1)
+	public PubSortData (int type,int sortid=1)
 	{
-		type = t;
-		sortid = sd;
+		this.type = type;
+		this.sortid = sortid;
 	}
 }
