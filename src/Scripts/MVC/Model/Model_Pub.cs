@@ -5,9 +5,9 @@ public class Model_Pub: modelBase
 	public int indexPage = 1;
 	public PubSortData indexSort;
 
-    public PubSortData d1 = new PubSortData(1, 2);
+    public PubSortData daimSort = new PubSortData(1, 2);
 
-    public PubSortData d2 = new PubSortData(2, 1);
+    public PubSortData goldSort = new PubSortData(2, 1);
 
     public List<HeroVO> daimList = new List<HeroVO>();
     public List<HeroVO> goldList = new List<HeroVO>();
@@ -19,9 +19,9 @@ public class Model_Pub: modelBase
 	{
 		indexPage = page;
 		if (page == 1)
-			indexSort = d1;
+			indexSort = daimSort;
 		else
-			indexSort = d2;
+			indexSort = goldSort;
 	}
 
 
