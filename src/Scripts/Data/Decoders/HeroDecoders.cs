@@ -59,7 +59,7 @@ public class _4005 : DataDecoding
 {
     public override void decode(JsonData data)
     {
-        model.heroMentorLit = createList(data["Mentors"]);
+        model.heroMentorList = createList(data["Mentors"]);
         model.heroDiscipleList = createList(data["Disciples"]);
     }
 

@@ -10,7 +10,7 @@ public class ModelData : modelBase
     public List<TrainHeroVO> trainherolist = new List<TrainHeroVO>();
     public List<FriendVO> Friendlist = new List<FriendVO>();   
     public List<HeroVO> FriendHerolist = new List<HeroVO>();
-    public List<HeroVO> heroMentorLit = new List<HeroVO>();
+    public List<HeroVO> heroMentorList = new List<HeroVO>();
     public List<HeroVO> heroDiscipleList = new List<HeroVO>();
     public List<TrainHeroVO> marketHeroList = new List<TrainHeroVO>();
     public List<TrainHeroVO> marketEquipList = new List<TrainHeroVO>();

@@ -348,7 +348,7 @@ public class View_HeroInfo : ViewBase {
     }
 
     void ServerData_4005(FrameEvent evt) {        
-        Attribute2.setData(this.indexVO, model.heroMentorLit, model.heroDiscipleList);
+        Attribute2.setData(this.indexVO, model.heroMentorList, model.heroDiscipleList);
         sendState++;
         if (sendState >= 2) {
             ShowView();

@@ -97,7 +97,7 @@ public class View_TrainHeroInfo : ViewBase
     //设置属性
     void ServerData_4005(FrameEvent evt)
     {
-        Attribute2.setData(modeltrain.indexhero, model.heroMentorLit, model.heroDiscipleList);
+        Attribute2.setData(modeltrain.indexhero, model.heroMentorList, model.heroDiscipleList);
         ShowView();
     }
     void Sheweidaoshi()

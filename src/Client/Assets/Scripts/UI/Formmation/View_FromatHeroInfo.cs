@@ -104,7 +104,7 @@ public class View_FromatHeroInfo : ViewBase
     //英雄属性
     void ServerData_4005(FrameEvent evt)
     {
-        Attribute2.setData(model.HeroindexVO, model.heroMentorLit, model.heroDiscipleList);
+        Attribute2.setData(model.HeroindexVO, model.heroMentorList, model.heroDiscipleList);
     }
     void CZClick()
     {

@@ -168,7 +168,7 @@ public class View_MarketInfo : ViewBase
 
     private void ServerData_4005(FrameEvent evt)
     {
-        this.Attribute2.setData(model.MarketNodeVO.hero, model.heroMentorLit, model.heroDiscipleList);
+        this.Attribute2.setData(model.MarketNodeVO.hero, model.heroMentorList, model.heroDiscipleList);
     }
 
     private void LookDown()
