@@ -161,7 +161,7 @@ namespace Tests
             Assert.Equal(new[] { -1, 900, 2, 104, 30, 4, 5, 6, 7, 8, 1, 4 },
                 new[] { s.SourceID, s.RemoveActionBar, s.AttackType, s.SkillID, s.RemoveHP, s.RemoveArmor, s.RemoveMR, s.AddHP, s.AddArmor, s.AddMR, s.IsCrit, s.hurtType });
             Assert.Equal(new[] { 9, 100, 9, 2, 9, 5, -3, -1, 50, -1, 1, -1, 7, 2, -1, 10 },
-                new[] { s.RemoveActionBarList, s.EnemyAddBuffList, s.EnemyAttributeChange, s.AddActionBarList, s.MyRmoveBuffList, s.MyAttributeChange, s.AllHeroAddActionBarList }.SelectMany(l => l.Single()));
+                new[] { s.RemoveActionBarList, s.EnemyAddBuffList, s.EnemyAttributeChange, s.AddActionBarList, s.MyRemoveBuffList, s.MyAttributeChange, s.AllHeroAddActionBarList }.SelectMany(l => l.Single()));
             var reward = info.rewardList.Single();
             Assert.Equal(new[] { 5, 102, 2, 700001, 3 }, new[] { s.stepnodelist.Single().hurtType, info.battleEnd.win, reward.type, reward.ID, reward.Count });
             Assert.False(info.OpenGrid);

@@ -19,7 +19,7 @@ public class BattleStep
 	public int AddMR{get;set;}
 	public List<List<int>> AddActionBarList = new List<List<int>> ();
 
-	public List<List<int>> MyRmoveBuffList = new List<List<int>> ();
+	public List<List<int>> MyRemoveBuffList = new List<List<int>> ();
 	public List<List<int>> MyAttributeChange = new List<List<int>> ();
 	public List<List<int>> AllHeroAddActionBarList = new List<List<int>> ();
 	public List<BattleStep> stepnodelist = new List<BattleStep> ();//连招
@@ -45,7 +45,7 @@ public class BattleStep
 		vo.AddArmor = int.Parse (value [11].ToString());
 		vo.AddMR = int.Parse (value [12].ToString());
 		vo.AddActionBarList = JsonDataToList (value[13]);
-		vo.MyRmoveBuffList = JsonDataToList (value[14]);
+		vo.MyRemoveBuffList = JsonDataToList (value[14]);
 		vo.MyAttributeChange = JsonDataToList (value[15]);
 		vo.AllHeroAddActionBarList = JsonDataToList (value[16]);
 		if (value.Count > 17 && value [17].Count > 0) {//连招

@@ -135,9 +135,9 @@ public class View_BattleStep
 			vb.scenePlayAddProperty(plist, camp);
 		}
 		changeActionBar(step.AddActionBarList, 1);
-		for (int i = 0; i < step.MyRmoveBuffList.Count; i++)
+		for (int i = 0; i < step.MyRemoveBuffList.Count; i++)
 		{
-			vb.roleRemoveBuff(step.MyRmoveBuffList[i][0], step.MyRmoveBuffList[i][1]);
+			vb.roleRemoveBuff(step.MyRemoveBuffList[i][0], step.MyRemoveBuffList[i][1]);
 		}
 		changeAttribute(step.MyAttributeChange);
 	}
