@@ -196,8 +196,8 @@ public class View_Main_Pub : MonoBehaviour
         modelpub.goldList.Clear();
         for (int i = 0; i < model.pubHerolist.Count; i++)
         {
-            int day = model.pubHerolist[i].Time/3600;
-            if (day > 48 || model.pubHerolist[i].Id <0)
+            int hours = model.pubHerolist[i].Time/3600;
+            if (hours > 48 || model.pubHerolist[i].Id <0)
             {
                 modelpub.goldList.Add(model.pubHerolist[i]);
             }
