@@ -16,7 +16,7 @@ public class TrainNode1 : TrainNode
             hero = null;
         }
 
-        if ((object)hero != (object)this.vo)
+        if (hero != this.vo)
         {
             setData(hero,0,0,0);
         }

@@ -19,7 +19,7 @@ public class TrainNode2 : TrainNode
             setData(null,0,0,0);
             return;
         }
-        if ((object)th.hero != (object)this.vo)
+        if (th.hero != this.vo)
         {
             setData(th.hero, th.Id,th.Type, th.Price);
         }
