@@ -65,6 +65,6 @@ public class EquipmentNode : MonoBehaviour, IAudoLayoutNode, IPointerClickHandle
         {
         }
         else
-            _callBack((EquipmentVO)(vo as EquipmentVO));
+            _callBack(vo as EquipmentVO);
     }
 }

@@ -80,7 +80,7 @@ public class EquipmentNode2 : MonoBehaviour, IAudoLayoutNode, IPointerClickHandl
         {
         }
         else
-            _callBack((EquipmentVO)(vo as EquipmentVO));
+            _callBack(vo as EquipmentVO);
     }
 	public void advanceTime(){
 
