@@ -313,23 +313,23 @@ public class View_TrainHero : ViewBase
      
         setSelected();
 
-        int f1 = 0;
-        int f2 = 0;
+        int diamFee = 0;
+        int goldFee = 0;
 
         for (int i = 0; i < modeltrain.tutorlist.Count; i++)
         {
             if(modeltrain.tutorlist[i].Type==1)
             {
-                f1 += modeltrain.tutorlist[i].Price;
+                diamFee += modeltrain.tutorlist[i].Price;
             }else if(modeltrain.tutorlist[i].Type == 2)
             {
-                f2 += modeltrain.tutorlist[i].Price;
+                goldFee += modeltrain.tutorlist[i].Price;
             }
         }
 
 
-        Text_dsfy1.text = f2.ToString();
-        Text_dsfy2.text = f1.ToString();
+        Text_dsfy1.text = goldFee.ToString();
+        Text_dsfy2.text = diamFee.ToString();
 
     }
 

@@ -104,18 +104,18 @@ public class View_Main_Train : MonoBehaviour
         hreo2.setData(modelTrain.tutorlist.Count > 1 ? modelTrain.tutorlist[1] : null);
         hreo3.setData(modelTrain.tutorlist.Count > 2 ? modelTrain.tutorlist[2] : null);
 
-        int n_plan = 0;
-        int d_plan = 0;
+        int diamFee = 0;
+        int goldFee = 0;
         for (int i = 0; i < modelTrain.tutorlist.Count; i++)
         {
             if (modelTrain.tutorlist[i].Type == 1) {
-                n_plan += modelTrain.tutorlist[i].Price;
+                diamFee += modelTrain.tutorlist[i].Price;
             } else if (modelTrain.tutorlist[i].Type == 2){
-                d_plan += modelTrain.tutorlist[i].Price;
+                goldFee += modelTrain.tutorlist[i].Price;
             }
         }
-        Text_dsfy1.text = d_plan.ToString();
-        Text_dsfy2.text = n_plan.ToString();
+        Text_dsfy1.text = goldFee.ToString();
+        Text_dsfy2.text = diamFee.ToString();
     }
 
 
