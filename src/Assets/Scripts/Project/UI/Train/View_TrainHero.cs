@@ -240,19 +240,19 @@ public class View_TrainHero : ViewBase
         modeltrain.newTutor = newdata;
 
         int start = 0;
-        int end = 5;
+        int take = 5;
 
         if (modeltrain.tutorType == 1)
         {         
             start = model.heroList.Count;          
-            if (start == 0) end = 30;
-            Core.call("4001", new Dictionary<string, string> { { "id", "-1" }, { "skip", start.ToString() }, { "take", end.ToString() }, { "matingcd", "1" } });
+            if (start == 0) take = 30;
+            Core.call("4001", new Dictionary<string, string> { { "id", "-1" }, { "skip", start.ToString() }, { "take", take.ToString() }, { "matingcd", "1" } });
         }
         else
         {
             start = model.trainherolist.Count;
-            if (start == 0) end = 30;
-            Core.call("4103", new Dictionary<string, string> { { "skip", start.ToString() }, { "take", end.ToString() }, { "sortid", modeltrain.sortid.ToString() }, { "skill", modeltrain.skill }, { "power", modeltrain.power.ToString() }, { "will", modeltrain.will.ToString() }, { "keen", modeltrain.keen.ToString() }, { "job", modeltrain.job }, { "pricetype", modeltrain.pricetype.ToString() } });
+            if (start == 0) take = 30;
+            Core.call("4103", new Dictionary<string, string> { { "skip", start.ToString() }, { "take", take.ToString() }, { "sortid", modeltrain.sortid.ToString() }, { "skill", modeltrain.skill }, { "power", modeltrain.power.ToString() }, { "will", modeltrain.will.ToString() }, { "keen", modeltrain.keen.ToString() }, { "job", modeltrain.job }, { "pricetype", modeltrain.pricetype.ToString() } });
         }
 
 
