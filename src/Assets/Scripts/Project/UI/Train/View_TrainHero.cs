@@ -52,7 +52,7 @@ public class View_TrainHero : ViewBase
     {
         Effects.outline(Text_Title.gameObject, new Color(0, 0, 0), 0.5f);
 
-        GameObject TrainNode = ResourceManager.load("Assets/Resources/uires/train/TrainNode.prefab") as GameObject;
+        GameObject nodePrefab = ResourceManager.load("Assets/Resources/uires/train/TrainNode.prefab") as GameObject;
 
         scroll1 = Image_group1.gameObject.AddComponent<VerticalScrollView>();
         scroll2 = Image_group2.gameObject.AddComponent<VerticalScrollView>();
@@ -60,8 +60,8 @@ public class View_TrainHero : ViewBase
         scroll1.gap = -6;
         scroll2.gap = -6;
 
-        scroll1.createNode<TrainNode1>(TrainNode, 400, scrollbottom);
-        scroll2.createNode<TrainNode2>(TrainNode, 400, scrollbottom);
+        scroll1.createNode<TrainNode1>(nodePrefab, 400, scrollbottom);
+        scroll2.createNode<TrainNode2>(nodePrefab, 400, scrollbottom);
 
         Image_group1.gameObject.SetActive(false);
         Image_group2.gameObject.SetActive(false);
