@@ -27,8 +27,8 @@ public class Canvas_EquipProperty1 : MonoBehaviour
         {
             return;
         }
-        int h = EquipTools.setEquipmentAttribute(plsit, api1, api2);
-        Canvas_sx4.gameObject.SetActive(h > 3);
+        int attributeCount = EquipTools.setEquipmentAttribute(plsit, api1, api2);
+        Canvas_sx4.gameObject.SetActive(attributeCount > 3);
     }
     /// <summary>
     /// ----------设定装备实例数据

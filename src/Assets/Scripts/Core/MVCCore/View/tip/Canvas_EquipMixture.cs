@@ -55,9 +55,9 @@ public class Canvas_EquipMixture : MonoBehaviour
         // 获取装备API
         EquipmentAPI api2 = Config.instance.getApiNode("16b2f9ea1e2c54c9a37e70a6d128b54d", vo.CId) as EquipmentAPI;
 
-        int ci = EquipTools.setEquipmentAttribute(plsit, api1, api2);// 设置属性值
+        int attributeCount = EquipTools.setEquipmentAttribute(plsit, api1, api2);// 设置属性值
 
-        int cfm = 0;
+        int enchantmentCount = 0;
 
         for (int i=0;i<this.textlist.Count;i++)
         {
@@ -66,17 +66,17 @@ public class Canvas_EquipMixture : MonoBehaviour
 
         List<Text> flist = new List<Text>();
 
-        for(int a = ci; a < 5; a++)
+        for(int a = attributeCount; a < 5; a++)
         {
             flist.Add(this.textlist[a]);
         }
 
         if (flist.Count > 0)
         {
-            cfm = EquipTools.setEquipmentEnchantment(flist, vo);// 设置附魔值
+            enchantmentCount = EquipTools.setEquipmentEnchantment(flist, vo);// 设置附魔值
         }
 
-        if (cfm + ci >= 5)
+        if (enchantmentCount + attributeCount >= 5)
         {
             Text_fm6.gameObject.SetActive(true);
             Text_fm6.text = "更多...";
