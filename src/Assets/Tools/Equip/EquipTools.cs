@@ -19,138 +19,138 @@ public class EquipTools
     /// <returns>返回已设置的值有效数量</returns>
     public static int setEquipmentAttribute(List<EquipPropertyNode> plsit, EquipSkinAPI api1, EquipmentAPI api2)
     {
-        int vacolentg = 0;
+        int validCount = 0;
 
         int apivalue = 0;
 
         apivalue = (api1 != null ? api1.BATK : 0) + (api2 != null ? api2.BATK : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_2", "基础攻击", apivalue);
+                plsit[validCount].setData("icon_2", "基础攻击", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BHP : 0) + (api2 != null ? api2.BHP : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_3", "基础生命", apivalue);
+                plsit[validCount].setData("icon_3", "基础生命", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BPower : 0) + (api2 != null ? api2.BPower : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_4", "力量", apivalue);
+                plsit[validCount].setData("icon_4", "力量", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BWill : 0) + (api2 != null ? api2.BWill : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_5", "意志", apivalue);
+                plsit[validCount].setData("icon_5", "意志", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BKeen : 0) + (api2 != null ? api2.BKeen : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_6", "敏锐", apivalue);
+                plsit[validCount].setData("icon_6", "敏锐", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BArmor : 0) + (api2 != null ? api2.BArmor : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_10", "护甲", apivalue);
+                plsit[validCount].setData("icon_10", "护甲", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BMR : 0) + (api2 != null ? api2.BMR : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_11", "魔抗", apivalue);
+                plsit[validCount].setData("icon_11", "魔抗", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BATKAdd : 0) + (api2 != null ? api2.BATKAdd : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_15", "攻击加成", apivalue);
+                plsit[validCount].setData("icon_15", "攻击加成", apivalue);
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.Crit : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_15", "暴击", apivalue, "%");
+                plsit[validCount].setData("icon_15", "暴击", apivalue, "%");
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.IceResist : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_7", "冰冷抗性", apivalue, "%");
+                plsit[validCount].setData("icon_7", "冰冷抗性", apivalue, "%");
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.BurnResist : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_8", "灼烧抗性", apivalue, "%");
+                plsit[validCount].setData("icon_8", "灼烧抗性", apivalue, "%");
             }
-            vacolentg++;
+            validCount++;
         }
 
         apivalue = (api1 != null ? api1.ParalyzeResist : 0);
         if (apivalue != 0)
         {
-            if (plsit.Count > vacolentg)
+            if (plsit.Count > validCount)
             {
-                plsit[vacolentg].setData("icon_9", "麻痹抗性", apivalue, "%");
+                plsit[validCount].setData("icon_9", "麻痹抗性", apivalue, "%");
             }
-            vacolentg++;
+            validCount++;
         }
 
-        if (vacolentg < plsit.Count)
+        if (validCount < plsit.Count)
         {
-            for (int i = vacolentg; i < plsit.Count; i++)
+            for (int i = validCount; i < plsit.Count; i++)
             {
                 plsit[i].setData(null, null, 0);
             }
         }
-        return vacolentg;
+        return validCount;
     }
 
     /// <summary>
