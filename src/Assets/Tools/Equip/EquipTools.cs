@@ -213,21 +213,21 @@ public class EquipTools
 
     public static void setFM(Text Text_fm, int fmtype, int fmvalue, int fmlv, EquipPropertyNode epnode = null)
     {
-        EnchantmentNameAPI cai = Config.instance.getApiNode("5131f21e9bda9d8b201b6ec16780f1a8", fmtype) as EnchantmentNameAPI;
-        if (cai != null)
+        EnchantmentNameAPI api = Config.instance.getApiNode("5131f21e9bda9d8b201b6ec16780f1a8", fmtype) as EnchantmentNameAPI;
+        if (api != null)
         {
             Text_fm.gameObject.SetActive(true);
-            Text_fm.text = cai.Name2 + "Lv" + fmlv.ToString();
+            Text_fm.text = api.Name2 + "Lv" + fmlv.ToString();
             if (epnode != null)
             {
-                string zifushuzhu = "+" + fmvalue.ToString();
+                string valueText = "+" + fmvalue.ToString();
 
                 if(fmtype >=8 && fmtype <=13)
                 {
-                    zifushuzhu = zifushuzhu + "%";
+                    valueText = valueText + "%";
                 }
 
-                epnode.setData1(cai.Icon, cai.Name, zifushuzhu);
+                epnode.setData1(api.Icon, api.Name, valueText);
                 epnode.gameObject.SetActive(true);
             }
         }
