@@ -239,52 +239,52 @@ public class EquipTools
 
     public static Color getEquipColor(int value)
     {
-        Color ccr = Color.white;
+        Color color = Color.white;
         switch (value)
         {
             case 1:
-                ccr = new Color(0.8f, 0.8f, 0.8f);
+                color = new Color(0.8f, 0.8f, 0.8f);
                 break;
             case 2:
-                ccr = new Color(1, 1, 1);
+                color = new Color(1, 1, 1);
                 break;
             case 3:
-                ccr = new Color(0.3f, 1, 0.3f);
+                color = new Color(0.3f, 1, 0.3f);
                 break;
             case 4:
-                ccr = new Color(0.2f, 0.5f, 1f);
+                color = new Color(0.2f, 0.5f, 1f);
                 break;
             case 5:
-                ccr = new Color(0.8f, 0.2f, 1f);
+                color = new Color(0.8f, 0.2f, 1f);
                 break;
             case 6:
-                ccr = new Color(1f, 0.5f, 0f);
+                color = new Color(1f, 0.5f, 0f);
                 break;
         }
-        return ccr;
+        return color;
     }
 
     public static string getEquipColor2(int value)
     {
-        string cai = "#ffffff";
+        string color = "#ffffff";
         switch (value)
         {
             case 1:
-                cai = "#CCCCCC";
+                color = "#CCCCCC";
                 break;
             case 3:
-                cai = "#4DFF4D";
+                color = "#4DFF4D";
                 break;
             case 4:
-                cai = "#3380FF";
+                color = "#3380FF";
                 break;
             case 5:
-                cai = "#cc33ff";
+                color = "#cc33ff";
                 break;
             case 6:
-                cai = "#ff8000";
+                color = "#ff8000";
                 break;
         }
-        return cai;
+        return color;
     }
 }
