@@ -48,7 +48,7 @@ public class View_MarketInfo_Equip : ViewBase
         this.equip = EquipNode.gameObject.AddComponent<EquipNode>();
         this.property1 = this.Canvas_EquipProperty.gameObject.AddComponent<Canvas_EquipProperty>();
         this.property2 = this.Canvas_EquipEnchantment.gameObject.AddComponent<Canvas_EquipEnchantment>();
-        this.Button_buy.onClick.AddListener(BuyHero);
+        this.Button_buy.onClick.AddListener(BuyEquip);
         this.close.onClick.AddListener(closeView);
     }
 
@@ -100,7 +100,7 @@ public class View_MarketInfo_Equip : ViewBase
         }
     }
 
-    private void BuyHero()
+    private void BuyEquip()
     {
         if (!CanBuy)
             return;
