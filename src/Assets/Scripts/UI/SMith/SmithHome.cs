@@ -217,6 +217,6 @@ public class View_SMithHome : ViewBase
     private void getNewData()
     {
         Core.call("7001", null, null, null);
-        Core.call("8001", new Dictionary<string, string> { { "type", "4" } }, null, null);
+        Core.call("8001", new Dictionary<string, string> { { "type", WarehouseType.ORBS.ToString() } }, null, null);
     }
 }
