@@ -97,8 +97,8 @@ public class View_Warehouse : ViewBase
 		Image_FJ.gameObject.SetActive(value == WarehouseType.ARMOR);
 		Image_XZ.gameObject.SetActive(value == WarehouseType.SHOES);
 		Image_CL.gameObject.SetActive(value == WarehouseType.ORBS);
-		var vo = GetType().GetProperty("Image_th"+value).GetValue(this, null) as Image;
-		vo.gameObject.SetActive(false);
+		var markImage = GetType().GetProperty("Image_th"+value).GetValue(this, null) as Image;
+		markImage.gameObject.SetActive(false);
 	}
 
 	private void addServerEvent()
@@ -156,8 +156,8 @@ public class View_Warehouse : ViewBase
 				var Mark = (evt.data as JsonData)["Mark"];
 				for (int i = 0; i < Mark.Count; i++)
 				{
-					var vo = GetType().GetProperty("Image_th"+Mark[i].ToString()).GetValue(this, null) as Image;
-					vo.gameObject.SetActive(true);
+					var markImage = GetType().GetProperty("Image_th"+Mark[i].ToString()).GetValue(this, null) as Image;
+					markImage.gameObject.SetActive(true);
 				}
 			}
 		}
