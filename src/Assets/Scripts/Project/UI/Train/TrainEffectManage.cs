@@ -54,7 +54,7 @@ public class TrainEffectManage : MonoBehaviour, ICycle
 
         for (int i = 0; i < model.newTrainHero.skillList.Count; i++)
         {
-            bool f = false;
+            bool found = false;
 
             for(int j=0;j< modelTrain.tutorlist[0].hero.skillList.Count;j++)
             {
@@ -64,12 +64,12 @@ public class TrainEffectManage : MonoBehaviour, ICycle
                     node.skillid = model.newTrainHero.skillList[i];
                     node.index = 1;
                     skilllist.Add(node);
-                    f = true;
+                    found = true;
                     break;
                 }
             }
 
-            if (f == false)
+            if (found == false)
             {
                 for (int j = 0; j < modelTrain.tutorlist[1].hero.skillList.Count; j++)
                 {
@@ -79,13 +79,13 @@ public class TrainEffectManage : MonoBehaviour, ICycle
                         node.skillid = model.newTrainHero.skillList[i];
                         node.index = 2;
                         skilllist.Add(node);
-                        f = true;
+                        found = true;
                         break;
                     }
                 }
             }
 
-            if (f == false)
+            if (found == false)
             {
                 for (int j = 0; j < modelTrain.tutorlist[2].hero.skillList.Count; j++)
                 {
@@ -95,7 +95,7 @@ public class TrainEffectManage : MonoBehaviour, ICycle
                         node.skillid = model.newTrainHero.skillList[i];
                         node.index = 3;
                         skilllist.Add(node);
-                        f = true;
+                        found = true;
                         break;
                     }
                 }
