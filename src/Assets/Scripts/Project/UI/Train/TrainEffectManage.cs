@@ -153,7 +153,7 @@ public class TrainEffectManage : MonoBehaviour, ICycle
 
     #region
 
-    private void addPropertyeffect(string ss)
+    private void addPropertyeffect(string text)
     {
         TrainEffectProperty property = Unit.CreateSimplePrefab<TrainEffectProperty>("UIRes/train/TrainEffect2");
         if (property == null)
@@ -165,7 +165,7 @@ public class TrainEffectManage : MonoBehaviour, ICycle
         rectransform.sizeDelta = new Vector2(1, 1);
         rectransform.anchoredPosition = new Vector2(180, -110);
         rectransform.localScale = new Vector3(1, 1, 1);
-        property.format(ss);
+        property.format(text);
     }
     #endregion
 

@@ -6,11 +6,11 @@ public class TrainEffectProperty : TrainEffect
     public Text Text_t1 { get; set; }
 
 
-    public void format(string ss)
+    public void format(string text)
     {
         ViewMapping.mapping(this, this.gameObject);
 
-        Text_t1.text = ss;
+        Text_t1.text = text;
 
 
     }
