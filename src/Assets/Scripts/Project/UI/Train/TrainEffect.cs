@@ -9,10 +9,10 @@ public class TrainEffect : MonoBehaviour
 
     void Awake()
     {
-        AnimationEvent r = this.gameObject.GetComponent<AnimationEvent>();
-        if (r != null)
+        AnimationEvent animationEvent = this.gameObject.GetComponent<AnimationEvent>();
+        if (animationEvent != null)
         {
-            r.action = new Action<int>(playEnd);
+            animationEvent.action = new Action<int>(playEnd);
         }
     }
 
