@@ -21,8 +21,8 @@ public class TrainNode_zu2 : MonoBehaviour
 
         if (time>0)
         {
-            double s = 102 * (1 - Convert.ToDouble(time) / maxtime);
-            Image_bar.rectTransform.sizeDelta = new Vector2((float)Math.Min(102, s), 10);
+            double width = 102 * (1 - Convert.ToDouble(time) / maxtime);
+            Image_bar.rectTransform.sizeDelta = new Vector2((float)Math.Min(102, width), 10);
         }
        
     }
