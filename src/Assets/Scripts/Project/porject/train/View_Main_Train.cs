@@ -40,9 +40,9 @@ public class View_Main_Train : MonoBehaviour
     private ModelData model = FrameCore.instance.Model.getModel<ModelData>();
     private Model_Train modelTrain = FrameCore.instance.Model.getModel<Model_Train>();
 
-    private CanvasTrainHero2 hreo1;
-    private CanvasTrainHero2 hreo2;
-    private CanvasTrainHero2 hreo3;
+    private CanvasTrainHero2 hero1;
+    private CanvasTrainHero2 hero2;
+    private CanvasTrainHero2 hero3;
     private HeroGroup hero;
     private TrainEffectManage effectmanage;
 
@@ -50,19 +50,19 @@ public class View_Main_Train : MonoBehaviour
     {
         ViewMapping.mapping(this, gameObject);
         effectmanage = gameObject.AddComponent<TrainEffectManage>();
-        hreo1 = Canvas_TrainHero1.gameObject.AddComponent<CanvasTrainHero2>();
-        hreo2 = Canvas_TrainHero2.gameObject.AddComponent<CanvasTrainHero2>();
-        hreo3 = Canvas_TrainHero3.gameObject.AddComponent<CanvasTrainHero2>();
+        hero1 = Canvas_TrainHero1.gameObject.AddComponent<CanvasTrainHero2>();
+        hero2 = Canvas_TrainHero2.gameObject.AddComponent<CanvasTrainHero2>();
+        hero3 = Canvas_TrainHero3.gameObject.AddComponent<CanvasTrainHero2>();
         hero = Canvas_getHero.gameObject.AddComponent<HeroGroup>();
         
-        hreo1.type = 1;
-        hreo2.type = 1;
-        hreo3.type = 1;
+        hero1.type = 1;
+        hero2.type = 1;
+        hero3.type = 1;
         
 
-        hreo1.formatType();
-        hreo2.formatType();
-        hreo3.formatType();
+        hero1.formatType();
+        hero2.formatType();
+        hero3.formatType();
 
         Button_buy1.onClick.AddListener(goldbuy);
         Button_buy2.onClick.AddListener(diambuy);
@@ -100,9 +100,9 @@ public class View_Main_Train : MonoBehaviour
 
     private void formatTutor()
     {
-        hreo1.setData(modelTrain.tutorlist.Count>0?modelTrain.tutorlist[0]:null);
-        hreo2.setData(modelTrain.tutorlist.Count > 1 ? modelTrain.tutorlist[1] : null);
-        hreo3.setData(modelTrain.tutorlist.Count > 2 ? modelTrain.tutorlist[2] : null);
+        hero1.setData(modelTrain.tutorlist.Count>0?modelTrain.tutorlist[0]:null);
+        hero2.setData(modelTrain.tutorlist.Count > 1 ? modelTrain.tutorlist[1] : null);
+        hero3.setData(modelTrain.tutorlist.Count > 2 ? modelTrain.tutorlist[2] : null);
 
         int diamFee = 0;
         int goldFee = 0;
@@ -184,13 +184,13 @@ public class View_Main_Train : MonoBehaviour
         switch (index)
         {
             case 1:
-                hreo1.hero.role.ChangeAction("train");
+                hero1.hero.role.ChangeAction("train");
                 break;
             case 2:
-                hreo2.hero.role.ChangeAction("train");
+                hero2.hero.role.ChangeAction("train");
                 break;
             case 3:
-                hreo3.hero.role.ChangeAction("train");
+                hero3.hero.role.ChangeAction("train");
                 break;
         }
     }
