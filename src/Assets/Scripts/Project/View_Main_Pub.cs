@@ -66,15 +66,15 @@ public class View_Main_Pub : MonoBehaviour
 
     private void toggleclick1(bool b)
     {
-        toggleclcikIndex(1);
+        toggleclickIndex(1);
     }
 
     private void toggleclick2(bool b)
     {
-        toggleclcikIndex(2);
+        toggleclickIndex(2);
     }
 
-    private void toggleclcikIndex(int index)
+    private void toggleclickIndex(int index)
     {
         setToggleIndex(index);
         model.pubHerolist.Clear();
