@@ -5,23 +5,23 @@ public class TrainNode2 : TrainNode
 {
     public override void resetdate(bool force = false)
     {
-        TrainHeroVO th = null;
+        TrainHeroVO trainHero = null;
         if (dataIndex < model.trainherolist.Count)
         {
-            th = model.trainherolist[dataIndex];
+            trainHero = model.trainherolist[dataIndex];
         }
         else
         {
-            th = null;
+            trainHero = null;
         }
-        if (th == null)
+        if (trainHero == null)
         {
             setData(null,0,0,0);
             return;
         }
-        if (th.hero != this.vo)
+        if (trainHero.hero != this.vo)
         {
-            setData(th.hero, th.Id,th.Type, th.Price);
+            setData(trainHero.hero, trainHero.Id,trainHero.Type, trainHero.Price);
         }
     }
 }
