@@ -28,7 +28,7 @@ public class View_SMithPageNode : MonoBehaviour,IPointerClickHandler
 
     public void setCanForge()
     {
-        bool cf = false;
+        bool canForge = false;
         for(int i = 0; i < model.fslist.Count; i++)
         {
             if(model.fslist[i].CanForge > 0)
@@ -36,13 +36,13 @@ public class View_SMithPageNode : MonoBehaviour,IPointerClickHandler
                 EquipmentAPI api = Config.instance.getApiNode("16b2f9ea1e2c54c9a37e70a6d128b54d", model.fslist[i].ID) as EquipmentAPI;
                 if(api!= null && api.Type == type)
                 {
-                    cf = true;
+                    canForge = true;
                     break;
                 }
             }
         }
         int skin_ = 1;
-        if(cf)
+        if(canForge)
         {
             skin_ = 1;
         }
