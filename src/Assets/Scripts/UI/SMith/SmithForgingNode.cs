@@ -17,11 +17,11 @@ public class View_SMithForgingNode : MonoBehaviour
     public void setData(int fmtype, int fmvalue, int fmlv)
     {
         hasdata = true;
-        EnchantmentNameAPI a = Config.instance.getApiNode("5131f21e9bda9d8b201b6ec16780f1a8", fmtype) as EnchantmentNameAPI;
-        if (a != null)
+        EnchantmentNameAPI api = Config.instance.getApiNode("5131f21e9bda9d8b201b6ec16780f1a8", fmtype) as EnchantmentNameAPI;
+        if (api != null)
         {
-            Image_icon.sprite = Assets.getSprite("Assets/Resources/UIRes/warehouse/" + a.Icon + ".png");
-            Text_fm.text = a.Name2 + "Lv" + fmlv;
+            Image_icon.sprite = Assets.getSprite("Assets/Resources/UIRes/warehouse/" + api.Icon + ".png");
+            Text_fm.text = api.Name2 + "Lv" + fmlv;
             Text_value.text = "+" + fmvalue;
         }
         else
