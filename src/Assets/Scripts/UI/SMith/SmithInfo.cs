@@ -64,11 +64,11 @@ public class View_SMithInfo : ViewBase
         Image_icon.sprite = Assets.getSprite("Assets/Resources/UIRes/SMith/icon_" + equipApi.Type + ".png");
         this.Text_fm1.text = "<color=#53212C>可获得附魔</color><color=#E14147> 1-" + equipApi.FmCount + " </color><color=#53212C>个</color><color=#E14147> Lv" + equipApi.FmLVMin + "+</color>";
         equipProperty.setAPIData(null, equipApi);
-        IDictionary inhash = modelSmith.indexvo.NeedMaterial;
+        IDictionary needMaterial = modelSmith.indexvo.NeedMaterial;
         int i = 0;
-        foreach (var key in inhash.Keys)
+        foreach (var key in needMaterial.Keys)
         {
-            this.materiaList[i].setData(int.Parse(key.ToString()), int.Parse(inhash[key].ToString()), getMaterialCount(int.Parse(key.ToString())));
+            this.materiaList[i].setData(int.Parse(key.ToString()), int.Parse(needMaterial[key].ToString()), getMaterialCount(int.Parse(key.ToString())));
             this.materiaList[i].gameObject.SetActive(true);
             i++;
         }
