@@ -18,7 +18,7 @@ public class Alert_EesolveEquip : AlertBase
 
     public void setData(EquipmentVO vo, System.Action callBack = null)
     {
-        cannBack = callBack;
+        okCallBack = callBack;
 
         if (equip == null)
         {

@@ -14,7 +14,7 @@ public class Alert_Exchange : AlertBase
 
     public void setData(string title, string msg, int iconType, int count, System.Action callBack = null)
     {
-        cannBack = callBack;
+        okCallBack = callBack;
 
         titles.text = title;
         message.text = msg;

@@ -9,7 +9,7 @@ using wage;
 public class AlertBase : ViewBase
 {
     public int ButType;
-    public Action cannBack;
+    public Action okCallBack;
 
     public Button okBut { get; set; }
 
@@ -30,9 +30,9 @@ public class AlertBase : ViewBase
 
     protected virtual void okClick()
     {
-        if (cannBack != null)
+        if (okCallBack != null)
         {
-            cannBack();
+            okCallBack();
         }
 
         closeView();

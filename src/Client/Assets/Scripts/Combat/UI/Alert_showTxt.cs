@@ -21,7 +21,7 @@ public class Alert_showTxt : AlertBase
 
     public void setData(string title, string msg, Action callBack = null, string okLabel = "确定")
     {
-        cannBack = callBack;
+        okCallBack = callBack;
         titles.text = title;
         message.text = msg;
         okBut.GetComponentInChildren<Text>().text = okLabel;
