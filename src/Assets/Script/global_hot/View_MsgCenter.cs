@@ -35,20 +35,20 @@ public class View_MsgCenter : ViewBase
     void addServerEvent()
     {
         Core.addEvent("ServerData_2003", ServerData_2003);
-        Core.addEvent("ServerData_6002", UpHeroList);
-        Core.addEvent("ServerData_6004", UpHeroList);
-        Core.addEvent("ServerData_1004", UpHeroList);
-        Core.addEvent("ServerData_2005", UpHeroList);
-        Core.addEvent("ServerData_2006", UpHeroList);
+        Core.addEvent("ServerData_6002", UpMsgList);
+        Core.addEvent("ServerData_6004", UpMsgList);
+        Core.addEvent("ServerData_1004", UpMsgList);
+        Core.addEvent("ServerData_2005", UpMsgList);
+        Core.addEvent("ServerData_2006", UpMsgList);
     }
     void removeServerEvent()
     {
         Core.removeEvent("ServerData_2003", ServerData_2003);
-        Core.removeEvent("ServerData_6002", UpHeroList);
-        Core.removeEvent("ServerData_6004", UpHeroList);
-        Core.removeEvent("ServerData_1004", UpHeroList);
-        Core.removeEvent("ServerData_2005", UpHeroList);
-        Core.removeEvent("ServerData_2006", UpHeroList);
+        Core.removeEvent("ServerData_6002", UpMsgList);
+        Core.removeEvent("ServerData_6004", UpMsgList);
+        Core.removeEvent("ServerData_1004", UpMsgList);
+        Core.removeEvent("ServerData_2005", UpMsgList);
+        Core.removeEvent("ServerData_2006", UpMsgList);
     }
 
     protected override void onOpen()
@@ -79,7 +79,7 @@ public class View_MsgCenter : ViewBase
         Core.call("2003", new Dictionary<string, string>() { { "skip", skip.ToString() }, { "take", take.ToString() } });
     }
 
-    void UpHeroList(FrameEvent evt)
+    void UpMsgList(FrameEvent evt)
     {
         scroll.resetListSize(model.MsgCenterList.Count, model.newMsg);
         scroll.setNodeData(true);
