@@ -111,7 +111,7 @@ public class View_Main_Hero : MonoBehaviour
 
     void ServerData_4001(FrameEvent evt)
     {
-        var view = FrameCore.instance.View.getView<View_Formation1>() as View_Formation1;
+        var view = FrameCore.instance.View.getView<View_Formation1>();
         if (view != null && view.isShow) return;
         scroll.resetListSize(model.heroList.Count, model.heronewHero);
         scroll.setNodeData();
@@ -132,7 +132,7 @@ public class View_Main_Hero : MonoBehaviour
         var jd = (evt.data as JsonData)["List"];
         foreach (var key in jd.Keys)
         {
-            modelhero.FormatHero.Add(int.Parse(((jd[key] as JsonData)["Id"]).ToString()));
+            modelhero.FormatHero.Add(int.Parse(jd[key]["Id"].ToString()));
         }
     }
     private void ServerData_9010(FrameEvent evt)
@@ -167,7 +167,7 @@ public class View_Main_Hero : MonoBehaviour
 
     void HeroSortChange(FrameEvent e)
     {
-        var view = FrameCore.instance.View.getView<View_Formation1>() as View_Formation1;
+        var view = FrameCore.instance.View.getView<View_Formation1>();
         if (view != null && view.isShow) return;
         _id = -1;
         onOpen();
