@@ -48,6 +48,6 @@ public class TechSkillNode : VerticalScrollNode, IPointerClickHandler, IAudoLayo
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        _callBack((VO)_vo);
+        _callBack(_vo);
     }
 }
