@@ -33,7 +33,7 @@ public class Alert_TrainCD : AlertBase
     {
         Text_time.text = TimeFormat.toHMS(_time);
         Image_timebar.GetComponent<RectTransform>().sizeDelta =
-            new Vector2(216f * (1f - Math.Max((float)_time / (float)_totle, 0)), 8f);
+            new Vector2(216f * (1f - Math.Max((float)_time / _totle, 0)), 8f);
         _time--;
     }
 }
