@@ -97,7 +97,7 @@ public class View_TechPage2 : MonoBehaviour
 
     public static List<int> newTag = new List<int>();
 
-    private void SkillClick<VO>(VO vo)
+    private void SkillClick<T>(T vo)
     {
         setSkillInfo(vo as ScienceSkillVO);
     }
