@@ -66,7 +66,7 @@ public class View_Main:ViewBase
 			this.ChangeViewState (this.index,false);
 			this.index = index;
         this.ChangeViewState (this.index,true);
-        var move = (index - 2) * -360;
+        var move = (index - 2) * -Common.W;
 			if (effect) {
 				View_Main.isMove = true;
                 DOTween.To (() => this.content.GetComponent<RectTransform> ().anchoredPosition,v=>this.content.GetComponent<RectTransform> ().anchoredPosition = v,new Vector2 (move, 0), 0.5f).onComplete = showPage;
@@ -79,9 +79,9 @@ public class View_Main:ViewBase
 
 		private T createNodeView<T>(string url,int p) where T : MonoBehaviour {
 			T view = Unit.CreatePrefab<T>(url);
-        view.gameObject.GetComponent<RectTransform> ().sizeDelta = new Vector2 (360, 640);
+        view.gameObject.GetComponent<RectTransform> ().sizeDelta = new Vector2 (Common.W, Common.H);
 			view.transform.SetParent(content.transform);
-			view.transform.GetComponent<RectTransform> ().anchoredPosition = new Vector2 ((p-2)*360, 0);
+			view.transform.GetComponent<RectTransform> ().anchoredPosition = new Vector2 ((p-2)*Common.W, 0);
 			return view;
 		}
 
