@@ -77,18 +77,18 @@ public class View_Main:ViewBase
 			
 	}
 
-		private T createNodeView<T>(string url,int p) where T : MonoBehaviour {
+		private T createNodeView<T>(string url,int page) where T : MonoBehaviour {
 			T view = Unit.CreatePrefab<T>(url);
         view.gameObject.GetComponent<RectTransform> ().sizeDelta = new Vector2 (Common.W, Common.H);
 			view.transform.SetParent(content.transform);
-			view.transform.GetComponent<RectTransform> ().anchoredPosition = new Vector2 ((p-2)*Common.W, 0);
+			view.transform.GetComponent<RectTransform> ().anchoredPosition = new Vector2 ((page-2)*Common.W, 0);
 			return view;
 		}
 
 
-		private void ChangeViewState(int v,bool open)
+		private void ChangeViewState(int page,bool open)
 		{
-			switch(v)
+			switch(page)
 			{
 			case 0:
 				if(open)
