@@ -250,7 +250,6 @@ public class View_Main_Home : MonoBehaviour
     void eventNodeClick(VO vo)
     {
         model.advenVO = vo as AdvenEventVO;
-        var _ev_ = Config.instance.getApiNode("cd5a6c3f0b924ce663e8d48e44eecf2c", model.advenVO.CId) as AdvenEventAPI;
 
         switch (model.advenVO.CId)
         {
