@@ -133,7 +133,7 @@ public class View_Main_Home : MonoBehaviour
 
         if (targetValue == 0 || !isShow)
         {
-            index = targetValue = model.user.Wallet;
+            shownValue = targetValue = model.user.Wallet;
         }
         else
         {
@@ -326,21 +326,21 @@ public class View_Main_Home : MonoBehaviour
         Image_Exchange.gameObject.SetActive(false);
     }
 
-    private float index;
+    private float shownValue;
     private float targetValue;
 
     void Update()
     {
         //金币动态显示滚动
-        if (index != targetValue)
+        if (shownValue != targetValue)
         {
-            index = Mathf.Lerp(index, targetValue, 0.25f);
+            shownValue = Mathf.Lerp(shownValue, targetValue, 0.25f);
         }
-        if (Mathf.Abs(index - targetValue) <= 0.1f)
+        if (Mathf.Abs(shownValue - targetValue) <= 0.1f)
         {
-            index = targetValue;
+            shownValue = targetValue;
         }
-        Text_Gold.text = ((int)index).ToString();
+        Text_Gold.text = ((int)shownValue).ToString();
 
         //检查冒险区名是否初始化失败
         if (Text_AreaName.text == string.Empty)
