@@ -16,7 +16,7 @@ public class View_MenuTop : ViewBase {
     public  Text Text_version { get; set; }
     public  Button Button_CapacityTip { get; set; }
 
-    int index = 0;
+    int shownGold = 0;
     ModelData model = wage.FrameCore.instance.Model.getModel<ModelData>();
     protected override void initialize()
     {
@@ -47,7 +47,7 @@ public class View_MenuTop : ViewBase {
 
     void callback1001(FrameEvent evt)
     {
-        index = model.user.Gold;
+        shownGold = model.user.Gold;
     }
 
     void callback1003(FrameEvent evt)
@@ -71,14 +71,14 @@ public class View_MenuTop : ViewBase {
     
     public override void advanceTime(int time)
     {
-        if (index != model.user.Gold)
+        if (shownGold != model.user.Gold)
         {
-            index = (int)Mathf.Lerp(index, model.user.Gold, 0.25f); //四舍五入了 1000左右固定差3
+            shownGold = (int)Mathf.Lerp(shownGold, model.user.Gold, 0.25f); //四舍五入了 1000左右固定差3
         }
-        if (Math.Abs(index - model.user.Gold) <= 5) {
-            index = model.user.Gold;
+        if (Math.Abs(shownGold - model.user.Gold) <= 5) {
+            shownGold = model.user.Gold;
         }
-        Text_gold.text = index.ToString();
+        Text_gold.text = shownGold.ToString();
 
     }
 }
