@@ -162,25 +162,25 @@ public class View_NewPlayer : ViewBase
     }
     private void ShowPanel()
     {
-        int a = 0;
+        int angle = 0;
         switch (indexStep.ArrowDirection)
         {
             case 1:
-                a = 180;
+                angle = 180;
                 break;
             case 2:
-                a = 0;
+                angle = 0;
                 break;
             case 3:
-                a = 270;
+                angle = 270;
                 break;
             case 4:
-                a = 90;
+                angle = 90;
                 break;
         }
-        Arrow.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, a);
-        Arrow1.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, a);
-        Arrow2.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, a);
+        Arrow.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, angle);
+        Arrow1.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, angle);
+        Arrow2.GetComponent<RectTransform>().localRotation = Quaternion.Euler(0, 0, angle);
         string[] rect = indexStep.Rect.Split('|');
 
         int arrowx = int.Parse(indexStep.Arrow.Split('|')[0]);
