@@ -236,13 +236,13 @@ public class View_NewPlayer : ViewBase
         {
             string[] temp = indexStep.Text.Split('|');
             NewPlayer_TxtNode txt = getTxt();
-            string contet = temp[2];
-            contet = contet.Replace("username", model.user.UserName);
+            string content = temp[2];
+            content = content.Replace("username", model.user.UserName);
             indexText = new printTxt();
             indexText.go = txt.gameObject;
             indexText.txtBack = txt.Image_back;
             indexText.label = txt.Text_txt;
-            indexText.print(contet, 4, true);
+            indexText.print(content, 4, true);
             (txt).transform.parent = Group_txt.transform;
             (txt).gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             SetPosition(txt.gameObject, int.Parse(temp[0]), int.Parse(temp[1]));
