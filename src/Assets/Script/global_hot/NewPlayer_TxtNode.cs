@@ -120,7 +120,7 @@ public class printTxt
     {
         while (index != str.Length)
         {
-            getColotChat();
+            getColorChar();
             index++;
         }
         start = false;
@@ -150,7 +150,7 @@ public class printTxt
             {
                 if (index != str.Length)
                 {
-                    getColotChat();
+                    getColorChar();
                     index++;
                 }
                 else
@@ -165,7 +165,7 @@ public class printTxt
     /// <summary>
     /// 改变颜色
     /// </summary>
-    void getColotChat()
+    void getColorChar()
     {
         if (color != null)
         {
