@@ -209,8 +209,7 @@ public class printTxt
         Vector2 v = new Vector2(label.rectTransform.sizeDelta.x + 30, label.rectTransform.sizeDelta.y + 30);
         RectTransform rt = go.GetComponent<RectTransform>();
         RectTransform rt2 = txtBack.GetComponent<RectTransform>();
-        Vector2 v2 = v;
-        rt2.sizeDelta = v2;
-        rt.sizeDelta = v2;
+        rt2.sizeDelta = v;
+        rt.sizeDelta = v;
     }
 }
