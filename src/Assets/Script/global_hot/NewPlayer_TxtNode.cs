@@ -50,7 +50,7 @@ public class printTxt
     /// <summary>
     /// 发射间隔
     /// </summary>
-    int printTimt;
+    int printTime;
     /// <summary>
     /// 循环后回调
     /// </summary>
@@ -70,16 +70,16 @@ public class printTxt
     /// <summary>
     /// 当前字符串
     /// </summary>
-    string totleStr;
+    string totalStr;
 
     /// <summary>
     /// 开始输出文章
     /// </summary>
     /// <param name="str"></param>
-    /// <param name="printTimt"></param>
+    /// <param name="printTime"></param>
     /// <param name="start"></param>
     /// <param name="call"></param>
-    public void print(string str, int printTimt = 4, bool start = true, System.Action call = null)
+    public void print(string str, int printTime = 4, bool start = true, System.Action call = null)
     {
         string[] data = str.Split('|');
         int width = Unit.getTextWidth(data[0], 14);
@@ -90,13 +90,13 @@ public class printTxt
         txtBack.GetComponent<RectTransform>().sizeDelta = new Vector2(vector.x + 30, vector.y + 30);
 
         index = 0;
-        totleStr = string.Empty;
+        totalStr = string.Empty;
         label.text = string.Empty;
         color = null;
         this.str = data[0];
         this.callFun = call;
         this.start = start;
-        this.printTimt = printTimt;
+        this.printTime = printTime;
         if (data.Length == 2 && data[1] != string.Empty)
         {
             color = new List<List<int>>();
@@ -146,7 +146,7 @@ public class printTxt
         if (start)
         {
             outFrame++;
-            if (outFrame % printTimt == 0)
+            if (outFrame % printTime == 0)
             {
                 if (index != str.Length)
                 {
@@ -173,7 +173,7 @@ public class printTxt
             {
                 if (index >= color[i][0] && index <= color[i][0] + color[i][1] - 1)
                 {
-                    totleStr += "<color=#ff0000>" + str.Substring(index, 1) + "</color>";
+                    totalStr += "<color=#ff0000>" + str.Substring(index, 1) + "</color>";
                     if (index == color[i][0] + color[i][1] - 1)
                     {
                         color.RemoveAt(i);
@@ -188,7 +188,7 @@ public class printTxt
                 {
                     if (i == color.Count - 1)
                     {
-                        totleStr += str.Substring(index, 1);
+                        totalStr += str.Substring(index, 1);
                     }
                 }
 
@@ -201,10 +201,10 @@ public class printTxt
             {
                 s = "\n";
             }
-            totleStr += s;
+            totalStr += s;
         }
 
-        label.text = totleStr;
+        label.text = totalStr;
         label.GetComponent<ContentSizeFitter>().SetLayoutVertical();
         Vector2 v = new Vector2(label.rectTransform.sizeDelta.x + 30, label.rectTransform.sizeDelta.y + 30);
         RectTransform rt = go.GetComponent<RectTransform>();
