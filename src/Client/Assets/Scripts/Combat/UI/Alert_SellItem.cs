@@ -96,8 +96,8 @@ public class Alert_SellItem : AlertBase
         }
         else
         {
-            int sxf = (int)Math.Floor(price * 0.005);
-            Text_jyf.text = Math.Max(1, sxf).ToString();
+            int fee = (int)Math.Floor(price * 0.005);
+            Text_jyf.text = Math.Max(1, fee).ToString();
         }
     }
 
