@@ -51,10 +51,10 @@ public class Alert_SellItem : AlertBase
         InputField_Price.onValueChanged.AddListener(priceChange);
     }
 
-    public void setData(Action<int, int> callBack, string titile, int type)
+    public void setData(Action<int, int> callBack, string title, int type)
     {
         this.callBack = callBack;
-        Text_titles.text = titile;
+        Text_titles.text = title;
         switch (type)
         {
             case 1:
