@@ -31,24 +31,24 @@ public class Alert_TuiYiReSult : AlertBase
         }
 
         HeroProfessionAPI cjob = Config.instance.getApiNode<HeroProfessionAPI>(vo.CId);
-        string value2 = string.Empty;
+        string gains = string.Empty;
         if (Unit.hasKey(value, "Srp"))
         {
-            value2 = value2 + "科研点数+" + value["Srp"];
+            gains = gains + "科研点数+" + value["Srp"];
         }
 
         if (Unit.hasKey(value, "Iron"))
         {
-            value2 = value2 + "  知识之晶+" + value["Iron"];
+            gains = gains + "  知识之晶+" + value["Iron"];
         }
 
         if (Unit.hasKey(value, "RetireCapacity"))
         {
-            value2 = value2 + "  额外产能+" + value["RetireCapacity"];
+            gains = gains + "  额外产能+" + value["RetireCapacity"];
         }
 
         hero.setData(vo, true);
         Text_v1.text = "<color=#238EBB>" + cjob.Name + "</color><color=#5A3C18>离开了你</color>";
-        Text_v2.text = value2;
+        Text_v2.text = gains;
     }
 }
