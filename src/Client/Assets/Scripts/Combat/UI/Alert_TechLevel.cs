@@ -61,9 +61,9 @@ public class Alert_TechLevel : AlertBase
         _callBack = callBack;
         ScienceAPI api = View_TechPage1.getAPI(vo.id, vo.lv);
         ScienceAPI api2 = View_TechPage1.getAPI(vo.id, vo.lv + 1);
-        string desc = api != null ? api.Name : api2.Name;
-        titles.text = desc + " Lv" + vo.lv;
-        Text_title.text = desc + "<color=#009DFF>Lv" + vo.lv + "</color>";
+        string techName = api != null ? api.Name : api2.Name;
+        titles.text = techName + " Lv" + vo.lv;
+        Text_title.text = techName + "<color=#009DFF>Lv" + vo.lv + "</color>";
         Image_lv1.gameObject.SetActive(vo.lv > 0);
         Image_lv2.gameObject.SetActive(vo.lv > 1);
         Image_lv3.gameObject.SetActive(vo.lv > 2);
