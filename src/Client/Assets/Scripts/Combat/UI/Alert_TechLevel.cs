@@ -60,8 +60,8 @@ public class Alert_TechLevel : AlertBase
         _vo = vo;
         _callBack = callBack;
         ScienceAPI api = View_TechPage1.getAPI(vo.id, vo.lv);
-        ScienceAPI api2 = View_TechPage1.getAPI(vo.id, vo.lv + 1);
-        string techName = api != null ? api.Name : api2.Name;
+        ScienceAPI nextApi = View_TechPage1.getAPI(vo.id, vo.lv + 1);
+        string techName = api != null ? api.Name : nextApi.Name;
         titles.text = techName + " Lv" + vo.lv;
         Text_title.text = techName + "<color=#009DFF>Lv" + vo.lv + "</color>";
         Image_lv1.gameObject.SetActive(vo.lv > 0);
@@ -75,8 +75,8 @@ public class Alert_TechLevel : AlertBase
         Image_lv9.gameObject.SetActive(vo.lv > 8);
         Text_point.text = model.science.Srp + "/1";
         Text_value1.text = api != null ? api.Effect : "暂无效果";
-        Text_value2.text = api2 != null ? api2.Effect : "已升至满级";
-        Image_icon.sprite = Assets.getSprite("assets/resources/public/techicon/icon_jn2_" + (api != null ? api.Type : api2.Type) +
+        Text_value2.text = nextApi != null ? nextApi.Effect : "已升至满级";
+        Image_icon.sprite = Assets.getSprite("assets/resources/public/techicon/icon_jn2_" + (api != null ? api.Type : nextApi.Type) +
                                              ".png");
         if (vo.type == 1)
         {

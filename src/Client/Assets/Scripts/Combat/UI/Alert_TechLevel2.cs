@@ -38,11 +38,11 @@ public class Alert_TechLevel2 : AlertBase
         _vo = vo;
         _callBack = callBack;
         ScienceAPI api = View_TechPage1.getAPI(vo.id, vo.lv);
-        ScienceAPI api2 = View_TechPage1.getAPI(vo.id, vo.lv + 1);
-        titles.text = api != null ? api.Name : api2.Name;
+        ScienceAPI nextApi = View_TechPage1.getAPI(vo.id, vo.lv + 1);
+        titles.text = api != null ? api.Name : nextApi.Name;
         Text_point.text = model.science.Srp + "/1";
-        Text_value2.text = api != null ? api.Effect : api2.Effect;
-        Image_Icon.sprite = Assets.getSprite("assets/resources/public/techicon/icon_jn" + (api == null ? api2.Type : api.Type) + ".png");
+        Text_value2.text = api != null ? api.Effect : nextApi.Effect;
+        Image_Icon.sprite = Assets.getSprite("assets/resources/public/techicon/icon_jn" + (api == null ? nextApi.Type : api.Type) + ".png");
         Unit.ImageGray(Image_Icon, vo.type == 2);
         if (vo.type == 1)
         {
@@ -58,7 +58,7 @@ public class Alert_TechLevel2 : AlertBase
         }
         else
         {
-            Text_value1.text = "次科技需投资至少<color=#009DFF>" + (api != null ? api.NeedPoint : api2.NeedPoint) + "</color>点科技点后可升级";
+            Text_value1.text = "次科技需投资至少<color=#009DFF>" + (api != null ? api.NeedPoint : nextApi.NeedPoint) + "</color>点科技点后可升级";
             Unit.ButtonEnabled(okBut, false);
             okBut.GetComponentInChildren<Text>().text = "学习";
         }
