@@ -129,10 +129,10 @@ public class View_TechPage1 : MonoBehaviour
 
         for (int i = 0; i < apilist.Count; i++)
         {
-            int mp = (apilist[i] as ScienceAPI).NeedPoint;
-            if (mp > 0)
+            int needPoint = (apilist[i] as ScienceAPI).NeedPoint;
+            if (needPoint > 0)
             {
-                points.Add(mp);
+                points.Add(needPoint);
             }
         }
 
