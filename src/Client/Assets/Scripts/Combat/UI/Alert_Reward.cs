@@ -81,9 +81,9 @@ public class Alert_Reward : ViewBase
         if (resize)
         {
             resize = false;
-            Vector2 vector = Image_Back.GetComponent<RectTransform>().sizeDelta;
-            Vector3 vector1 = Image_NodeGroup.GetComponent<RectTransform>().anchoredPosition;
-            Vector2 vector2 = Image_TxtBack.GetComponent<RectTransform>().sizeDelta;
+            Vector2 backSize = Image_Back.GetComponent<RectTransform>().sizeDelta;
+            Vector3 groupPosition = Image_NodeGroup.GetComponent<RectTransform>().anchoredPosition;
+            Vector2 txtBackSize = Image_TxtBack.GetComponent<RectTransform>().sizeDelta;
             int h = -220;
 
             if (!string.IsNullOrEmpty(model.rewardMsg))
@@ -91,17 +91,17 @@ public class Alert_Reward : ViewBase
                 h -= (int)Text_Msg.preferredHeight + 8;
             }
 
-            vector1.y = h;
+            groupPosition.y = h;
 
             h = h - (model.rewardList.Count > 3 ? 136 : 66) - 40;
 
-            vector.y = -160 - h;
+            backSize.y = -160 - h;
 
-            vector.y = System.Math.Max(130, vector.y);
+            backSize.y = System.Math.Max(130, backSize.y);
 
-            Image_Back.GetComponent<RectTransform>().sizeDelta = vector;
-            Image_TxtBack.GetComponent<RectTransform>().sizeDelta = vector2;
-            Image_NodeGroup.GetComponent<RectTransform>().anchoredPosition = vector1;
+            Image_Back.GetComponent<RectTransform>().sizeDelta = backSize;
+            Image_TxtBack.GetComponent<RectTransform>().sizeDelta = txtBackSize;
+            Image_NodeGroup.GetComponent<RectTransform>().anchoredPosition = groupPosition;
             Image_NodeGroup.GetComponent<ScrollRect>().vertical = model.rewardList.Count > 6 ? true : false;
         }
     }
