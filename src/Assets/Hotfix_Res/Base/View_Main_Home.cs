@@ -138,8 +138,8 @@ public class View_Main_Home : MonoBehaviour
         else
         {
             //播放钱袋增加效果
-            var num = model.user.Wallet - int.Parse(Text_Gold.text);
-            EffectManager.getInstance().CreateEffect<MoveType1>(num, 10, 3, 172, -58, 130, -172, 500, 500, true, true, AddHomeGold, transform, "UIRes/Effect/HomeGold");
+            var addGold = model.user.Wallet - int.Parse(Text_Gold.text);
+            EffectManager.getInstance().CreateEffect<MoveType1>(addGold, 10, 3, 172, -58, 130, -172, 500, 500, true, true, AddHomeGold, transform, "UIRes/Effect/HomeGold");
         }
     }
     void AddHomeGold(int value)
