@@ -111,7 +111,7 @@ public class View_MenuBottom: ViewBase
             FrameCore.instance.dispatchEvent(View_NewPlayer.ClickTarget);
         }
 
-        testBtn(1);
+        selectBtn(1);
     }
     void btn2click()
     {
@@ -128,7 +128,7 @@ public class View_MenuBottom: ViewBase
             model.user.NewValue = 30001;
             FrameCore.instance.View.openView<View_NewPlayer>();
         }
-        testBtn(2);
+        selectBtn(2);
     }
     void btn3click()
     {
@@ -152,7 +152,7 @@ public class View_MenuBottom: ViewBase
         {
             FrameCore.instance.dispatchEvent(View_NewPlayer.ClickTarget);
         }
-        testBtn(3);
+        selectBtn(3);
     }
     void btn4click()
     {
@@ -160,7 +160,7 @@ public class View_MenuBottom: ViewBase
         {
             return;
         }
-        testBtn(4);
+        selectBtn(4);
     }
     void btn5click()
     {
@@ -168,13 +168,13 @@ public class View_MenuBottom: ViewBase
         {
             return;
         }
-        testBtn(5);
+        selectBtn(5);
     }
     void selectedclick()
     {
-        testBtn(indexBtn);
+        selectBtn(indexBtn);
     }
-    void testBtn(int value)
+    void selectBtn(int value)
     {
         if (indexBtn == value)
         {
