@@ -10,7 +10,7 @@ using wage;
 public class Alert_TrainCD : AlertBase
 {
     private int _time;
-    private int _totle;
+    private int _total;
 
     public Image Image_timebar { get; set; }
 
@@ -22,10 +22,10 @@ public class Alert_TrainCD : AlertBase
         uiPath = "Public/Alerts/Alert_TrainCD";
     }
 
-    public void setData(int time, int totle)
+    public void setData(int time, int total)
     {
         _time = time;
-        _totle = totle;
+        _total = total;
         timeRun();
     }
 
@@ -33,7 +33,7 @@ public class Alert_TrainCD : AlertBase
     {
         Text_time.text = TimeFormat.toHMS(_time);
         Image_timebar.GetComponent<RectTransform>().sizeDelta =
-            new Vector2(216f * (1f - Math.Max((float)_time / _totle, 0)), 8f);
+            new Vector2(216f * (1f - Math.Max((float)_time / _total, 0)), 8f);
         _time--;
     }
 }
