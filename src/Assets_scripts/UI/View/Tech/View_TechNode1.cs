@@ -66,7 +66,7 @@ public class View_TechNode1 : MonoBehaviour
     {
         if (nodevo.type == 1 || nodevo.type == 2 || nodevo.type == 4)
         {
-            Alert.TechLevel(nodevo, LevelHandel);
+            Alert.TechLevel(nodevo, LevelHandle);
 
             if (_data.user.NewValue == 13005)
             {
@@ -96,7 +96,7 @@ public class View_TechNode1 : MonoBehaviour
         }
     }
 
-    private void LevelHandel()
+    private void LevelHandle()
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         data.Add("type", nodevo.id.ToString());

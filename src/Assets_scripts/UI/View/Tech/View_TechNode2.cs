@@ -41,10 +41,10 @@ public class View_TechNode2 : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        Alert.TechLevel2(_vo, LevelHandel);
+        Alert.TechLevel2(_vo, LevelHandle);
     }
 
-    private void LevelHandel()
+    private void LevelHandle()
     {
         Dictionary<string, string> data = new Dictionary<string, string>();
         data.Add("type", _vo.id.ToString());
