@@ -23,7 +23,7 @@ public class View_NewPlayer : ViewBase
     private List<NewPlayer_BoxNode> boxPool = new List<NewPlayer_BoxNode>();
     private List<NewPlayer_HightBox> HBoxList = new List<NewPlayer_HightBox>();
     private List<NewPlayer_HightBox> HBoxPool = new List<NewPlayer_HightBox>();
-    private bool frist = true;
+    private bool first = true;
 
     public Canvas Arrow { get; set; }
 
@@ -86,10 +86,10 @@ public class View_NewPlayer : ViewBase
             closeView();
             return;
         }
-        if (frist)
+        if (first)
         {
             model.user.NewValue = indexStep.Flush;
-            frist = false;
+            first = false;
             Step();
         }
         else
