@@ -45,7 +45,7 @@ public class View_Main_Home : MonoBehaviour
 
     private int sendState = 0;      //发包状态0.未开始 1.9001 2.9002 4.1002
 
-    private bool isFrist = true;
+    private bool isFirst = true;
     private MazeJinDu jindu;
     private bool isShow = false;
 
@@ -99,7 +99,7 @@ public class View_Main_Home : MonoBehaviour
     public void onClose()
     {
         isShow = false;
-        isFrist = false;
+        isFirst = false;
         FrameCore.instance.removeEvent("ServerData_9001", callback9001);
     }
 
