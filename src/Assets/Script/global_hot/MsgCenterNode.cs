@@ -228,15 +228,15 @@ public class MsgCenterNode : VerticalScrollNode
         }
 
 
-        string[] da = vo.Data2.Split('|');
-        Text_count6.text = "x" + da[2];
-        switch (int.Parse(da[0]))
+        string[] item = vo.Data2.Split('|');
+        Text_count6.text = "x" + item[2];
+        switch (int.Parse(item[0]))
         {
             case 1:
-                Image_Icon6.sprite = Assets.getCurrencySprite(int.Parse(da[1]));
+                Image_Icon6.sprite = Assets.getCurrencySprite(int.Parse(item[1]));
                 break;
             case 2:
-                Image_Icon6.sprite = Assets.getMateriaSprite(int.Parse(da[1]));
+                Image_Icon6.sprite = Assets.getMateriaSprite(int.Parse(item[1]));
                 break;
         }
 
