@@ -188,24 +188,24 @@ public class View_Battle : ViewBase
 
 	private Vector2 getPosition(int p, int size)
 	{
-		float num = 0f;
-		float num2 = 0f;
+		float x = 0f;
+		float y = 0f;
 		switch (size)
 		{
 		case 1:
-			num = (float)((p - 1) % 3 * 56);
-			num2 = (float)((p - 1) / 3 * -86);
+			x = (float)((p - 1) % 3 * 56);
+			y = (float)((p - 1) / 3 * -86);
 			break;
 		case 2:
-			num = (float)((p - 1) % 3 * 56);
-			num2 = (float)((p - 1) / 3 * -86);
+			x = (float)((p - 1) % 3 * 56);
+			y = (float)((p - 1) / 3 * -86);
 			break;
 		case 3:
-			num = (float)((p - 1) % 3 * 56);
-			num2 = (float)((p - 1) / 3 * -86);
+			x = (float)((p - 1) % 3 * 56);
+			y = (float)((p - 1) / 3 * -86);
 			break;
 		}
-		return new Vector2(num, num2);
+		return new Vector2(x, y);
 	}
 
 	private Vector2 getSize(int size)
