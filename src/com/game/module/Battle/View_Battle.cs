@@ -169,7 +169,7 @@ public class View_Battle : ViewBase
 			battleNode.GetComponent<RectTransform>().sizeDelta = getSize(list[l].size);
 			battleNode.position = getPosition(list[l].position, list[l].size);
 			battleNode.transform.localScale = new Vector3(1f, 1f, 1f);
-			battleNode.GetComponent<RectTransform>().localPosition = new Vector3((float)battleNode.position.x - 200f - 100f * UnityEngine.Random.value, battleNode.position.y, 0f);
+			battleNode.GetComponent<RectTransform>().localPosition = new Vector3(battleNode.position.x - 200f - 100f * UnityEngine.Random.value, battleNode.position.y, 0f);
 			battleNode.formatData(list[l], 1);
 		}
 		for (int m = 0; m < list2.Count; m++)
@@ -181,7 +181,7 @@ public class View_Battle : ViewBase
 			battleNode2.GetComponent<RectTransform>().sizeDelta = getSize(list2[m].size);
 			battleNode2.position = getPosition(list2[m].position, list2[m].size);
 			battleNode2.transform.localScale = new Vector3(1f, 1f, 1f);
-			battleNode2.GetComponent<RectTransform>().localPosition = new Vector3((float)battleNode2.position.x + 200f + 100f * UnityEngine.Random.value, battleNode2.position.y, 0f);
+			battleNode2.GetComponent<RectTransform>().localPosition = new Vector3(battleNode2.position.x + 200f + 100f * UnityEngine.Random.value, battleNode2.position.y, 0f);
 			battleNode2.formatData(list2[m], 2);
 		}
 	}
@@ -193,16 +193,16 @@ public class View_Battle : ViewBase
 		switch (size)
 		{
 		case 1:
-			x = (float)((p - 1) % 3 * 56);
-			y = (float)((p - 1) / 3 * -86);
+			x = (p - 1) % 3 * 56;
+			y = (p - 1) / 3 * -86;
 			break;
 		case 2:
-			x = (float)((p - 1) % 3 * 56);
-			y = (float)((p - 1) / 3 * -86);
+			x = (p - 1) % 3 * 56;
+			y = (p - 1) / 3 * -86;
 			break;
 		case 3:
-			x = (float)((p - 1) % 3 * 56);
-			y = (float)((p - 1) / 3 * -86);
+			x = (p - 1) % 3 * 56;
+			y = (p - 1) / 3 * -86;
 			break;
 		}
 		return new Vector2(x, y);

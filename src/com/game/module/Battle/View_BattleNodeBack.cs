@@ -49,8 +49,8 @@ public class View_BattleNodeBack : MonoBehaviour
 		{
 			timesun += Time.deltaTime;
 			Vector3 ver = default(Vector3);
-			ver.x = position.x + (float)RandomHelper.GetRandomInt(-2, 2);
-			ver.y = position.y + (float)RandomHelper.GetRandomInt(-2, 2);
+			ver.x = position.x + RandomHelper.GetRandomInt(-2, 2);
+			ver.y = position.y + RandomHelper.GetRandomInt(-2, 2);
 			base.transform.position = ver;
 			yield return null;
 		}
