@@ -142,47 +142,47 @@ public class View_Battle : ViewBase
 		}
 		for (int k = 0; k < battleInfo.right.rolelist.Count; k++)
 		{
-			int position2 = battleInfo.right.rolelist[k].position;
+			int position = battleInfo.right.rolelist[k].position;
 			switch (battleInfo.right.rolelist[k].size)
 			{
 			case 2:
-				position2 += 3;
+				position += 3;
 				break;
 			case 3:
-				position2 += 6;
+				position += 6;
 				break;
 			}
-			battleInfo.right.rolelist[k].showposition = position2;
+			battleInfo.right.rolelist[k].showposition = position;
 		}
-		List<BattleRole> list = (from i in battleInfo.left.rolelist
+		List<BattleRole> leftRoles = (from i in battleInfo.left.rolelist
 			orderby i.showposition
 			select i).ToList();
-		List<BattleRole> list2 = (from i in battleInfo.right.rolelist
+		List<BattleRole> rightRoles = (from i in battleInfo.right.rolelist
 			orderby i.showposition
 			select i).ToList();
-		for (int l = 0; l < list.Count; l++)
+		for (int l = 0; l < leftRoles.Count; l++)
 		{
-			BattleNode battleNode = Unit.CreatePrefab<BattleNode>("UIRes/Battle/BattleNode" + list[l].size);
+			BattleNode battleNode = Unit.CreatePrefab<BattleNode>("UIRes/Battle/BattleNode" + leftRoles[l].size);
 			rolelist.Add(battleNode);
 			battleNode.setPlayType(playtype);
 			battleNode.transform.SetParent(Canvas_HeroGroup.transform);
-			battleNode.GetComponent<RectTransform>().sizeDelta = getSize(list[l].size);
-			battleNode.position = getPosition(list[l].position, list[l].size);
+			battleNode.GetComponent<RectTransform>().sizeDelta = getSize(leftRoles[l].size);
+			battleNode.position = getPosition(leftRoles[l].position, leftRoles[l].size);
 			battleNode.transform.localScale = new Vector3(1f, 1f, 1f);
 			battleNode.GetComponent<RectTransform>().localPosition = new Vector3(battleNode.position.x - 200f - 100f * UnityEngine.Random.value, battleNode.position.y, 0f);
-			battleNode.formatData(list[l], 1);
+			battleNode.formatData(leftRoles[l], 1);
 		}
-		for (int m = 0; m < list2.Count; m++)
+		for (int m = 0; m < rightRoles.Count; m++)
 		{
-			BattleNode battleNode2 = Unit.CreatePrefab<BattleNode>("UIRes/Battle/BattleNode" + list2[m].size);
-			rolelist.Add(battleNode2);
-			battleNode2.setPlayType(playtype);
-			battleNode2.transform.SetParent(Canvas_MonsGroup.transform);
-			battleNode2.GetComponent<RectTransform>().sizeDelta = getSize(list2[m].size);
-			battleNode2.position = getPosition(list2[m].position, list2[m].size);
-			battleNode2.transform.localScale = new Vector3(1f, 1f, 1f);
-			battleNode2.GetComponent<RectTransform>().localPosition = new Vector3(battleNode2.position.x + 200f + 100f * UnityEngine.Random.value, battleNode2.position.y, 0f);
-			battleNode2.formatData(list2[m], 2);
+			BattleNode battleNode = Unit.CreatePrefab<BattleNode>("UIRes/Battle/BattleNode" + rightRoles[m].size);
+			rolelist.Add(battleNode);
+			battleNode.setPlayType(playtype);
+			battleNode.transform.SetParent(Canvas_MonsGroup.transform);
+			battleNode.GetComponent<RectTransform>().sizeDelta = getSize(rightRoles[m].size);
+			battleNode.position = getPosition(rightRoles[m].position, rightRoles[m].size);
+			battleNode.transform.localScale = new Vector3(1f, 1f, 1f);
+			battleNode.GetComponent<RectTransform>().localPosition = new Vector3(battleNode.position.x + 200f + 100f * UnityEngine.Random.value, battleNode.position.y, 0f);
+			battleNode.formatData(rightRoles[m], 2);
 		}
 	}
 
@@ -368,17 +368,17 @@ public class View_Battle : ViewBase
 		BattleNode role = getRole(roleid);
 		if (role != null)
 		{
-			int siblingIndex = Canvas_HeroGroup.transform.GetSiblingIndex();
-			int siblingIndex2 = Canvas_MonsGroup.transform.GetSiblingIndex();
+			int heroIndex = Canvas_HeroGroup.transform.GetSiblingIndex();
+			int monsIndex = Canvas_MonsGroup.transform.GetSiblingIndex();
 			if (role.camp == 1)
 			{
-				Canvas_HeroGroup.transform.SetSiblingIndex(Math.Max(siblingIndex, siblingIndex2));
-				Canvas_MonsGroup.transform.SetSiblingIndex(Math.Min(siblingIndex, siblingIndex2));
+				Canvas_HeroGroup.transform.SetSiblingIndex(Math.Max(heroIndex, monsIndex));
+				Canvas_MonsGroup.transform.SetSiblingIndex(Math.Min(heroIndex, monsIndex));
 			}
 			else
 			{
-				Canvas_HeroGroup.transform.SetSiblingIndex(Math.Min(siblingIndex, siblingIndex2));
-				Canvas_MonsGroup.transform.SetSiblingIndex(Math.Max(siblingIndex, siblingIndex2));
+				Canvas_HeroGroup.transform.SetSiblingIndex(Math.Min(heroIndex, monsIndex));
+				Canvas_MonsGroup.transform.SetSiblingIndex(Math.Max(heroIndex, monsIndex));
 			}
 			ActionTimeAPI result = role.playAction(type, atid);
 			role.playSkillList(skilllist);
