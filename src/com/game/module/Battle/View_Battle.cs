@@ -435,12 +435,12 @@ public class View_Battle : ViewBase
 		{
 			position.x = 270f;
 		}
-		string text = "FSshouji";
+		string effectName = "FSshouji";
 		if (btype == 1)
 		{
-			text = "WLshouji";
+			effectName = "WLshouji";
 		}
-		playBattleEffect(text, position);
+		playBattleEffect(effectName, position);
 		Vector3 v;
 		if (camp == 1)
 		{
@@ -455,18 +455,18 @@ public class View_Battle : ViewBase
 		for (int j = 0; j < plist.Count; j++)
 		{
 			Color color = (plist[j].value > 0) ? BattleNode.addcolor : BattleNode.removecolor;
-			string text2 = (plist[j].value > 0) ? "+" : string.Empty;
+			string sign = (plist[j].value > 0) ? "+" : string.Empty;
 			v.y -= j == 0 ? 0 : 30;
 			switch (plist[j].type)
 			{
 			case 1:
-				Core.Msg.addBattleText(text2 + plist[j].value + "_" + plist[j].hptype, v, 4, color);
+				Core.Msg.addBattleText(sign + plist[j].value + "_" + plist[j].hptype, v, 4, color);
 				break;
 			case 2:
-				Core.Msg.addBattleText("物防" + text2 + plist[j].value, v, 3, color);
+				Core.Msg.addBattleText("物防" + sign + plist[j].value, v, 3, color);
 				break;
 			case 3:
-				Core.Msg.addBattleText("魔防" + text2 + plist[j].value, v, 3, color);
+				Core.Msg.addBattleText("魔防" + sign + plist[j].value, v, 3, color);
 				break;
 			}
 		}
@@ -500,7 +500,7 @@ public class View_Battle : ViewBase
 		for (int i = 0; i < plist.Count; i++)
 		{
 			Color color = (plist[i].value > 0) ? BattleNode.addcolor : BattleNode.removecolor;
-			string text = (plist[i].value > 0) ? "+" : string.Empty;
+			string sign = (plist[i].value > 0) ? "+" : string.Empty;
 			v.y -= i == 0 ? 0 : 30;
 			switch (plist[i].type)
 			{
@@ -508,10 +508,10 @@ public class View_Battle : ViewBase
 				Core.Msg.addBattleText(Math.Abs(plist[i].value) + "_" + plist[i].hptype, v, 4, color);
 				break;
 			case 2:
-				Core.Msg.addBattleText("物防" + text + plist[i].value, v, 3, color);
+				Core.Msg.addBattleText("物防" + sign + plist[i].value, v, 3, color);
 				break;
 			case 3:
-				Core.Msg.addBattleText("魔防" + text + plist[i].value, v, 3, color);
+				Core.Msg.addBattleText("魔防" + sign + plist[i].value, v, 3, color);
 				break;
 			}
 		}
@@ -532,23 +532,23 @@ public class View_Battle : ViewBase
 			anchoredPosition.x += 70f;
 			anchoredPosition.y -= 70f;
 		}
-		string text2 = "BE_wuli";
+		string effectName = "BE_wuli";
 		switch (btype)
 		{
 		case 1:
-			text2 = "BE_wuli";
+			effectName = "BE_wuli";
 			break;
 		case 2:
-			text2 = "BE_mofa";
+			effectName = "BE_mofa";
 			break;
 		case 3:
-			text2 = "BE_wulibj";
+			effectName = "BE_wulibj";
 			break;
 		case 4:
-			text2 = "BE_mofabj";
+			effectName = "BE_mofabj";
 			break;
 		}
-		playBattleEffect(text2, anchoredPosition);
+		playBattleEffect(effectName, anchoredPosition);
 	}
 
 	public void scenePlayAddProperty(List<PropertyValue> plist, int camp)
