@@ -53,12 +53,12 @@ public class View_BattleInfo : MonoBehaviour
 
 	public void scenePlayProperty(List<PropertyValue> plist, int camp)
 	{
-		View_BloodBar view_BloodBar = (camp == 1) ? BloodBar1 : BloodBar2;
+		View_BloodBar bloodBar = (camp == 1) ? BloodBar1 : BloodBar2;
 		BattleGroup battleGroup = (camp == 1) ? battleInfo.left : battleInfo.right;
-		Vector3 vector = (camp == 1) ? new Vector3(49f, -290f, 0f) : new Vector3(232f, -290f, 0f);
-		Text text = (camp == 1) ? Text_value0 : Text_value3;
-		Text text2 = (camp == 1) ? Text_value1 : Text_value4;
-		Text text3 = (camp == 1) ? Text_value2 : Text_value5;
+		Vector3 textPosition = (camp == 1) ? new Vector3(49f, -290f, 0f) : new Vector3(232f, -290f, 0f);
+		Text hpText = (camp == 1) ? Text_value0 : Text_value3;
+		Text wfText = (camp == 1) ? Text_value1 : Text_value4;
+		Text mfText = (camp == 1) ? Text_value2 : Text_value5;
 		for (int i = 0; i < plist.Count; i++)
 		{
 			Color color = (plist[i].value > 0) ? BattleNode.addcolor : BattleNode.removecolor;
@@ -67,19 +67,19 @@ public class View_BattleInfo : MonoBehaviour
 			{
 			case 1:
 				battleGroup.hp = Mathf.Max(0, battleGroup.hp + plist[i].value);
-				view_BloodBar.UpdataBlood(battleGroup.hp);
-				text.text = battleGroup.hp + "/" + battleGroup.maxhp;
+				bloodBar.UpdataBlood(battleGroup.hp);
+				hpText.text = battleGroup.hp + "/" + battleGroup.maxhp;
 				break;
 			case 2:
 				battleGroup.wf += plist[i].value;
-				text2.text = battleGroup.wf.ToString();
-				text2.color = ((battleGroup.wf < 0) ? Color.red : Color.white);
+				wfText.text = battleGroup.wf.ToString();
+				wfText.color = ((battleGroup.wf < 0) ? Color.red : Color.white);
 				break;
 			case 3:
 				battleGroup.mf += plist[i].value;
-				text3.text = battleGroup.mf.ToString();
-				text3.color = ((battleGroup.mf < 0) ? Color.red : Color.white);
-				wage.FrameCore.instance.Msg.addBattleText("魔防" + sign + plist[i].value, vector, 1, color);
+				mfText.text = battleGroup.mf.ToString();
+				mfText.color = ((battleGroup.mf < 0) ? Color.red : Color.white);
+				wage.FrameCore.instance.Msg.addBattleText("魔防" + sign + plist[i].value, textPosition, 1, color);
 				break;
 			}
 		}
