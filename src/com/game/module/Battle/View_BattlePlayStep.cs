@@ -94,8 +94,8 @@ public class View_BattlePlayStep
 				view_BattleStepGroup.addNode(steplist[i]);
 				continue;
 			}
-			bool flag = view_BattleStepGroup.addNode(steplist[i]);
-			if (!flag)
+			bool added = view_BattleStepGroup.addNode(steplist[i]);
+			if (!added)
 			{
 				if (view_BattleStepGroup.steplist.Count == 1)
 				{
