@@ -43,11 +43,11 @@ public class View_BattleNodeBack : MonoBehaviour
 
 	private IEnumerator shakeBlock()
 	{
-		float timesun = 0f;
+		float elapsed = 0f;
 		position = base.transform.position;
-		while (timesun < shakeTime)
+		while (elapsed < shakeTime)
 		{
-			timesun += Time.deltaTime;
+			elapsed += Time.deltaTime;
 			Vector3 ver = default(Vector3);
 			ver.x = position.x + RandomHelper.GetRandomInt(-2, 2);
 			ver.y = position.y + RandomHelper.GetRandomInt(-2, 2);
