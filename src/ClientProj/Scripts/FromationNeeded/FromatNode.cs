@@ -59,7 +59,7 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
             }
             else
             {
-                if ((int)this.vo.getIntV("Id") != (int)vo.getIntV("Id")) {
+                if (this.vo.getIntV("Id") != vo.getIntV("Id")) {
                     BoneRes.saveRole(int.Parse(oldskin[0]), RoleSP);
                     RoleSP = BoneRes.getRole(int.Parse(skins[0]), 1);
                 }

@@ -78,7 +78,7 @@ public class BattleNode : MonoBehaviour
         {
             blood = 0;
         }
-        int w = (int)Math.Ceiling((((double)blood / roledata.MaxActionBar) * nodeW));
+        int w = (int)Math.Ceiling(((blood / roledata.MaxActionBar) * nodeW));
         if (mtime == 0)
         {
             Image_BloodBar.GetComponent<RectTransform>().sizeDelta = new Vector2(w, 2);

@@ -72,7 +72,7 @@ public class Alert_OpenDungeonNode : AlertBase
     {
         outTime = System.Math.Min(outTime + time, totleTime);
 
-        Vector2 vect = new Vector2((float)outTime / (float)totleTime * 236f, 8);
+        Vector2 vect = new Vector2((float)outTime / totleTime * 236f, 8);
 
         Image_bar.GetComponent<RectTransform>().sizeDelta = vect;
 

@@ -82,7 +82,7 @@ public class View_Maze : ViewBase
 
             GridLayoutGroup g = NodeList.transform.GetComponent<GridLayoutGroup>();
             Vector2 size = NodeList.transform.GetComponent<RectTransform>().sizeDelta;
-            int count = (int)Math.Ceiling(Convert.ToDouble(nodelist.Count + 1));
+            int count = nodelist.Count + 1;
             size.y = count * 186 + Math.Max(0, count - 1) * g.spacing.y;
             NodeList.transform.GetComponent<RectTransform>().sizeDelta = size;
 

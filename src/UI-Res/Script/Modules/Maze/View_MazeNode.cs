@@ -99,7 +99,7 @@ public class View_MazeNode : MonoBehaviour, IPointerClickHandler, IAudoLayoutNod
 
             this.Image_mxz.GetComponentsInChildren<Text>()[0].text = api.Name;
             this.Text_nodename.text = this.api.Name;
-            this.Text_eventcount.text = "x" + (vo as AdvenVO).EventCount.ToString();
+            this.Text_eventcount.text = "x" + this.advenVO.EventCount.ToString();
 
             Image_zhu.gameObject.SetActive(this.advenVO.Id != 0);
             Image_xxb1.gameObject.SetActive(this.advenVO.hasxx);
