@@ -44,16 +44,16 @@ public class FromatNodeDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
         
 
         if (go) {
-            if (go.gameObject.tag == "FromatNodeGroup") {
+            if (go.tag == "FromatNodeGroup") {
 
-                Fromation_yinziTag temp = go.gameObject.GetComponent<Fromation_yinziTag>();
+                Fromation_yinziTag temp = go.GetComponent<Fromation_yinziTag>();
                 if (temp != null) {
                     FrameCore.instance.dispatchEvent("Changepoint",
                         new Dictionary<int, int>() { { cacheHeroId, temp.index } });
                 }
 
             }
-            else if (go.gameObject.tag == "FormatNodeDelete")
+            else if (go.tag == "FormatNodeDelete")
             {
                 FrameCore.instance.dispatchEvent("DeleteHero", cacheHeroId);
             }
@@ -62,7 +62,7 @@ public class FromatNodeDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IE
                 FromatNode otherFromatNode = go.transform.parent.GetComponent<FromatNode>();
                 if (otherFromatNode)
                 {
-                    VO otherVO = otherFromatNode.GetComponent<FromatNode>().vo;
+                    VO otherVO = otherFromatNode.vo;
                     FrameCore.instance.dispatchEvent("SwapHeroPoint", new List<int> { cacheHeroId , otherVO.getIntV("Id")});
                 }
                 else {

@@ -32,7 +32,7 @@ public class TestSkill : ViewBase
         {
             GameObject itemobj = GameObject.Instantiate(nodeprefab);
             itemobj.transform.SetParent(NodeGroup.transform);
-            nodeList.Add(itemobj.gameObject.AddComponent<TestSkillNode>());
+            nodeList.Add(itemobj.AddComponent<TestSkillNode>());
         }
         Core.call("1202", null, null, null);
         Core.addEvent("ServerData_1202", ServerData_1202);

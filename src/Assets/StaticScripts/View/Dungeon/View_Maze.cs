@@ -78,7 +78,7 @@ public class View_Maze : ViewBase
             model.advenInfo = new AdvenInfoVO();
             model.advenInfo.AdvenId = model.user.AdvenId;
             Unit.setGridListData(createVoList(), nodelist, nodepool, "UIres/Dungeon/MazeNode", NodeList.transform, 1, 186);
-            MazeHead.transform.SetAsLastSibling();
+            MazeHead.SetAsLastSibling();
 
             GridLayoutGroup g = NodeList.transform.GetComponent<GridLayoutGroup>();
             Vector2 size = NodeList.transform.GetComponent<RectTransform>().sizeDelta;
