@@ -116,13 +116,13 @@ public class FromatHeroNodes :VerticalScrollNode, IPointerClickHandler
 			for(int i=0 ; i<vo.EquipmentList.Count ; i++){
 				EquipmentVO equipmentVO = EquipmentVO.createVO(vo.EquipmentList[i]);
 				switch (equipmentVO.WarehouseType){
-					case 1:
+					case WarehouseType.SWORD:
 						Image_zhuangbei1.gameObject.SetActive(true);
 						break;
-					case 2:
+					case WarehouseType.ARMOR:
 						Image_zhuangbei2.gameObject.SetActive(true);
 						break;
-					case 3:
+					case WarehouseType.SHOES:
 						Image_zhuangbei3.gameObject.SetActive(true);
 						break;
 				}
