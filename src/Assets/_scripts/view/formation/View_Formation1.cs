@@ -21,7 +21,7 @@ public class View_Formation1 : ViewBase
     private int LineCount;
     private int HeroOpenGrid;
 
-    private Dictionary<int, int> LaspPoint;
+    private Dictionary<int, int> LastPoint;
     private List<VO> LastList;
     private bool isSave;
     private int point;
@@ -90,7 +90,7 @@ public class View_Formation1 : ViewBase
         }
 
         LastList = null;
-        LaspPoint = null;
+        LastPoint = null;
         HeroList = new List<VO>();
         HeroPoint = new Dictionary<int, int>();
     }
@@ -126,7 +126,7 @@ public class View_Formation1 : ViewBase
     private void ServerData_9009(FrameEvent evt)
     {
         LastList = new List<VO>();
-        LaspPoint = new Dictionary<int, int>();
+        LastPoint = new Dictionary<int, int>();
         var dt = evt.data as JsonData;
         HeroOpenGrid = int.Parse(dt["RoleGrid"].ToString());
         System.Collections.IDictionary list = dt["List"];
@@ -135,11 +135,11 @@ public class View_Formation1 : ViewBase
             var herovo = HeroVO.createVO(list[key] as JsonData, null);
             LastList.Add(herovo);
             var point = int.Parse(key.ToString());
-            LaspPoint.Add(herovo.Id, point);
+            LastPoint.Add(herovo.Id, point);
         }
 
         HeroList = LastList;
-        HeroPoint = LaspPoint;
+        HeroPoint = LastPoint;
         setFormatData();
     }
 

@@ -48,7 +48,7 @@ public class View_Formmation : ViewBase
     int LineCount;
     int HeroOpenGrid;
     int MonsOpenGrid;
-    Dictionary<int, int> LaspPoint;
+    Dictionary<int, int> LastPoint;
     List<VO> LastList;
     MazeAPI api;
     int point;
@@ -278,7 +278,7 @@ public class View_Formmation : ViewBase
             linedatalist.Add(0);
         //laste:用于存储侦错布阵信息
         LastList = null;
-        LaspPoint = null;
+        LastPoint = null;
         //英雄列表
         HeroList = new List<VO>();
         //英雄位置
@@ -406,7 +406,7 @@ public class View_Formmation : ViewBase
         else
         {
             HeroList = LastList;
-            HeroPoint = LaspPoint;
+            HeroPoint = LastPoint;
             stateChange(2);
         }
         if (model.user.NewValue == 2004)
@@ -438,14 +438,14 @@ public class View_Formmation : ViewBase
         else
         {
             HeroList = LastList;
-            HeroPoint = LaspPoint;
+            HeroPoint = LastPoint;
             stateChange(2);
         }
     }
     void ServerData_9009(FrameEvent evt)
     {
         LastList = new List<VO>();
-        LaspPoint = new Dictionary<int, int>();
+        LastPoint = new Dictionary<int, int>();
         JsonData data = evt.data as JsonData;
         HeroOpenGrid = int.Parse(data["RoleGrid"].ToString());
         IDictionary tempData = data["List"];
@@ -455,10 +455,10 @@ public class View_Formmation : ViewBase
             HeroVO heroVo = HeroVO.createVO(tempData[key] as JsonData);
             LastList.Add(heroVo);
             int ket_pos = int.Parse(key.ToString());
-            LaspPoint.Add(heroVo.Id, ket_pos);
+            LastPoint.Add(heroVo.Id, ket_pos);
         }
         HeroList = LastList;
-        HeroPoint = LaspPoint;
+        HeroPoint = LastPoint;
         stateChange(2);
     }
 
