@@ -199,13 +199,13 @@ namespace Tests
             Func<int, string> effects = b => moved(new Dictionary<int, int> { { 1, 4 }, { 2, b }, { 3, 7 }, { 4, 3 } });
             Assert.Equal("Effect_powerUp Effect_powerUp Effect_powerUp -", effects(5));
             // the first effect plays out and goes back to its pool, once
-            fromat.GetComponentsInChildren<FromatNode>().First(n => n.vo != null && n.go != null).go.action();
+            fromat.GetComponentsInChildren<FromatNode>().First(n => n.vo != null && n.effect != null).effect.action();
             // B at 6 and C at 7 match across but are in two rows
             Assert.Equal("Effect_powerDown Effect_powerDown - -", effects(6));
             moved(new Dictionary<int, int> { { 1, 1 }, { 2, 5 }, { 3, 12 }, { 4, 3 } });
             // A at 9 links right to C at 12, the last cell; each takes its own effect from the pool
             Assert.Equal("Effect_powerUp - Effect_powerUp -", moved(new Dictionary<int, int> { { 1, 9 }, { 2, 1 }, { 3, 12 }, { 4, 2 } }));
-            Assert.Equal(2, fromat.GetComponentsInChildren<FromatNode>().Where(n => n.vo != null && n.go != null).Select(n => n.go).Distinct().Count());
+            Assert.Equal(2, fromat.GetComponentsInChildren<FromatNode>().Where(n => n.vo != null && n.effect != null).Select(n => n.effect).Distinct().Count());
 
             var bonus = view.transform.Find("Canvas_jiacheng").gameObject.AddComponent<Fromation_AddProperty>();
             var levels = new[] { 0, 1, 2, 3, 4, 17 }.Select(n => { bonus.setLineCount(n); return bonus.Text_lv.text + " " + string.Join(" ", bonus.getValues()); });

@@ -22,7 +22,7 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
     private bool _hasDrag;
     public int index;
     private static Dictionary<string, List<GameObject>> EffectPool;
-    public effectNode go;
+    public effectNode effect;
     public string effectType;
     void Awake() {
         ViewMapping.mapping(this, gameObject);
@@ -143,9 +143,9 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
 
     private void playChangePointEffect(string type)
     {
-        if (go!=null)
+        if (effect!=null)
         {
-           playComplete(go.gameObject, effectType);
+           playComplete(effect.gameObject, effectType);
         }
         effectType = type;
         if (EffectPool == null)
@@ -160,18 +160,18 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
 
         if (EffectPool[effectType].Count>0)
         {
-            go = EffectPool[effectType][0].GetComponent<effectNode>();
+            effect = EffectPool[effectType][0].GetComponent<effectNode>();
             EffectPool[effectType].RemoveAt(0);
         }
         else
         {
-            go = Unit.CreatePrefab<effectNode>("UIRes/formation/" + effectType);
+            effect = Unit.CreatePrefab<effectNode>("UIRes/formation/" + effectType);
         }
 
-        go.action = () => { playComplete(go.gameObject, effectType); };
+        effect.action = () => { playComplete(effect.gameObject, effectType); };
 
-        go.transform.parent = this.transform;
-        var temp = go.gameObject.GetComponent<RectTransform>();
+        effect.transform.parent = this.transform;
+        var temp = effect.gameObject.GetComponent<RectTransform>();
         temp.anchoredPosition = new Vector2(12, 25);
         temp.localScale = new Vector3(1, 1, 1);
         temp.sizeDelta = new Vector2(60, 140);
@@ -181,7 +181,7 @@ public class FromatNode : MonoBehaviour, IPointerClickHandler {
     {
         UIRoot.instance.addToCache(go);
         EffectPool[type].Add(go);
-        this.go = null;
+        this.effect = null;
     }
 
 }

@@ -23,8 +23,8 @@ public class Fromation_Fromat : MonoBehaviour
 
 	public void ResetEffect(){
 		for(int i=0 ; i<nodeList.Count ; i++){
-			if(nodeList[i].go != null){
-				nodeList[i].playComplete(nodeList[i].go.gameObject,nodeList[i].effectType);
+			if(nodeList[i].effect != null){
+				nodeList[i].playComplete(nodeList[i].effect.gameObject,nodeList[i].effectType);
 			}
 			
 		}
