@@ -30,7 +30,7 @@ public class View_Maze : ViewBase
         List<Image> kuanglist = new List<Image>();
         List<View_MazeNode> nodelist = new List<View_MazeNode>(); //实例出来的实例化对象  
         List<View_MazeNode> nodepool = new List<View_MazeNode>(); //未启用的实例化对象      
-	private string t;
+	private string moveState;
         private ScrollRect scrollRect;
 
         private ModelData model = FrameCore.instance.Model.getModel<ModelData>();
@@ -68,7 +68,7 @@ public class View_Maze : ViewBase
 
             transform.localPosition = new Vector3(0,-640,0);
             transform.DOLocalMove(new Vector3(0, 0, 0), 0.4f).OnComplete(moveComplete);
-            t = "open";
+            moveState = "open";
 
             Image_group.GetComponent<ScrollRect>().enabled = model.user.NewValue != 1003 && model.user.NewValue != 11002;
         }
@@ -261,7 +261,7 @@ public class View_Maze : ViewBase
         }        
         public override void advanceTime(int time)
         {
-            if (t == "close") return;
+            if (moveState == "close") return;
             for (int i = 0; i < nodelist.Count; i++)
             {
                 nodelist[i].advanceTime();
@@ -271,12 +271,12 @@ public class View_Maze : ViewBase
         public override void closeView()
         {
             transform.DOLocalMove(new Vector3(0, -640, 0), 0.4f).OnComplete(moveComplete);
-            t = "close";
+            moveState = "close";
         }
 
         void moveComplete()
         {
-            if (t == "close")
+            if (moveState == "close")
             {
                 base.closeView();
             }
