@@ -80,10 +80,10 @@ public class View_Maze : ViewBase
             Unit.setGridListData(createVoList(), nodelist, nodepool, "UIres/Dungeon/MazeNode", NodeList.transform, 1, 186);
             MazeHead.SetAsLastSibling();
 
-            GridLayoutGroup g = NodeList.transform.GetComponent<GridLayoutGroup>();
+            GridLayoutGroup grid = NodeList.transform.GetComponent<GridLayoutGroup>();
             Vector2 size = NodeList.transform.GetComponent<RectTransform>().sizeDelta;
             int count = nodelist.Count + 1;
-            size.y = count * 186 + Math.Max(0, count - 1) * g.spacing.y;
+            size.y = count * 186 + Math.Max(0, count - 1) * grid.spacing.y;
             NodeList.transform.GetComponent<RectTransform>().sizeDelta = size;
 
             if (model.user.AdvenId == 0)
@@ -115,14 +115,14 @@ public class View_Maze : ViewBase
         {
             bool hasxx = true;
             List<VO> ret = new List<VO>();            
-            List<APIBase> l = Config.instance.getApiList("98200bbfeb44363c495e9d46c70648c2");
-            for (int i = 0; i < l.Count; i++)
+            List<APIBase> mazeList = Config.instance.getApiList("98200bbfeb44363c495e9d46c70648c2");
+            for (int i = 0; i < mazeList.Count; i++)
             {
-                AdvenVO vo = getvo((l[i] as MazeAPI).ID);
+                AdvenVO vo = getvo((mazeList[i] as MazeAPI).ID);
                 if(vo==null)
                 {
                     vo = new AdvenVO();
-                    vo.CId = (l[i] as MazeAPI).ID;
+                    vo.CId = (mazeList[i] as MazeAPI).ID;
                 }
                 vo.hasxx = hasxx;
                 ret.Add(vo);
