@@ -194,7 +194,7 @@ public class View_Maze : ViewBase
             }
 
             bool hasenable = false;
-            string str = string.Empty;
+            string prevName = string.Empty;
             if (advenvo != null)
             {
                 hasenable = true;
@@ -213,10 +213,10 @@ public class View_Maze : ViewBase
                 {
                     hasenable = true;
                 }
-                MazeAPI mapiAPI = Config.instance.getApiNode("98200bbfeb44363c495e9d46c70648c2", model.advenInfo.AdvenId - 1) as MazeAPI;
-                if (mapiAPI != null)
+                MazeAPI prevMazeAPI = Config.instance.getApiNode("98200bbfeb44363c495e9d46c70648c2", model.advenInfo.AdvenId - 1) as MazeAPI;
+                if (prevMazeAPI != null)
                 {
-                    str = mapiAPI.Name;
+                    prevName = prevMazeAPI.Name;
                 }
             }
             Unit.ButtonEnabled(Button_go, hasenable);
@@ -235,7 +235,7 @@ public class View_Maze : ViewBase
             else
             {
                 Image_Tip.gameObject.SetActive(true);
-                Image_Tip.GetComponentInChildren<Text>().text = "你必须在<color=#ff0000>" + str + "</color>击败三组敌人，才能在此冒险";
+                Image_Tip.GetComponentInChildren<Text>().text = "你必须在<color=#ff0000>" + prevName + "</color>击败三组敌人，才能在此冒险";
             }
 
             for (int i = 0; i < nodelist.Count; i++)

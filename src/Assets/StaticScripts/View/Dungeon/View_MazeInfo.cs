@@ -97,7 +97,7 @@ public class View_MazeInfo : ViewBase
             bool gotitSee = false;
             bool hasenable = false;
             int see = 0;
-            string str = string.Empty;
+            string prevName = string.Empty;
             if (advenvo != null)
             {
                 gotitSee = true;
@@ -122,10 +122,10 @@ public class View_MazeInfo : ViewBase
                         hasenable = true;
                     }
                 }
-                MazeAPI mapiAPI = Config.instance.getApiNode("98200bbfeb44363c495e9d46c70648c2", model.advenInfo.AdvenId - 1) as MazeAPI;
-                if (mapiAPI != null)
+                MazeAPI prevMazeAPI = Config.instance.getApiNode("98200bbfeb44363c495e9d46c70648c2", model.advenInfo.AdvenId - 1) as MazeAPI;
+                if (prevMazeAPI != null)
                 {
-                    str = mapiAPI.Name;
+                    prevName = prevMazeAPI.Name;
                 }
             }
             if (gotitSee)
@@ -157,7 +157,7 @@ public class View_MazeInfo : ViewBase
                 Button_go.gameObject.SetActive(false);
                 Text_title4.gameObject.SetActive(true);
                 Image_tback.gameObject.SetActive(true);
-                Text_title4.text = "你必须在" + str + "击败三组敌人，才能在此冒险";
+                Text_title4.text = "你必须在" + prevName + "击败三组敌人，才能在此冒险";
             }
         }
 
