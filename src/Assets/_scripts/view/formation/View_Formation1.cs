@@ -127,9 +127,9 @@ public class View_Formation1 : ViewBase
     {
         LastList = new List<VO>();
         LastPoint = new Dictionary<int, int>();
-        var dt = evt.data as JsonData;
-        HeroOpenGrid = int.Parse(dt["RoleGrid"].ToString());
-        System.Collections.IDictionary list = dt["List"];
+        var data = evt.data as JsonData;
+        HeroOpenGrid = int.Parse(data["RoleGrid"].ToString());
+        System.Collections.IDictionary list = data["List"];
         foreach (var key in list.Keys)
         {
             var herovo = HeroVO.createVO(list[key] as JsonData, null);
@@ -311,12 +311,12 @@ public class View_Formation1 : ViewBase
         tiaolist.Clear();
         var data = evt.data as Dictionary<int, int>;
         var heroid = 0;
-        foreach (var vo in data)
+        foreach (var item in data)
         {
-            if (HeroPoint.ContainsKey(vo.Key))
+            if (HeroPoint.ContainsKey(item.Key))
             {
-                heroid = vo.Key;
-                HeroPoint[vo.Key] = vo.Value;
+                heroid = item.Key;
+                HeroPoint[item.Key] = item.Value;
             }
         }
 
@@ -328,13 +328,13 @@ public class View_Formation1 : ViewBase
     private void SwapHeroPoint(FrameEvent evt)
     {
         tiaolist.Clear();
-        var lists = evt.data as List<int>;
-        var point1 = HeroPoint[lists[0]];
-        var point2 = HeroPoint[lists[1]];
-        HeroPoint[lists[0]] = point2;
-        HeroPoint[lists[1]] = point1;
-        addTiaoHero(lists[0]);
-        addTiaoHero(lists[1]);
+        var heroIds = evt.data as List<int>;
+        var point1 = HeroPoint[heroIds[0]];
+        var point2 = HeroPoint[heroIds[1]];
+        HeroPoint[heroIds[0]] = point2;
+        HeroPoint[heroIds[1]] = point1;
+        addTiaoHero(heroIds[0]);
+        addTiaoHero(heroIds[1]);
         setFormatData(true);
         playTiao();
     }
