@@ -380,10 +380,10 @@ public class View_Formmation : ViewBase
     {
         tiaolist.Clear();
         List<int> temp = evt.data as List<int>;
-        int mid = HeroPoint[temp[0]];
-        int oid = HeroPoint[temp[1]];
-        HeroPoint[temp[0]] = oid;
-        HeroPoint[temp[1]] = mid;
+        int point1 = HeroPoint[temp[0]];
+        int point2 = HeroPoint[temp[1]];
+        HeroPoint[temp[0]] = point2;
+        HeroPoint[temp[1]] = point1;
         addTiaoHero(temp[0]);
         addTiaoHero(temp[1]);
         setFormatData(true);
