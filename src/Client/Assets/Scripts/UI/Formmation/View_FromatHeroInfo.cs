@@ -87,12 +87,12 @@ public class View_FromatHeroInfo : ViewBase
             return;
         for (int i = 0; i < model.HeroindexVO.EquipmentList.Count; i++)
         {
-            EquipmentVO _temp = EquipmentVO.createVO(model.HeroindexVO.EquipmentList[i]);
-            EquipNode equip = ((this.GetType().GetProperty("EquipNode" + (_temp.WarehouseType - 1)).GetValue(this, null) as Canvas)).GetComponent<EquipNode>();
-            Image image = this.GetType().GetProperty("Images_bt" + (_temp.WarehouseType - 1)).GetValue(this, null) as Image;
+            EquipmentVO equipment = EquipmentVO.createVO(model.HeroindexVO.EquipmentList[i]);
+            EquipNode equip = ((this.GetType().GetProperty("EquipNode" + (equipment.WarehouseType - 1)).GetValue(this, null) as Canvas)).GetComponent<EquipNode>();
+            Image image = this.GetType().GetProperty("Images_bt" + (equipment.WarehouseType - 1)).GetValue(this, null) as Image;
             equip.gameObject.SetActive(true);
             image.gameObject.SetActive(false);
-            equip.SetData(_temp);
+            equip.SetData(equipment);
         }
     }
 
