@@ -153,8 +153,8 @@ public class FromatHeroNodes :VerticalScrollNode, IPointerClickHandler
 			Text_Time.gameObject.SetActive(vo.MatingTime > 0);
 			Text_Time.text = "任教CD中" + TimeFormat.toHMS(vo.MatingTime);
 			if(vo.MatingTime > 0){
-				double i = 172 * (1-Convert.ToDouble(vo.MatingTime) / vo.MatingTimeAll);
-				Image_JDTBar.GetComponent<RectTransform>().sizeDelta = new Vector2(Math.Min(172,(float)i),11);
+				double width = 172 * (1-Convert.ToDouble(vo.MatingTime) / vo.MatingTimeAll);
+				Image_JDTBar.GetComponent<RectTransform>().sizeDelta = new Vector2(Math.Min(172,(float)width),11);
 			}
 		}
 	}

@@ -110,8 +110,8 @@ public class FriendHeroNode: VerticalScrollNode, IPointerClickHandler
 			Text_Time.gameObject.SetActive (vo.MatingTime > 0);
 			Text_Time.text = TimeFormat.toHMS (vo.MatingTime);
 			if (vo.MatingTime > 0) {
-				double temp = 172 * (1 - Convert.ToDouble(vo.MatingTime) / vo.MatingTimeAll);
-				Image_JDTBar.GetComponent<RectTransform> ().sizeDelta = new Vector2 (Mathf.Min (172,(float)temp), 11);
+				double width = 172 * (1 - Convert.ToDouble(vo.MatingTime) / vo.MatingTimeAll);
+				Image_JDTBar.GetComponent<RectTransform> ().sizeDelta = new Vector2 (Mathf.Min (172,(float)width), 11);
 			}
 		}
 	}
