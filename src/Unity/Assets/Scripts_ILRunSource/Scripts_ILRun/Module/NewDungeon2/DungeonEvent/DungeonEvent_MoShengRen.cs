@@ -150,8 +150,8 @@ public class DungeonEvent_MoShengRen : ViewBase
                 Unit.ButtonEnabled(DaZhaoHU, false);
                 if (Unit.hasKey(jd, "Gold"))
                 {
-                    string Name1 = msr["Name"].ToString() + "送给你" + jd["Gold"].ToString() + "个金币|0," + msr["Name"].ToString().Length + ",0066CF";
-                    textBar.setText(Name1);
+                    string giftText = msr["Name"].ToString() + "送给你" + jd["Gold"].ToString() + "个金币|0," + msr["Name"].ToString().Length + ",0066CF";
+                    textBar.setText(giftText);
                 }
                 else
                 {
@@ -244,9 +244,9 @@ public class DungeonEvent_MoShengRen_ZengYu : ViewBase
             Image_Icon.sprite = Assets.getMateriaSprite(goods);
         }
         //是否大于等于
-        bool cycle = int.Parse(jd["MyCount"].ToString()) >= int.Parse(jd["GiveCount"].ToString());
-        HaoA.GetComponentInChildren<Text>().text = cycle ? "好啊!" : "数量不足";
-        Unit.ButtonEnabled(HaoA, cycle);
+        bool enough = int.Parse(jd["MyCount"].ToString()) >= int.Parse(jd["GiveCount"].ToString());
+        HaoA.GetComponentInChildren<Text>().text = enough ? "好啊!" : "数量不足";
+        Unit.ButtonEnabled(HaoA, enough);
     }
     
     void HaoAClick()
