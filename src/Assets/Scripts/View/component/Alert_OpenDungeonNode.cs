@@ -14,7 +14,7 @@ public class Alert_OpenDungeonNode : AlertBase
     System.Action _callBack;
     ///进度时间
     int outTime;
-    int totleTime = 2000;
+    int totalTime = 2000;
 
     protected override void initialize()
     {
@@ -35,7 +35,7 @@ public class Alert_OpenDungeonNode : AlertBase
         _vo = vo as AdvenEventVO;
         var api = Config.instance.getApiNode("cd5a6c3f0b924ce663e8d48e44eecf2c", _vo.CId) as AdvenEventAPI;
         outTime = 0;
-        totleTime = api.ProgressTime;
+        totalTime = api.ProgressTime;
 
         Image_bar.GetComponent<RectTransform>().sizeDelta = new Vector2(0, 8);
         Text_title.text = api.Progress;
@@ -70,13 +70,13 @@ public class Alert_OpenDungeonNode : AlertBase
 
     public override void advanceTime(int time)
     {
-        outTime = System.Math.Min(outTime + time, totleTime);
+        outTime = System.Math.Min(outTime + time, totalTime);
 
-        Vector2 vect = new Vector2((float)outTime / totleTime * 236f, 8);
+        Vector2 vect = new Vector2((float)outTime / totalTime * 236f, 8);
 
         Image_bar.GetComponent<RectTransform>().sizeDelta = vect;
 
-        if (outTime >= totleTime)
+        if (outTime >= totalTime)
         {
             if (_callBack != null)
             {
