@@ -246,10 +246,9 @@ public class DungeonEvent_MaoXianZhe_Info : ViewBase
     public void setData(JsonData value)
     {
 
-        JsonData heroJd = value;
-        type = int.Parse(heroJd["PriceType"].ToString());
-        price = int.Parse(heroJd["PriceValue"].ToString());
-        vo = HeroVO.createVO(heroJd["Hero"]);
+        type = int.Parse(value["PriceType"].ToString());
+        price = int.Parse(value["PriceValue"].ToString());
+        vo = HeroVO.createVO(value["Hero"]);
         HeroProfessionAPI hpa = Config.instance.getApiNode("1a303c53321fa6c0c2481f125f9e3ea5", vo.CId) as HeroProfessionAPI;
         hero.setData(vo, true);
         Text_name.text = hpa != null ? hpa.Name : vo.Name;
