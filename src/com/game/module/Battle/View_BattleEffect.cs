@@ -4,10 +4,10 @@ public class BattleEffect : MonoBehaviour
 {
 	private void Awake()
 	{
-		AnimationEvent component = base.gameObject.GetComponent<AnimationEvent>();
-		if (component != null)
+		AnimationEvent animEvt = base.gameObject.GetComponent<AnimationEvent>();
+		if (animEvt != null)
 		{
-			component.action = playEnd;
+			animEvt.action = playEnd;
 		}
 	}
 
