@@ -252,15 +252,15 @@ public class DungeonEvent_MoShengRen_ZengYu : ViewBase
     void HaoAClick()
     {
         DungeonEvent_MoShengRen.operation = 2;
-        Core.call("9004", new Dictionary<string, string> { { "id", model.advenVO.Id.ToString() }, { "operation", "2" } }, null, zhenyuComplete);
+        Core.call("9004", new Dictionary<string, string> { { "id", model.advenVO.Id.ToString() }, { "operation", "2" } }, null, zengYuComplete);
     }
 
     void LiKaiView()
     {
         DungeonEvent_MoShengRen.operation = 3;
-        Core.call("9004", new Dictionary<string, string> { { "id", model.advenVO.Id.ToString() }, { "operation", "3" } }, null, zhenyuComplete);
+        Core.call("9004", new Dictionary<string, string> { { "id", model.advenVO.Id.ToString() }, { "operation", "3" } }, null, zengYuComplete);
     }
-    void zhenyuComplete()
+    void zengYuComplete()
     {
         DungeonEvent_MoShengRen.operation = 0;
     }
