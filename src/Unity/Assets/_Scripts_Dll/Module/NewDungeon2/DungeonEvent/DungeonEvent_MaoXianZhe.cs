@@ -78,7 +78,7 @@ public class DungeonEvent_MaoXianZhe : ViewBase
 
     #endregion
 
-    JsonData _value;
+    JsonData adventurerData;
     HeroGroup hero;
 
     AdvenEventAPI api;
@@ -120,14 +120,14 @@ public class DungeonEvent_MaoXianZhe : ViewBase
 
     void ServerData_9006(FrameEvent evt)
     {
-        _value = evt.data as JsonData;
+        adventurerData = evt.data as JsonData;
 
-        if (Unit.hasKey(_value, "Hero"))
+        if (Unit.hasKey(adventurerData, "Hero"))
         {
-            Image_goldback.gameObject.SetActive(int.Parse(_value["PriceType"].ToString()) == 2);
-            Image_diam.gameObject.SetActive(int.Parse(_value["PriceType"].ToString()) == 1);
-            Text_price.text = _value["PriceValue"].ToString();
-            HeroVO heroVO = HeroVO.createVO(_value["Hero"]);
+            Image_goldback.gameObject.SetActive(int.Parse(adventurerData["PriceType"].ToString()) == 2);
+            Image_diam.gameObject.SetActive(int.Parse(adventurerData["PriceType"].ToString()) == 1);
+            Text_price.text = adventurerData["PriceValue"].ToString();
+            HeroVO heroVO = HeroVO.createVO(adventurerData["Hero"]);
             hero.setData(heroVO, true);
             HeroProfessionAPI hpa = Config.instance.getApiNode("1a303c53321fa6c0c2481f125f9e3ea5", heroVO.CId) as HeroProfessionAPI;
             Text_v1.text = heroVO.Capacity.ToString();
@@ -145,7 +145,7 @@ public class DungeonEvent_MaoXianZhe : ViewBase
             state(1);
         }
         ShowView();
-        textBar.setText(Unit.hasKey(_value, "Hero")? api.Desc: _value["Msg"].ToString());
+        textBar.setText(Unit.hasKey(adventurerData, "Hero")? api.Desc: adventurerData["Msg"].ToString());
     }
     void ServerData_9004(FrameEvent evt)
     {
@@ -181,10 +181,10 @@ public class DungeonEvent_MaoXianZhe : ViewBase
     void heroClick(GameObject go)
     {
         //冒险者已离开，没有英雄数据
-        if (!Unit.hasKey(_value, "Hero"))
+        if (!Unit.hasKey(adventurerData, "Hero"))
             return;
         Core.openView<DungeonEvent_MaoXianZhe_Info>();
-        Core.View.getView<DungeonEvent_MaoXianZhe_Info>().setData(_value);
+        Core.View.getView<DungeonEvent_MaoXianZhe_Info>().setData(adventurerData);
     }
 }
 
