@@ -94,14 +94,14 @@ public class View_MazeInfo : ViewBase
                 kuanglist[i].gameObject.SetActive(true);
             }
 
-            bool gotitSee = false;
+            bool showStars = false;
             bool hasenable = false;
-            int see = 0;
+            int stars = 0;
             string prevName = string.Empty;
             if (advenvo != null)
             {
-                gotitSee = true;
-                see = advenvo.WinCount;
+                showStars = true;
+                stars = advenvo.WinCount;
                 hasenable = true;
             }
             else
@@ -116,7 +116,7 @@ public class View_MazeInfo : ViewBase
                 }
                 if (vo != null)
                 {
-                    gotitSee = true;
+                    showStars = true;
                     if (vo.WinCount >= 3)
                     {
                         hasenable = true;
@@ -128,14 +128,14 @@ public class View_MazeInfo : ViewBase
                     prevName = prevMazeAPI.Name;
                 }
             }
-            if (gotitSee)
+            if (showStars)
             {
                 Image_xxb1.gameObject.SetActive(true);
                 Image_xxb2.gameObject.SetActive(true);
                 Image_xxb3.gameObject.SetActive(true);
-                Image_xx1.gameObject.SetActive(see > 0);
-                Image_xx2.gameObject.SetActive(see > 1);
-                Image_xx3.gameObject.SetActive(see > 2);
+                Image_xx1.gameObject.SetActive(stars > 0);
+                Image_xx2.gameObject.SetActive(stars > 1);
+                Image_xx3.gameObject.SetActive(stars > 2);
             }
             else
             {
