@@ -6,8 +6,8 @@ using System;
 public class HeroNodes : VerticalScrollNode, UnityEngine.EventSystems.IPointerClickHandler {
     HeroVO vo;
     HeroGroup hero;
-    ModelData model = (ModelData)FrameCore.instance.Model.getModel<ModelData>();
-    Model_Hero modelHero = (Model_Hero)FrameCore.instance.Model.getModel<Model_Hero>();
+    ModelData model = FrameCore.instance.Model.getModel<ModelData>();
+    Model_Hero modelHero = FrameCore.instance.Model.getModel<Model_Hero>();
 
     public Image Image_back {
         get;
@@ -235,7 +235,7 @@ public class HeroNodes : VerticalScrollNode, UnityEngine.EventSystems.IPointerCl
         
         if (vo != null)
         {
-            if ((int)modelHero.FormatHero.Find(delegate (int i) {
+            if (modelHero.FormatHero.Find(delegate (int i) {
                 return i == vo.Id;
             }) != 0)
             {
@@ -252,7 +252,7 @@ public class HeroNodes : VerticalScrollNode, UnityEngine.EventSystems.IPointerCl
             Text_Time.text = "任教CD中" + TimeFormat.toHMS(vo.MatingTime);
             if (vo.MatingTime > 0)
             {
-                double haoshi = ((double)(Convert.ToDouble(vo.MatingTime)/ vo.MatingTimeAll));
+                double haoshi = Convert.ToDouble(vo.MatingTime)/ vo.MatingTimeAll;
                 double haoshi2 = 102 * (1-haoshi);
                 Image_JDTBar.GetComponent<RectTransform>().sizeDelta = new Vector2(Math.Min(102, (float)haoshi2), 12);
             }

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using wage;
 
 public class View_EesolveEquipInfo: ViewBase {
-    ModelData model = (ModelData)FrameCore.instance.Model.getModel<ModelData>();
+    ModelData model = FrameCore.instance.Model.getModel<ModelData>();
     EquipNode equip;
     Canvas_EquipProperty property1;
     Canvas_EquipEnchantment property2;

@@ -4,8 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public class View_HeroInfo : ViewBase {
-    ModelData model = (ModelData)FrameCore.instance.Model.getModel<ModelData>();
-    public Model_YiZhuan modelyz = (Model_YiZhuan)FrameCore.instance.Model.getModel<Model_YiZhuan>();
+    ModelData model = FrameCore.instance.Model.getModel<ModelData>();
+    public Model_YiZhuan modelyz = FrameCore.instance.Model.getModel<Model_YiZhuan>();
     #region
     private HeroGroup hero;
     private EquipNode equip0;
