@@ -201,13 +201,13 @@ public class HeroNodes : VerticalScrollNode, UnityEngine.EventSystems.IPointerCl
         for (int i = 0;i < vo.EquipmentList.Count;i++) {
             var equcpmentVo = EquipmentVO.createVO (vo.EquipmentList [i]);
             switch (equcpmentVo.WarehouseType) {
-                case 1:
+                case WarehouseType.SWORD:
                     Image_zhuangbei1.gameObject.SetActive (true);
                     break;
-                case 2:
+                case WarehouseType.ARMOR:
                     Image_zhuangbei2.gameObject.SetActive (true);
                     break;
-                case 3:
+                case WarehouseType.SHOES:
                     Image_zhuangbei3.gameObject.SetActive (true);
                     break;
             }
