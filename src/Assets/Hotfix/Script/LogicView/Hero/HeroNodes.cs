@@ -199,8 +199,8 @@ public class HeroNodes : VerticalScrollNode, UnityEngine.EventSystems.IPointerCl
         Image_zhuangbei2.gameObject.SetActive (false);
         Image_zhuangbei3.gameObject.SetActive (false);
         for (int i = 0;i < vo.EquipmentList.Count;i++) {
-            var equcpmentVo = EquipmentVO.createVO (vo.EquipmentList [i]);
-            switch (equcpmentVo.WarehouseType) {
+            var equipment = EquipmentVO.createVO (vo.EquipmentList [i]);
+            switch (equipment.WarehouseType) {
                 case WarehouseType.SWORD:
                     Image_zhuangbei1.gameObject.SetActive (true);
                     break;
@@ -252,9 +252,9 @@ public class HeroNodes : VerticalScrollNode, UnityEngine.EventSystems.IPointerCl
             Text_Time.text = "任教CD中" + TimeFormat.toHMS(vo.MatingTime);
             if (vo.MatingTime > 0)
             {
-                double haoshi = Convert.ToDouble(vo.MatingTime)/ vo.MatingTimeAll;
-                double haoshi2 = 102 * (1-haoshi);
-                Image_JDTBar.GetComponent<RectTransform>().sizeDelta = new Vector2(Math.Min(102, (float)haoshi2), 12);
+                double cooldown = Convert.ToDouble(vo.MatingTime)/ vo.MatingTimeAll;
+                double width = 102 * (1-cooldown);
+                Image_JDTBar.GetComponent<RectTransform>().sizeDelta = new Vector2(Math.Min(102, (float)width), 12);
             }
             
         }
