@@ -322,11 +322,11 @@ public class View_HeroInfo : ViewBase {
 
         for (int i = 0; i < indexVO.EquipmentList.Count; i++) {
             EquipmentVO equipment = EquipmentVO.createVO(indexVO.EquipmentList[i]);
-            var equcip = ((Canvas)this.GetType().GetProperty("EquipNode" + (equipment.WarehouseType - 1)).GetValue(this, null)).GetComponent<EquipNode>();
-            var images = ((Image)this.GetType().GetProperty("Images_bt" + (equipment.WarehouseType - 1)).GetValue(this, null));
-            equcip.gameObject.SetActive(true);
-            images.gameObject.SetActive(false);
-            equcip.SetData(equipment,null);
+            var node = ((Canvas)this.GetType().GetProperty("EquipNode" + (equipment.WarehouseType - 1)).GetValue(this, null)).GetComponent<EquipNode>();
+            var button = (Image)this.GetType().GetProperty("Images_bt" + (equipment.WarehouseType - 1)).GetValue(this, null);
+            node.gameObject.SetActive(true);
+            button.gameObject.SetActive(false);
+            node.SetData(equipment,null);
         }
     }
 
