@@ -45,8 +45,8 @@ public class Hero_DiscipleModel : MonoBehaviour
 			heroGroup.GetComponent <RectTransform> ().anchoredPosition = new Vector2 (0, _y);
 		}
 		NodeGroup.GetComponent<GridLayoutGroup> ().SetLayoutVertical();
-		int gap2 = (int)System.Math.Ceiling(voList.Count/ 3.0);
-		_y = gap2 * 80 + System.Math.Max(0, gap2 -1) * Gap;
+		int rows = (int)System.Math.Ceiling(voList.Count/ 3.0);
+		_y = rows * 80 + System.Math.Max(0, rows -1) * Gap;
 		
 		while (heroList.Count > voList.Count)
 		{
