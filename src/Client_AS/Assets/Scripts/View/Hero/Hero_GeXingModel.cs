@@ -20,18 +20,18 @@ public class Hero_GeXingModel:MonoBehaviour
 	public int setData(string value)
 	{
 		_y = 0;
-		JsonData tempJson = JsonMapper.ToObject(value);
+		JsonData json = JsonMapper.ToObject(value);
 		List<List<int>> allList = new List<List<int>> ();
-		int num = 0; 
-		for (int i=0; i< tempJson.Count; i++) {
-			if(num%3==0)
+		int column = 0; 
+		for (int i=0; i< json.Count; i++) {
+			if(column%3==0)
 			{
-				num = 0;
+				column = 0;
 				allList.Add(new List<int> ());
 			}
-			if(num<3)
-				allList[allList.Count-1].Add(int.Parse(tempJson[i].ToString()));
-			num ++;
+			if(column<3)
+				allList[allList.Count-1].Add(int.Parse(json[i].ToString()));
+			column ++;
 		}
 		for (int i = 0; i < allList.Count; i++) {
 			Hero_GeXingNode node;
@@ -52,9 +52,9 @@ public class Hero_GeXingModel:MonoBehaviour
 				node.transform.SetParent(NodeList.transform);
 				nodeList.Add(node);
 			}
-			int gap2 = node.setData(allList[i]);
+			int height = node.setData(allList[i]);
 			node.GetComponent<RectTransform>().anchoredPosition = new Vector2(0,_y);
-			_y -= (gap2 + Gap);
+			_y -= (height + Gap);
 		}
 		
 		while (nodeList.Count > allList.Count)
