@@ -22,12 +22,12 @@ public class View_HeroSort : ViewBase
         Button_sort6.onClick.AddListener(sortclick6);
         Button_sort7.onClick.AddListener(sortclick7);
         Button_sort8.onClick.AddListener(sortclick8);
-        Toggle_0.onValueChanged.AddListener(tc0);
+        Toggle_0.onValueChanged.AddListener(toggleAllJobs);
         Toggle_zhuli.isOn = false;
         Button_cha.onClick.AddListener(chaclick);
     }
 
-    void tc0(bool b)
+    void toggleAllJobs(bool isOn)
     {
         Toggle_1.isOn = Toggle_0.isOn;
         Toggle_2.isOn = Toggle_0.isOn;
