@@ -124,7 +124,7 @@ public class View_yizhuan : ViewBase
 
         FrameCore.instance.dispatchEvent("yizhuanComplete", null);
 
-        effect.playYinzhuan();
+        effect.playYizhuan();
 
 
         if (_data.user.NewValue == 15004)

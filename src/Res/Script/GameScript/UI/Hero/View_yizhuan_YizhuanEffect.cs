@@ -35,7 +35,7 @@ public class YizhuanEffect : MonoBehaviour
         Image_dian4.sprite = getArrowsSprite(vo.Color4);
     }
 
-    public void playYinzhuan()
+    public void playYizhuan()
     {
         nexttime = int.MaxValue;
         yizhuan();
