@@ -65,13 +65,13 @@ public class YizhuanEffect : MonoBehaviour
         hero.playAction("yizhuan", string.Empty);
 
 
-        yzxineffectNode e1 = Unit.CreateSimplePrefab<yzxineffectNode>("UIRes/Hero/yizhuanEffect");
-        if (e1 != null)
+        yzxineffectNode effect = Unit.CreateSimplePrefab<yzxineffectNode>("UIRes/Hero/yizhuanEffect");
+        if (effect != null)
         {
-            e1.transform.SetParent(transform);
-            e1.action = e5PlayEnd;
+            effect.transform.SetParent(transform);
+            effect.action = yizhuanEffectEnd;
 
-            var rect = e1.gameObject.GetComponent<RectTransform>();
+            var rect = effect.gameObject.GetComponent<RectTransform>();
             rect.sizeDelta = new Vector2(1f, 1f);
             rect.anchoredPosition = new Vector2(0, 0);
             rect.localScale = new Vector3(1f, 1f, 1f);
@@ -80,7 +80,7 @@ public class YizhuanEffect : MonoBehaviour
         
     }
 
-    void e5PlayEnd()
+    void yizhuanEffectEnd()
     {
         hero.playAction("tiao", "Normal");
         nexttime = 0;
@@ -119,13 +119,13 @@ public class YizhuanEffect : MonoBehaviour
 
     void showPoint(Image Image_dian)
     {
-        yzdianEffectNode e1 = Unit.CreateSimplePrefab<yzdianEffectNode>("UIRes/Hero/fangkuai1");
-        if (e1 != null)
+        yzdianEffectNode point = Unit.CreateSimplePrefab<yzdianEffectNode>("UIRes/Hero/fangkuai1");
+        if (point != null)
         {
-            e1.transform.SetParent(transform);
-            e1.Image_dian = Image_dian;
-            e1.gameObject.GetComponentInChildren<Image>().sprite = Image_dian.sprite;
-            var rect = e1.gameObject.GetComponent<RectTransform>();
+            point.transform.SetParent(transform);
+            point.Image_dian = Image_dian;
+            point.gameObject.GetComponentInChildren<Image>().sprite = Image_dian.sprite;
+            var rect = point.gameObject.GetComponent<RectTransform>();
             rect.sizeDelta = new Vector2(1f, 1f);
             rect.anchoredPosition = Image_dian.rectTransform.anchoredPosition;
             rect.localScale = new Vector3(1f, 1f, 1f);
