@@ -33,11 +33,11 @@ public class ViewYizhuanNode : MonoBehaviour
                 Image_Type2.gameObject.SetActive(false);
                 Image_Type3.gameObject.SetActive(false);
                 Image_Type4.gameObject.SetActive(false);
-                SkillAPI Skill1 = Config.instance.getApiNode(1, model.skill1) as SkillAPI;
-                if (Skill1 != null)
+                SkillAPI skill = Config.instance.getApiNode(1, model.skill1) as SkillAPI;
+                if (skill != null)
                 {
                     Image_skill1.sprite = Assets.getSkillSprite(model.skill1);
-                    Text_t1.text = "<color='#1D73E4FF'>" + Skill1.Name + "</color>觉醒了！";
+                    Text_t1.text = "<color='#1D73E4FF'>" + skill.Name + "</color>觉醒了！";
                 }
                 break;
             case 2:
@@ -45,13 +45,13 @@ public class ViewYizhuanNode : MonoBehaviour
                 Image_Type2.gameObject.SetActive(true);
                 Image_Type3.gameObject.SetActive(false);
                 Image_Type4.gameObject.SetActive(false);
-                SkillAPI Skill21 = Config.instance.getApiNode(1, model.skill1) as SkillAPI;
-                SkillAPI Skill22 = Config.instance.getApiNode(1, model.skill2) as SkillAPI;
-                if (Skill21 != null && Skill22 != null)
+                SkillAPI oldSkill = Config.instance.getApiNode(1, model.skill1) as SkillAPI;
+                SkillAPI newSkill = Config.instance.getApiNode(1, model.skill2) as SkillAPI;
+                if (oldSkill != null && newSkill != null)
                 {
                     Image_skill2.sprite = Assets.getSkillSprite(model.skill2);
                     Image_skill3.sprite = Assets.getSkillSprite(model.skill1);
-                    Text_t1.text = "<color='#1D73E4FF'>" + Skill22.Name + "</color>替换了<color='#1D73E4FF'>" + Skill21.Name + "</color>";
+                    Text_t1.text = "<color='#1D73E4FF'>" + newSkill.Name + "</color>替换了<color='#1D73E4FF'>" + oldSkill.Name + "</color>";
                 }
                 break;
             case 3:
