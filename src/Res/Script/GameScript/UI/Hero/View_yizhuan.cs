@@ -43,7 +43,7 @@ public class View_yizhuan : ViewBase
         node2 = Canvas_d3.gameObject.AddComponent<ViewYizhuanNode>();
 
         effect = Canvas_Effect.gameObject.AddComponent<YizhuanEffect>();
-        effect.action = backshai;
+        effect.action = showResult;
         effect.hero = hero;
 
         faguang = new backImageShan();
@@ -135,7 +135,7 @@ public class View_yizhuan : ViewBase
 
     YizhuanEffect effect;
 
-    void backshai()
+    void showResult()
     {
         Vector2 pos = new Vector2(0, 140);
         if (yizhuantype == 1)
