@@ -51,31 +51,31 @@ public class HeroAttribute_EquipList : MonoBehaviour
 
 		
 
-    public void setData(HeroVO vo1, HeroVO vo2)
+    public void setData(HeroVO hero, HeroVO preview)
     {
-		setText(Text_v1.GetComponent<Text>(), vo1.Capacity , vo2.Capacity);
-        setText(Text_v2.GetComponent<Text>(), vo1.BATK , vo2.BATK);
-			setText(Text_v3.GetComponent<Text>(), vo1.BHP , vo2.BHP );
-			setText(Text_v4.GetComponent<Text>(), vo1.BPower , vo2.BPower );
-			setText(Text_v5.GetComponent<Text>(), vo1.BWill , vo2.BWill );
-			setText(Text_v6.GetComponent<Text>(), vo1.BKeen , vo2.BKeen );
-			setText(Text_v7.GetComponent<Text>(), vo1.BArmor , vo2.BArmor );
-			setText(Text_v8.GetComponent<Text>(), vo1.BMR , vo2.BMR);
-			setText(Text_v9.GetComponent<Text>(), vo1.Crit , vo2.Crit ,"%");
-			setText(Text_v10.GetComponent<Text>(), vo1.IceResist , vo2.IceResist ,"%");
-			setText(Text_v11.GetComponent<Text>(), vo1.BurnResist , vo2.BurnResist ,"%");
-			setText(Text_v12.GetComponent<Text>(), vo1.ParalyzeResist , vo2.ParalyzeResist,"%" );
-			setText(Text_v13.GetComponent<Text>(), vo1.AtkDeep , vo2.AtkDeep ,"%");
-			setText(Text_v14.GetComponent<Text>(), vo1.PAtkDeep , vo2.PAtkDeep ,"%");
-			setText(Text_v15.GetComponent<Text>(), vo1.MAtkDeep , vo2.MAtkDeep,"%" );
+		setText(Text_v1.GetComponent<Text>(), hero.Capacity , preview.Capacity);
+        setText(Text_v2.GetComponent<Text>(), hero.BATK , preview.BATK);
+			setText(Text_v3.GetComponent<Text>(), hero.BHP , preview.BHP );
+			setText(Text_v4.GetComponent<Text>(), hero.BPower , preview.BPower );
+			setText(Text_v5.GetComponent<Text>(), hero.BWill , preview.BWill );
+			setText(Text_v6.GetComponent<Text>(), hero.BKeen , preview.BKeen );
+			setText(Text_v7.GetComponent<Text>(), hero.BArmor , preview.BArmor );
+			setText(Text_v8.GetComponent<Text>(), hero.BMR , preview.BMR);
+			setText(Text_v9.GetComponent<Text>(), hero.Crit , preview.Crit ,"%");
+			setText(Text_v10.GetComponent<Text>(), hero.IceResist , preview.IceResist ,"%");
+			setText(Text_v11.GetComponent<Text>(), hero.BurnResist , preview.BurnResist ,"%");
+			setText(Text_v12.GetComponent<Text>(), hero.ParalyzeResist , preview.ParalyzeResist,"%" );
+			setText(Text_v13.GetComponent<Text>(), hero.AtkDeep , preview.AtkDeep ,"%");
+			setText(Text_v14.GetComponent<Text>(), hero.PAtkDeep , preview.PAtkDeep ,"%");
+			setText(Text_v15.GetComponent<Text>(), hero.MAtkDeep , preview.MAtkDeep,"%" );
     }
-		private void setText(Text txt,int num1,int num2,string end=""){
-			if (num1 == num2) {
-				txt.text = num1 + end;
-			} else if (num1 > num2) {
-				txt.text = num1 + end + "<color=#ff0000>-" + ((num1 - num2))+end + "</color>";
+		private void setText(Text txt,int value,int previewValue,string end=""){
+			if (value == previewValue) {
+				txt.text = value + end;
+			} else if (value > previewValue) {
+				txt.text = value + end + "<color=#ff0000>-" + ((value - previewValue))+end + "</color>";
 			} else {
-				txt.text = num1 + end + "<color=#00ff00>+" + ((num2 - num1))+end + "</color>";
+				txt.text = value + end + "<color=#00ff00>+" + ((previewValue - value))+end + "</color>";
 			}
 		}
     private bool hasKey(LitJson.JsonData value, string key)
