@@ -53,21 +53,21 @@ public class HeroAttribute_EquipList : MonoBehaviour
 
     public void setData(HeroVO hero, HeroVO preview)
     {
-		setText(Text_v1.GetComponent<Text>(), hero.Capacity , preview.Capacity);
-        setText(Text_v2.GetComponent<Text>(), hero.BATK , preview.BATK);
-			setText(Text_v3.GetComponent<Text>(), hero.BHP , preview.BHP );
-			setText(Text_v4.GetComponent<Text>(), hero.BPower , preview.BPower );
-			setText(Text_v5.GetComponent<Text>(), hero.BWill , preview.BWill );
-			setText(Text_v6.GetComponent<Text>(), hero.BKeen , preview.BKeen );
-			setText(Text_v7.GetComponent<Text>(), hero.BArmor , preview.BArmor );
-			setText(Text_v8.GetComponent<Text>(), hero.BMR , preview.BMR);
-			setText(Text_v9.GetComponent<Text>(), hero.Crit , preview.Crit ,"%");
-			setText(Text_v10.GetComponent<Text>(), hero.IceResist , preview.IceResist ,"%");
-			setText(Text_v11.GetComponent<Text>(), hero.BurnResist , preview.BurnResist ,"%");
-			setText(Text_v12.GetComponent<Text>(), hero.ParalyzeResist , preview.ParalyzeResist,"%" );
-			setText(Text_v13.GetComponent<Text>(), hero.AtkDeep , preview.AtkDeep ,"%");
-			setText(Text_v14.GetComponent<Text>(), hero.PAtkDeep , preview.PAtkDeep ,"%");
-			setText(Text_v15.GetComponent<Text>(), hero.MAtkDeep , preview.MAtkDeep,"%" );
+		setText(Text_v1, hero.Capacity , preview.Capacity);
+        setText(Text_v2, hero.BATK , preview.BATK);
+			setText(Text_v3, hero.BHP , preview.BHP );
+			setText(Text_v4, hero.BPower , preview.BPower );
+			setText(Text_v5, hero.BWill , preview.BWill );
+			setText(Text_v6, hero.BKeen , preview.BKeen );
+			setText(Text_v7, hero.BArmor , preview.BArmor );
+			setText(Text_v8, hero.BMR , preview.BMR);
+			setText(Text_v9, hero.Crit , preview.Crit ,"%");
+			setText(Text_v10, hero.IceResist , preview.IceResist ,"%");
+			setText(Text_v11, hero.BurnResist , preview.BurnResist ,"%");
+			setText(Text_v12, hero.ParalyzeResist , preview.ParalyzeResist,"%" );
+			setText(Text_v13, hero.AtkDeep , preview.AtkDeep ,"%");
+			setText(Text_v14, hero.PAtkDeep , preview.PAtkDeep ,"%");
+			setText(Text_v15, hero.MAtkDeep , preview.MAtkDeep,"%" );
     }
 		private void setText(Text txt,int value,int previewValue,string end=""){
 			if (value == previewValue) {
