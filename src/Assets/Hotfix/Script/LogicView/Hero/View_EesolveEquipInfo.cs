@@ -87,9 +87,9 @@ public class View_EesolveEquipInfo: ViewBase {
     #region 界面处理
     protected override void onOpen() {
         Text_BarValue.text = "耐久度 " + model.EquipVO.Durable.ToString() + "/50";
-        var v = Image_Bar.GetComponent<RectTransform>().sizeDelta;
-        v.x = (float)Math.Min(1, (model.EquipVO.Durable / 50.0)) * 246;
-        Image_Bar.GetComponent<RectTransform>().sizeDelta = v;
+        var size = Image_Bar.GetComponent<RectTransform>().sizeDelta;
+        size.x = (float)Math.Min(1, (model.EquipVO.Durable / 50.0)) * 246;
+        Image_Bar.GetComponent<RectTransform>().sizeDelta = size;
         equip.SetData(model.EquipVO,null);
         Text_EquipName.text = model.EquipVO.Name;
         Text_EquipName.color = EquipTools.getEquipColor(model.EquipVO.Color);
