@@ -77,7 +77,7 @@ class MazeJinDuNode : MonoBehaviour
 
             Text_Name.text = api.Name + "   x" + vo.EventCount;
 
-            Image_bar.GetComponent<RectTransform>().sizeDelta = new Vector2(83f * System.Math.Min(1, (1f - (float)vo.EventTime / (float)vo.EventAllTime)), 4f);
+            Image_bar.GetComponent<RectTransform>().sizeDelta = new Vector2(83f * System.Math.Min(1, (1f - vo.EventTime / (float)vo.EventAllTime)), 4f);
         }
         else
         {
