@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The decoders as ModelFormat registers them, fed answers as HttpNpde hands them on (data + the request's params).
+    // The decoders as ModelFormat registers them, fed answers as HttpNode hands them on (data + the request's params).
     public class DecoderTests
     {
         readonly ModelData model = FrameCore.instance.Model.getModel<ModelData>();

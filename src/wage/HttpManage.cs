@@ -58,11 +58,11 @@ public class HttpManage
     }
     private IEnumerator send(Request request)
     {
-        WWW www = HttpNpde.post(request.t, request.data);
+        WWW www = HttpNode.post(request.t, request.data);
         yield return www;
         sending = false;
         next();
-        HttpNpde.answer(request.t, www, request.callback, request.callback2, request.data);
+        HttpNode.answer(request.t, www, request.callback, request.callback2, request.data);
     }
 }
 

@@ -56,7 +56,7 @@ public class Create : MonoBehaviour
         if (api == null || factory.GetDragonBonesData(api.ProjectName) == null)
         {
             Text_wait.gameObject.SetActive(true);
-            var http = new HttpNpde();
+            var http = new HttpNode();
             http.t = "100000001";
             StartCoroutine(http.Send(null, configComplete));
         }

@@ -6,7 +6,7 @@ using UnityEngine;
 using wage;
 
 //单个请求：POST到服务地址，返回后解析、派发事件、回调
-public class HttpNpde
+public class HttpNode
 {
     //协议号
     public string t;
